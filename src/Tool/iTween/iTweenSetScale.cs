@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// iTween的属性，缩放类型，用于monobehaviour类
+/// </summary>
+[System.Serializable]
+public class iTweenSetScale
+{
+    public bool UseRatio = true;
+
+    public int PingPongCount;
+    public float Time = 0.5f;
+    public Tool_iTween.Style Mode = Tool_iTween.Style.FormTo;
+    public iTween.EaseType EaseType = iTween.EaseType.easeInOutSine;
+    public iTween.LoopType Looptype;
+
+    public Vector3 Value = new Vector3(0, 0, 0);
+    public Vector3 Form = new Vector3(0, 0, 0);
+    public Vector3 To = new Vector3(0, 0, 0);
+}

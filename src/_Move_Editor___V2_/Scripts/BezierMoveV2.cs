@@ -1,0 +1,76 @@
+using UnityEngine;
+
+public class BezierMoveV2 : MonoBehaviour {
+	//起始点、中间点、终止点
+	public Vector2 StartPoint;
+	public Vector2 MiddleSPoint ;	//开始->结束的控制点
+	public Vector2 MiddleEPoint ;	//调转方向的控制点
+	public Vector2 EndPoint;
+	//点是否随机偏移
+	public bool RandomPath;
+	//两个控制点
+	public bool TwoMiddlePoint;
+	//速度变化量( 1 = 100% ,  -0.1 = -10% )
+	public float ChangeSpeed;
+	//随机范围
+	public Vector2 RandomRange = new Vector2(0.1f,0.1f);
+	//当前运动到的点的坐标
+	private Vector2 CurrentPoint;
+	//速度
+	public float Speed = 1;
+	//运动的速度（点的路径由0到1进行标记，为了配合上速度所以在这里将值进行转换，让0.x秒运行完整段贝塞尔曲线）
+	private float BezierTime = 0;
+
+	// Use this for initialization
+	void Start () {
+		//是否为随机轨迹
+		if (RandomPath) {
+			//控制点进行随机偏移
+			MiddleSPoint = new Vector2(
+				MiddleSPoint.x * Random.Range(1-RandomRange.x,1+RandomRange.x),
+				MiddleSPoint.y * Random.Range(1-RandomRange.y,1+RandomRange.y)
+				);
+		}
+	}
+	//贝塞尔曲线运动
+	void Update () {
+		//改变速度
+		Speed = Speed * ( 1 + ChangeSpeed);
+		//贝塞尔运动时间
+		BezierTime += Time.deltaTime * Speed;
+
+		//贝塞尔运动(检查是否到达终点)
+		if (BezierTime < 1) {
+			//检测是几点的贝塞尔曲线
+			if (TwoMiddlePoint) {
+				//获得当前直线运动到的点
+				//运动点 = Bezier2(开始点，控制点1，控制点2，终点，当前运动时间) 
+				CurrentPoint = Bezier2(StartPoint, MiddleSPoint, MiddleEPoint, EndPoint, BezierTime);
+			} else {
+				//运动点 = Bezier2(开始点，控制点，终点，当前运动时间)
+				CurrentPoint = Bezier2(StartPoint, MiddleSPoint, EndPoint, BezierTime);
+			}
+
+			//设置物体的位置
+			transform.position = new Vector3(CurrentPoint.x,CurrentPoint.y,transform.position.z);
+		} else {
+			//设置物体的位置
+			transform.position = new Vector3(EndPoint.x,EndPoint.y,transform.position.z);
+			//删除脚本
+			Destroy(this);
+		}
+	}
+	//贝塞尔曲线的数学公式(首位都是定点，通过中间点来控制曲线形状)
+	Vector2 Bezier2(Vector2 vStartPoint , Vector2 vMiddleSPoint , Vector2 vEndPoint , float t)
+	{
+		//             二次方贝塞尔的数学表达式
+		return (1 - t) * (1 - t) * vStartPoint + 2 * t * (1 - t) * vMiddleSPoint + t * t * vEndPoint;
+	}
+	//贝塞尔曲线的数学公式(首位都是定点，通过中间点来控制曲线形状)
+	Vector2 Bezier2(Vector2 vStartPoint , Vector2 vMiddleSPoint , Vector2 vMiddleEPoint , Vector2 vEndPoint , float t)
+	{
+		//             三次方贝塞尔的数学表达式
+		return (((-vStartPoint+3*(vMiddleSPoint - vMiddleEPoint)+vEndPoint)*t + (3*(vStartPoint+vMiddleEPoint) - 6*vMiddleSPoint))*t + 3*(vMiddleSPoint-vStartPoint))*t + vStartPoint;
+	}
+
+}
