@@ -1,0 +1,113 @@
+// The Player's start and command loop (see README: options and commands).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class GamePlayer
+{
+    public static int Run(string[] args, TextReader input, TextWriter output)
+    {
+        string scene = "Logo";
+        for (int i = 0; i < args.Length; i++)
+        {
+            switch (args[i])
+            {
+                case "--data": Application.persistentDataPath = Path.GetFullPath(args[++i]); break;
+                case "--platform": Application.platform = Enum.Parse<RuntimePlatform>(args[++i], true); break;
+                case "--language": Application.systemLanguage = Enum.Parse<SystemLanguage>(args[++i], true); break;
+                case "--screen": Screen.width = int.Parse(args[++i]); Screen.height = int.Parse(args[++i]); break;
+                case "--scene": scene = args[++i]; break;
+                default: output.WriteLine("unknown option: " + args[i]); return 2;
+            }
+        }
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Runtime.Output = output;
+        Runtime.SceneBuilder = Scenes.Build;
+        Runtime.PrefabProvider = Prefabs.Load;
+        SceneManager.BuildScenes.Clear();
+        SceneManager.BuildScenes.AddRange(Scenes.Names);
+        if (!Runtime.LoadSceneNow(scene)) { output.WriteLine("no scene: " + scene); return 2; }
+
+        string line;
+        while (!Runtime.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            try { Command(line, output); }
+            catch (Exception e) { output.WriteLine("error: " + e.Message); }
+        }
+        if (!Runtime.QuitRequested) Runtime.Quit();
+        output.Flush();
+        return 0;
+    }
+
+    static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    static void Command(string line, TextWriter output)
+    {
+        int sp = line.IndexOf(' ');
+        string verb = sp < 0 ? line : line.Substring(0, sp);
+        string rest = sp < 0 ? string.Empty : line.Substring(sp + 1).Trim();
+        string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        switch (verb)
+        {
+            case "wait": Runtime.Run(Num(rest)); break;
+            case "click": Click(rest, output); break;
+            case "tap": Input.Press(new Vector2(Num(words[0]), Num(words[1]))); Runtime.Frame(); Input.Release(); Runtime.Frame(); break;
+            case "press": Input.Press(new Vector2(Num(words[0]), Num(words[1]))); Runtime.Frame(); break;
+            case "move": Input.Move(new Vector2(Num(words[0]), Num(words[1]))); Runtime.Frame(); break;
+            case "release": Input.Release(); Runtime.Frame(); break;
+            case "key":
+                var key = Enum.Parse<KeyCode>(rest, true);
+                Input.KeyDown(key); Runtime.Frame(); Input.KeyUp(key); Runtime.Frame();
+                break;
+            case "gui": GUI.PressNext(rest); Runtime.Frame(); break;
+            case "show": Show(output); break;
+            case "quit": Runtime.Quit(); break;
+            default: output.WriteLine("unknown command: " + verb); break;
+        }
+    }
+
+    static GameObject FindActive(string path)
+    {
+        return Runtime.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && Runtime.Matches(g, path));
+    }
+
+    static readonly string[] mouseMessages = { "OnMouseDown", "OnMouseUpAsButton", "OnMouseUp" };
+
+    static bool Clickable(GameObject go)
+    {
+        var b = go.GetComponent<Button>();
+        if (b != null && b.IsInteractable()) return true;
+        return go.GetComponents<MonoBehaviour>().Any(m => m.isActiveAndEnabled && mouseMessages.Any(n => Runtime.Has(m, n)));
+    }
+
+    static void Click(string path, TextWriter output)
+    {
+        var go = FindActive(path);
+        if (go == null || !Clickable(go)) { output.WriteLine("nothing to click: " + path); return; }
+        foreach (var name in mouseMessages)
+            foreach (var mb in go.GetComponents<MonoBehaviour>())
+                if (mb.isActiveAndEnabled && Runtime.Has(mb, name)) Runtime.Call(mb, name, null, true);
+        var button = go.GetComponent<Button>();
+        if (button != null && button.IsInteractable()) button.onClick.Invoke();
+        Runtime.Frame();
+    }
+
+    static void Show(TextWriter output)
+    {
+        output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+        var active = Runtime.LiveObjects().Where(g => g.activeInHierarchy).ToList();
+        foreach (var go in active)
+            foreach (var t in go.GetComponents<Text>())
+                if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine(Runtime.PathOf(go) + ": " + t.text);
+        foreach (var s in GUI.Drawn) output.WriteLine("gui: " + s);
+        foreach (var go in active)
+            if (Clickable(go)) output.WriteLine("click: " + Runtime.PathOf(go));
+    }
+}
