@@ -1,5 +1,6 @@
 // The Player's stand-in for what a Unity scene or prefab file holds: objects, and the inspector fields that point at them.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -19,7 +20,7 @@ public static class Fill
     public static T Add<T>(string name, Transform parent = null) where T : Component
     {
         var c = Obj(name, parent).AddComponent<T>();
-        Fields(c);
+        Prepare(c, 0);
         return c;
     }
 
@@ -53,10 +54,51 @@ public static class Fill
             var go = Obj(name, parent);
             if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
             var comp = go.AddComponent(type);
-            Fields(comp, depth + 1);
+            Prepare(comp, depth + 1);
             return comp;
         }
         return Asset(type, name);
+    }
+
+    /// <summary>What the prefabs of some scripts carry that their code cannot show: parts and array lengths.</summary>
+    public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>
+    {
+        // a number display: one sprite per digit, the ten digit sprites and the custom signs (+ - x / % .)
+        [typeof(UINumber)] = c =>
+        {
+            Array(c, "Digit", 8);
+            foreach (var d in ((UINumber)c).Digit) d.AddComponent<SpriteRenderer>();
+            Array(c, "NumberSprite", 10); Array(c, "NumberTexture", 10);
+            Array(c, "CustomSprite", 6); Array(c, "CustomTexture", 6);
+        },
+    };
+
+    static void Prepare(Component c, int depth)
+    {
+        RendererFor(c);
+        if (Parts.TryGetValue(c.GetType(), out var parts)) parts(c);
+        Fields(c, depth);
+    }
+
+    /// <summary>
+    /// A script with a `MyRendererType` field works on the renderer its default value names
+    /// (MeshRenderer, Image, Sprite, GUITexture, Text): the object gets that component.
+    /// </summary>
+    public static void RendererFor(Component c)
+    {
+        var f = c.GetType().GetField("MyRendererType");
+        if (f == null || !f.FieldType.IsEnum) return;
+        var go = c.gameObject;
+        switch (f.GetValue(c).ToString())
+        {
+            case "MeshRenderer":
+                if (go.GetComponent<Renderer>() == null) go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
+                break;
+            case "Image": if (go.GetComponent<UnityEngine.UI.Image>() == null) go.AddComponent<UnityEngine.UI.Image>(); break;
+            case "Sprite": if (go.GetComponent<SpriteRenderer>() == null) go.AddComponent<SpriteRenderer>(); break;
+            case "GUITexture": if (go.GetComponent<GUITexture>() == null) go.AddComponent<GUITexture>(); break;
+            case "Text": if (go.GetComponent<UnityEngine.UI.Text>() == null) go.AddComponent<UnityEngine.UI.Text>(); break;
+        }
     }
 
     /// <summary>A blank placeholder for art and sound the repository does not hold.</summary>

@@ -27,12 +27,14 @@ public static class Prefabs
     static GameObject UILoadPagePrefab()
     {
         var page = Add<UILoadPage>("UILoadPage");
-        foreach (var img in new[] { page.LoadPage, page.LoadPage2, page.BlackPage })
+        foreach (var img in new[] { page.LoadPage, page.BlackPage })
         {
             img.color = new Color(0, 0, 0, 0);
             img.gameObject.SetActive(false);
         }
         page.TipText.gameObject.SetActive(false);
+        page.LoadIcon.transform.SetParent(page.LoadPage.transform, false);
+        page.TipText.transform.SetParent(page.LoadPage.transform, false);
         return page.gameObject;
     }
 }

@@ -5,6 +5,6 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        return GamePlayer.Run(args, Console.In, Console.Out);
+        return UnityEngine.MainThread.Run(() => GamePlayer.Run(args, Console.In, Console.Out));
     }
 }

@@ -120,6 +120,7 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scroll, Rect view) { return scroll; }
         public static void EndScrollView() { }
         public static Rect Window(int id, Rect r, WindowFunction func, string text) { Shown(text); func(id); return r; }
+        public static Rect ModalWindow(int id, Rect r, WindowFunction func, string text) { return Window(id, r, func, text); }
         public static void DragWindow() { }
         public static void DragWindow(Rect r) { }
         public static void FocusControl(string name) { }

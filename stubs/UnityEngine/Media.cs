@@ -120,7 +120,8 @@ namespace UnityEngine
         public float panStereo { get; set; }
         public float spatialBlend { get; set; }
         public bool ignoreListenerPause { get; set; }
-        public bool isPlaying { get; private set; }
+        bool playing;
+        public bool isPlaying { get { Advance(); return playing; } private set { playing = value; } }
         /// <summary>How many one-shots were played: the sound effects a person would hear.</summary>
         public int oneShots { get; private set; }
         public AudioClip lastOneShot { get; private set; }
@@ -142,12 +143,12 @@ namespace UnityEngine
             if (lastFrame == Time.frameCount) return;
             int frames = lastFrame < 0 ? 0 : Time.frameCount - lastFrame;
             lastFrame = Time.frameCount;
-            if (!isPlaying || clipValue == null || frames <= 0) return;
+            if (!playing || clipValue == null || frames <= 0) return;
             timeValue += frames * Runtime.FrameTime * (ignoreListenerPause ? 1f : Time.timeScale) * pitch;
             if (timeValue >= clipValue.length)
             {
                 if (loop && clipValue.length > 0) timeValue %= clipValue.length;
-                else { timeValue = 0; isPlaying = false; }
+                else { timeValue = 0; playing = false; }
             }
         }
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -164,6 +165,7 @@ namespace UnityEngine
         // ---- the frame ----
         public static void Frame()
         {
+            MainThread.RunPending();
             Time.BeginFrame();
             foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled)
@@ -509,6 +511,40 @@ namespace UnityEngine
             live.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); pendingAwake.Clear();
             loading = 0; pendingScene = null; fixedTime = 0; QuitRequested = false; ActiveScene = string.Empty;
             Time.Reset();
+            Physics.Reset();
+        }
+    }
+
+    /// <summary>
+    /// The game's main thread as a task scheduler: task continuations that scripts attach (`ContinueWith`, `await`)
+    /// while running on it are queued here and run at the start of the next frame, as Unity's main loop would see them.
+    /// </summary>
+    public sealed class MainThread : TaskScheduler
+    {
+        public static readonly MainThread Scheduler = new MainThread();
+        readonly Queue<Task> queue = new Queue<Task>();
+
+        protected override void QueueTask(Task task) { lock (queue) queue.Enqueue(task); }
+        protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) { return false; }
+        protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+
+        /// <summary>Runs the queued continuations, including those they queue in turn.</summary>
+        public static void RunPending()
+        {
+            while (true)
+            {
+                Task t;
+                lock (Scheduler.queue) { if (Scheduler.queue.Count == 0) return; t = Scheduler.queue.Dequeue(); }
+                Scheduler.TryExecuteTask(t);
+            }
+        }
+
+        /// <summary>Runs work as the main thread: scripts' continuations come back to this thread.</summary>
+        public static T Run<T>(Func<T> work)
+        {
+            var main = Task.Factory.StartNew(work, System.Threading.CancellationToken.None, TaskCreationOptions.None, Scheduler);
+            while (!main.IsCompleted) { RunPending(); if (!main.IsCompleted) System.Threading.Thread.Sleep(1); }
+            return main.Result;
         }
     }
 

@@ -11,8 +11,8 @@ public class UILoadPage : MonoBehaviour
     static UILoadPage instance;
     //讀取畫面
     public Image LoadPage;
-    //讀取畫面2
-    public Image LoadPage2;
+    //讀取圖示 (讀取畫面2不顯示)
+    public GameObject LoadIcon;
     //黑幕
     public Image BlackPage;
     //讀取提示
@@ -57,12 +57,15 @@ public class UILoadPage : MonoBehaviour
 
     public void ShowLoadPage(bool showTip, float time)
     {
+        LoadIcon.SetActive(true);
         ShowPage(LoadPage, showTip, time);
     }
 
+    //讀取畫面2: 沒有讀取圖示
     public void ShowLoadPage2(bool showTip, float time)
     {
-        ShowPage(LoadPage2, showTip, time);
+        LoadIcon.SetActive(false);
+        ShowPage(LoadPage, showTip, time);
     }
 
     public void CloseLoadPage(float time)
@@ -72,7 +75,7 @@ public class UILoadPage : MonoBehaviour
 
     public void CloseLoadPage2(float time)
     {
-        ClosePage(LoadPage2, time);
+        ClosePage(LoadPage, time);
     }
 
     public void ShowBlackPage()
@@ -99,7 +102,8 @@ public class UILoadPage : MonoBehaviour
     {
         gameObject.SetActive(true);
         page.gameObject.SetActive(true);
-        TipText.gameObject.SetActive(showTip);
+        if (page == LoadPage)
+            TipText.gameObject.SetActive(showTip);
         StartFade(page, 1f, time);
     }
 
@@ -131,11 +135,8 @@ public class UILoadPage : MonoBehaviour
         if (alpha <= 0)
         {
             page.gameObject.SetActive(false);
-            if (!LoadPage.gameObject.activeSelf && !LoadPage2.gameObject.activeSelf && !BlackPage.gameObject.activeSelf)
-            {
-                TipText.gameObject.SetActive(false);
+            if (!LoadPage.gameObject.activeSelf && !BlackPage.gameObject.activeSelf)
                 gameObject.SetActive(false);
-            }
         }
     }
 }

@@ -90,7 +90,7 @@ public class CloudDataSystem{
 	}
 	
 	//上傳雲端前的檢查, callback 0:發生錯誤 1:成功 2:更新中 3:上傳中 -2:無法同步
-    public static void UploadCloudData_Synchronize(Action<int> Callback, Action<int> Calling){
+    public static void UploadCloudData_Synchronize(Action<int> Callback = null, Action<int> Calling = null){
         switch(Application.platform){
             case RuntimePlatform.IPhonePlayer:
             case RuntimePlatform.Android:

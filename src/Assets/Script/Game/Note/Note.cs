@@ -39,7 +39,7 @@ public class Note : MonoBehaviour
     public RendererType MyRendererType;
 
     //the Note Type for this note(drag,arrow,hold.....)
-    public NoteDate.NoteType MyNoteType = NoteDate.NoteType.TapNote;
+    public NoteDate.NoteType MyNoteType = NoteDate.NoteType.Normal;
 
     //is move to a target pos
     public bool isLockPos;
