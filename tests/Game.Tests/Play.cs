@@ -12,6 +12,7 @@ public sealed class Play
     public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     public string Output = string.Empty;
 
+    /// <summary>Runs the Player with the commands (';' separates them) and keeps what it printed.</summary>
     public Play Run(string commands, params string[] options)
     {
         var start = new ProcessStartInfo("dotnet")
@@ -34,9 +35,20 @@ public sealed class Play
         return this;
     }
 
-    public JsonElement Prefs(string key)
+    /// <summary>The last printed line that contains the text.</summary>
+    public string Last(string text) { return System.Linq.Enumerable.Last(Output.Split('\n'), l => l.Contains(text)).Trim(); }
+
+    JsonElement AllPrefs() { return JsonDocument.Parse(File.ReadAllText(Path.Combine(Data, "PlayerPrefs.json"))).RootElement; }
+
+    public JsonElement Prefs(string key) { return AllPrefs().GetProperty(key); }
+
+    public bool HasPref(string key) { return AllPrefs().TryGetProperty(key, out _); }
+
+    /// <summary>Changes one saved value between two runs, as a player's other device would.</summary>
+    public void SetPref(string key, object value)
     {
-        var all = JsonDocument.Parse(File.ReadAllText(Path.Combine(Data, "PlayerPrefs.json"))).RootElement;
-        return all.GetProperty(key);
+        var all = JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, object>>(File.ReadAllText(Path.Combine(Data, "PlayerPrefs.json")));
+        all[key] = value;
+        File.WriteAllText(Path.Combine(Data, "PlayerPrefs.json"), JsonSerializer.Serialize(all));
     }
 }

@@ -11,8 +11,7 @@ public class StartTests
         Assert.Equal(200, play.Prefs("Crystal").GetInt32());
         Assert.Equal(5, play.Prefs("G_SongCount").GetInt32());
 
-        System.IO.File.WriteAllText(System.IO.Path.Combine(play.Data, "PlayerPrefs.json"),
-            System.IO.File.ReadAllText(System.IO.Path.Combine(play.Data, "PlayerPrefs.json")).Replace("\"Gem\":100", "\"Gem\":42"));
+        play.SetPref("Gem", 42);
         play.Run("wait 1.5");
         Assert.Equal(42, play.Prefs("Gem").GetInt32());
     }
