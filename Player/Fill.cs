@@ -5,7 +5,10 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Fill
+[AttributeUsage(AttributeTargets.Method)]
+public class PartsAttribute : Attribute { public readonly Type Type; public PartsAttribute(Type type) { Type = type; } }
+
+public static partial class Fill
 {
     /// <summary>A new object, under a parent if one is given.</summary>
     public static GameObject Obj(string name, Transform parent = null, bool active = true)
@@ -60,18 +63,24 @@ public static class Fill
         return Asset(type, name);
     }
 
-    /// <summary>What the prefabs of some scripts carry that their code cannot show: parts and array lengths.</summary>
-    public static readonly Dictionary<Type, Action<Component>> Parts = new Dictionary<Type, Action<Component>>
+    /// <summary>
+    /// What the prefabs of some scripts carry that their code cannot show (parts, array lengths): a static method of
+    /// this class marked [Parts(typeof(Script))] prepares each new component of that script, in Player/Parts/.
+    /// </summary>
+    static Dictionary<Type, Action<Component>> parts;
+
+    static Dictionary<Type, Action<Component>> Parts
     {
-        // a number display: one sprite per digit, the ten digit sprites and the custom signs (+ - x / % .)
-        [typeof(UINumber)] = c =>
+        get
         {
-            Array(c, "Digit", 8);
-            foreach (var d in ((UINumber)c).Digit) d.AddComponent<SpriteRenderer>();
-            Array(c, "NumberSprite", 10); Array(c, "NumberTexture", 10);
-            Array(c, "CustomSprite", 6); Array(c, "CustomTexture", 6);
-        },
-    };
+            if (parts != null) return parts;
+            parts = new Dictionary<Type, Action<Component>>();
+            foreach (var m in typeof(Fill).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                foreach (var a in m.GetCustomAttributes<PartsAttribute>())
+                    parts[a.Type] = (Action<Component>)m.CreateDelegate(typeof(Action<Component>));
+            return parts;
+        }
+    }
 
     static void Prepare(Component c, int depth)
     {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class GamePlayer
@@ -67,6 +68,11 @@ public static class GamePlayer
                 Input.KeyDown(key); Runtime.Frame(); Input.KeyUp(key); Runtime.Frame();
                 break;
             case "gui": GUI.PressNext(rest); Runtime.Frame(); break;
+            case "input":
+                int cut = rest.IndexOf(' ');
+                Type(cut < 0 ? rest : rest.Substring(0, cut), cut < 0 ? string.Empty : rest.Substring(cut + 1));
+                break;
+            case "slide": Slide(words[0], Num(words[1]), output); break;
             case "show": Show(output); break;
             case "quit": Runtime.Quit(); break;
             default: output.WriteLine("unknown command: " + verb); break;
@@ -82,11 +88,13 @@ public static class GamePlayer
 
     static bool Clickable(GameObject go)
     {
-        var b = go.GetComponent<Button>();
-        if (b != null && b.IsInteractable()) return true;
-        return go.GetComponents<MonoBehaviour>().Any(m => m.isActiveAndEnabled && mouseMessages.Any(n => Runtime.Has(m, n)));
+        var s = go.GetComponent<Selectable>();
+        if (s != null) return s.IsInteractable();
+        return go.GetComponents<MonoBehaviour>().Any(m => m.isActiveAndEnabled
+            && (m is IPointerClickHandler || m is IPointerDownHandler || mouseMessages.Any(n => Runtime.Has(m, n))));
     }
 
+    /// <summary>A tap on the object: the mouse messages to its scripts, then the pointer events a uGUI click sends.</summary>
     static void Click(string path, TextWriter output)
     {
         var go = FindActive(path);
@@ -94,8 +102,31 @@ public static class GamePlayer
         foreach (var name in mouseMessages)
             foreach (var mb in go.GetComponents<MonoBehaviour>())
                 if (mb.isActiveAndEnabled && Runtime.Has(mb, name)) Runtime.Call(mb, name, null, true);
-        var button = go.GetComponent<Button>();
-        if (button != null && button.IsInteractable()) button.onClick.Invoke();
+        var data = new PointerEventData(EventSystem.current) { pointerPress = go, position = Input.mousePosition };
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+        Runtime.Frame();
+    }
+
+    /// <summary>Types into the InputField at the path and ends the edit; with no such field (e.g. `input gui TEXT`), the next IMGUI text field gets the text.</summary>
+    static void Type(string path, string text)
+    {
+        var field = FindActive(path)?.GetComponent<InputField>();
+        if (field != null)
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(field.text);
+        }
+        else GUI.TypeNext(text);
+        Runtime.Frame();
+    }
+
+    static void Slide(string path, float value, TextWriter output)
+    {
+        var slider = FindActive(path)?.GetComponent<Slider>();
+        if (slider == null) { output.WriteLine("no slider: " + path); return; }
+        slider.value = value;
         Runtime.Frame();
     }
 
@@ -104,8 +135,14 @@ public static class GamePlayer
         output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
         var active = Runtime.LiveObjects().Where(g => g.activeInHierarchy).ToList();
         foreach (var go in active)
+        {
             foreach (var t in go.GetComponents<Text>())
                 if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine(Runtime.PathOf(go) + ": " + t.text);
+            foreach (var t in go.GetComponents<TextMesh>())
+                if (!string.IsNullOrEmpty(t.text)) output.WriteLine(Runtime.PathOf(go) + ": " + t.text);
+            foreach (var f in go.GetComponents<InputField>())
+                output.WriteLine(Runtime.PathOf(go) + ": [" + f.text + "]");
+        }
         foreach (var s in GUI.Drawn) output.WriteLine("gui: " + s);
         foreach (var go in active)
             if (Clickable(go)) output.WriteLine("click: " + Runtime.PathOf(go));

@@ -1,58 +1,57 @@
 // The Player's scene table: for each scene the scripts load, what the Unity scene held (objects and their inspector fields).
+// Each scene is a static method of this class marked [Scene("Name")], in Player/Scenes/; scenes whose script is not
+// in the build stand as [EmptyScene("Name")].
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using static Fill;
 
-public static class Scenes
-{
-    static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
-    {
-        ["Logo"] = Logo,
-        ["TitleScreen"] = TitleScreen,
-        // registered empty until their scripts are in the build
-        ["SelectChapter"] = Empty,
-        ["Chapter1"] = Empty,
-        ["AudioGame_Calibrate"] = Empty,
-    };
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+public class SceneAttribute : Attribute { public readonly string Name; public SceneAttribute(string name) { Name = name; } }
 
-    public static IEnumerable<string> Names { get { return table.Keys; } }
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+public class EmptySceneAttribute : Attribute { public readonly string Name; public EmptySceneAttribute(string name) { Name = name; } }
+
+public static partial class Scenes
+{
+    static Dictionary<string, Action> table;
+
+    static Dictionary<string, Action> Table
+    {
+        get
+        {
+            if (table != null) return table;
+            table = new Dictionary<string, Action>();
+            var methods = typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+            foreach (var m in methods)
+                foreach (var a in m.GetCustomAttributes<EmptySceneAttribute>())
+                    table[a.Name] = (Action)m.CreateDelegate(typeof(Action));
+            foreach (var m in methods)
+                foreach (var a in m.GetCustomAttributes<SceneAttribute>())
+                    table[a.Name] = (Action)m.CreateDelegate(typeof(Action));
+            return table;
+        }
+    }
+
+    public static IEnumerable<string> Names { get { return Table.Keys.OrderBy(n => n); } }
 
     public static bool Build(string name)
     {
-        if (!table.TryGetValue(name, out var build)) return false;
+        if (!Table.TryGetValue(name, out var build)) return false;
         build();
         return true;
     }
 
+    // registered empty until their scripts are in the build
+    [EmptyScene("SelectChapter")]
+    [EmptyScene("Chapter1")]
+    [EmptyScene("AudioGame_Calibrate")]
     static void Empty() { }
 
-    static void Logo()
-    {
-        var main = Add<Main_Logo>("Main_Logo");
-        var popup = Obj("PopUP", main.transform, false);
-        main.PopUPTitle.transform.SetParent(popup.transform, false);
-        main.PopUPMessage.transform.SetParent(popup.transform, false);
-        Obj("OK", popup.transform).AddComponent<Button>().onClick.AddListener(main.PopUPMessageOK);
-    }
-
-    static void TitleScreen()
-    {
-        var main = Add<Main_TitleScreen>("Main_TitleScreen");
-        main.gameObject.AddComponent<AudioSource>();
-        Camera(main.MainCamera, 88f * 9f / 16f);
-        StoreBox(main.MessageBox);
-        main.UI_InGoogle.transform.SetParent(main.UI_GoogleplayBG.transform, false);
-        main.SignInText.transform.SetParent(main.UI_InGoogle.transform, false);
-        main.UI_StartBnt.gameObject.AddComponent<Tool_iTweenSet>();
-        main.Elf.SetActive(false);
-        main.UI_GameLogo.gameObject.SetActive(false);
-        main.UI_StartBnt.gameObject.SetActive(false);
-    }
-
     /// <summary>The scene's main camera: tagged, orthographic at the size the scene's layout uses.</summary>
-    static void Camera(Camera cam, float orthographicSize)
+    public static void Camera(Camera cam, float orthographicSize)
     {
         cam.tag = "MainCamera";
         cam.orthographic = true;
@@ -63,7 +62,7 @@ public static class Scenes
     /// A message box as the scenes hold it: the panel `MessageBox` holds the texts and buttons and opens with the box;
     /// the preview-sound buttons and each price stand in a group of their own, which the box shows or hides.
     /// </summary>
-    static void StoreBox(MessageBox_Base box)
+    public static void StoreBox(MessageBox_Base box)
     {
         var panel = box.MessageBox.transform;
         foreach (Transform child in box.transform)
@@ -80,9 +79,11 @@ public static class Scenes
         box.UI_BlackFrame.gameObject.SetActive(false);
     }
 
-    static void Group(string name, Transform parent, params Component[] members)
+    /// <summary>A new object holding the members, under the parent.</summary>
+    public static GameObject Group(string name, Transform parent, params Component[] members)
     {
         var g = Obj(name, parent);
         foreach (var m in members) m.transform.SetParent(g.transform, false);
+        return g;
     }
 }
