@@ -19,7 +19,7 @@ namespace Parse
     /// users live in <c>_User.json</c> with a salted PBKDF2 hash in <c>_hashed_password</c>, sessions in <c>_Session.json</c>;
     /// <c>currentUser.json</c> is the device's logged-in session (kept across restarts, as the SDK keeps it);
     /// <c>ids.json</c> the counter behind the generated object ids (repeatable from run to run).
-    /// A test may seed a class by writing its file, e.g. a <c>GameSet</c> record with the id the game asks for.
+    /// A test may seed a class by writing its file; the server's own rows (<see cref="ServerRows"/>) stand until then.
     /// </summary>
     public static class ParseStore
     {
@@ -53,7 +53,27 @@ namespace Parse
             File.Move(tmp, path, true);
         }
 
-        internal static JObject Table(string cls) { return ReadJson(ClassPath(cls)); }
+        internal static JObject Table(string cls)
+        {
+            string path = ClassPath(cls);
+            if (!File.Exists(path) && ServerRows.TryGetValue(cls, out var rows)) return (JObject)rows.DeepClone();
+            return ReadJson(path);
+        }
+
+        /// <summary>Rows the game's server holds from the start (a class file written in the folder replaces them):
+        /// the settings row GameSet/kgj3KbS9Ry that the title reads (ParseGameSetting), public to read.</summary>
+        static readonly Dictionary<string, JObject> ServerRows = new Dictionary<string, JObject>
+        {
+            ["GameSet"] = new JObject
+            {
+                ["kgj3KbS9Ry"] = new JObject
+                {
+                    ["objectId"] = "kgj3KbS9Ry", ["createdAt"] = "2017-01-01T00:00:00.000Z", ["updatedAt"] = "2017-01-01T00:00:00.000Z",
+                    ["ACL"] = new JObject { ["*"] = new JObject { ["read"] = true } },
+                    ["Set1"] = 0, ["Set2"] = 0, ["Set3"] = 0,
+                },
+            },
+        };
         internal static void WriteTable(string cls, JObject table) { WriteJson(ClassPath(cls), table); }
 
         // ---- object ids: 10 base-62 characters from a counter, so runs are repeatable ----
@@ -478,7 +498,8 @@ namespace Parse
 
     /// <summary>The SDK's tasks complete when the server answers; here the store answers at once, so each task
     /// is returned already completed (or faulted with the ParseException), and runs are repeatable.
-    /// A script's own <c>.ContinueWith(...)</c> on such a task is still queued to the thread pool by .NET.</summary>
+    /// A script's own <c>.ContinueWith(...)</c> on such a task runs on the current scheduler: in the Player, the
+    /// engine's main thread at the next frame.</summary>
     internal static class ParseTasks
     {
         internal static Task Run(Action a)

@@ -283,7 +283,8 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
     }
 
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class SerializeField : Attribute { }
+    // Unity 5-2017 put no AttributeUsage on it: the game also marks a class with it (Parse_PatternData).
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Class)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }

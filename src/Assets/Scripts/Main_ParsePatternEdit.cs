@@ -726,9 +726,9 @@ public class Parse_PatternData
             int m = Row.Length - 15;
             _Index2 = _Index2 + m - SongNameCut;
 
-            for (int i = 0; i < m; i++)
+            for (int i = 0; i < m - SongNameCut; i++)
             {
-                Provider += Row[_Index2 + i];
+                Provider += _SplitChar + Row[_Index + 5 + i];
             }
         }
 

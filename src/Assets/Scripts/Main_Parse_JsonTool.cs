@@ -361,7 +361,7 @@ public class Main_Parse_JsonTool : MonoBehaviour
 
 		public void GetMyPattern2_Search(string _name)
 		{
-				UnitySingletonG<Tool_Parse>.Instance.GetMyPattern1_Search(_name, delegate(List<Parse_PatternInfo> t) {
+				UnitySingletonG<Tool_Parse>.Instance.GetMyPattern2_Search(_name, delegate(List<Parse_PatternInfo> t) {
 
 						if(t==null)
 						{

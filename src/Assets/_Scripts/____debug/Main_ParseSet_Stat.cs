@@ -17,7 +17,7 @@ public class Main_ParseSet_Stat : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        if (Application.platform != RuntimePlatform.WindowsEditor || Application.platform != RuntimePlatform.OSXEditor)
+        if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.OSXEditor)
         {
             MidiSongLib.DataInitialize();
         }

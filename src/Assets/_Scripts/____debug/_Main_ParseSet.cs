@@ -25,7 +25,7 @@ public class Main_ParseSet : MonoBehaviour
     float _Count = 1;
     void Start()
     {
-        if (Application.platform != RuntimePlatform.WindowsEditor || Application.platform != RuntimePlatform.OSXEditor)
+        if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.OSXEditor)
         {
             GameDate.DateInitialLoad();
         }
@@ -382,6 +382,7 @@ public class Main_ParseSet : MonoBehaviour
                         t.ContinueWith(p =>
                         {
                             OKCount++;
+                            if (p.IsCanceled || p.IsFaulted) return;
                             R_gem += ParseData.Get<int>("Gem");
                             R_crystal += ParseData.Get<int>("Crystal");
                             R_progress1 += ParseData.Get<float>("Progress1");
