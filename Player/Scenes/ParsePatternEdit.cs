@@ -13,7 +13,7 @@ public static partial class Scenes
         Object.DestroyImmediate(main.ParseInfoObjPrefab);
         main.ParseInfoObjPrefab = (GameObject)Prefabs.Load("ParsePatternEdit/EditParseInfoObj");
         main.OutParseDataDefPath = Application.persistentDataPath + "/";   // the backup folder (an inspector path)
-        Buttons(main.transform, ("chapterSet", main.chapterSet), ("SearchPatternID", main.SearchPatternID),
+        ToolButtons(main.transform, ("chapterSet", main.chapterSet), ("SearchPatternID", main.SearchPatternID),
             ("SearchSongName", main.SearchSongName), ("SearchDownload", main.SearchDownload), ("OutParseData", main.OutParseData),
             ("InputParseData", main.InputParseData), ("UploadParseData", main.UploadParseData),
             ("UploadParseListData", main.UploadParseListData), ("DelNowParseData", main.DelNowParseData),
@@ -21,7 +21,7 @@ public static partial class Scenes
     }
 
     /// <summary>uGUI buttons under the parent, each named after the method its onClick calls.</summary>
-    public static void Buttons(Transform parent, params (string name, UnityAction call)[] buttons)
+    public static void ToolButtons(Transform parent, params (string name, UnityAction call)[] buttons)
     {
         foreach (var b in buttons) Obj(b.name, parent).AddComponent<Button>().onClick.AddListener(b.call);
     }

@@ -8,7 +8,7 @@ public static partial class Scenes
     static void ParseSet_Stat()
     {
         var main = Add<Main_ParseSet_Stat>("Main_ParseSet_Stat");
-        Buttons(main.transform, ("UploadNewDat", main.UploadNewDat), ("ParseTool_getServerTime", main.ParseTool_getServerTime),
+        ToolButtons(main.transform, ("UploadNewDat", main.UploadNewDat), ("ParseTool_getServerTime", main.ParseTool_getServerTime),
             ("ParseTool_markSongPattern", main.ParseTool_markSongPattern), ("ParseTool_setsignin", main.ParseTool_setsignin));
     }
 }

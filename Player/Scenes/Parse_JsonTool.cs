@@ -9,7 +9,7 @@ public static partial class Scenes
         var main = Add<Main_Parse_JsonTool>("Main_Parse_JsonTool");
         main.DataName = "NotePattern";   // inspector values: the export's name, the number of files to write
         main.OutFileCount = 2;
-        Buttons(main.transform, ("NewJsonData", main.NewJsonData), ("OutJsonData", main.OutJsonData),
+        ToolButtons(main.transform, ("NewJsonData", main.NewJsonData), ("OutJsonData", main.OutJsonData),
             ("GetStreamingAsset_CutFile", main.GetStreamingAsset_CutFile));
     }
 }
