@@ -179,6 +179,7 @@ namespace UnityEngine
                 Broadcast("FixedUpdate");
                 Physics.Step();
             }
+            MouseMessages();
             Broadcast("Update");
             RunInvokes();
             RunCoroutines(false);
@@ -194,6 +195,38 @@ namespace UnityEngine
                 string s = pendingScene;
                 pendingScene = null;
                 LoadSceneNow(s);
+            }
+        }
+
+        // ---- OnMouse* messages: the collider under the pointer, as the main camera sees it (3D first, then 2D) ----
+        static GameObject mouseTarget;
+
+        static GameObject UnderPointer()
+        {
+            var cam = Camera.main;
+            if (cam == null) return null;
+            if (Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out var hit)) return hit.collider.gameObject;
+            var c2 = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(Input.mousePosition));
+            return c2 != null ? c2.gameObject : null;
+        }
+
+        static void SendMouse(GameObject go, string name)
+        {
+            if (go == null || go.destroyed || !go.activeInHierarchy) return;
+            foreach (var mb in go.GetComponents<MonoBehaviour>())
+                if (mb.isActiveAndEnabled && Has(mb, name)) Message(mb, name);
+        }
+
+        static void MouseMessages()
+        {
+            if (Input.GetMouseButtonDown(0)) { mouseTarget = UnderPointer(); SendMouse(mouseTarget, "OnMouseDown"); }
+            else if (Input.GetMouseButton(0)) SendMouse(mouseTarget, "OnMouseDrag");
+            if (Input.GetMouseButtonUp(0) && mouseTarget != null)
+            {
+                var target = mouseTarget;
+                mouseTarget = null;
+                SendMouse(target, "OnMouseUp");
+                if (UnderPointer() == target) SendMouse(target, "OnMouseUpAsButton");
             }
         }
 

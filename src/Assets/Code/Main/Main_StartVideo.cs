@@ -574,7 +574,7 @@ public class Main_StartVideo : MonoBehaviour
     }
     IEnumerator ToChapter()
     {
-        StopCoroutine("VideoStart");
+        StopCoroutine("PagePlay");
         GameDate.PreviousRank = 10;
 		MyProcess = Process.wait;
 		yield return new WaitForSeconds(0.2f);
@@ -594,7 +594,7 @@ public class Main_StartVideo : MonoBehaviour
 	}
 	private void ToChapter2()
 	{        
-        StopCoroutine("VideoStart");
+        StopCoroutine("PagePlay");
         GameDate.PreviousRank = 10;
         MyProcess = Process.wait;
         CameraFadeTexture.GetComponent<GUITexture>().color = new Color(0f, 0f, 0f, 0f);

@@ -971,7 +971,7 @@ public class GameSetting : MonoBehaviour {
         if (task.IsFaulted || task.IsCanceled) {
             Debug.Log("輸入錯誤");
             message_Reward.ShowMessage(0, DialogDate.GetProcessDates(5, 46));
-            foreach (var e in task.Exception.InnerExceptions) {
+            if (task.Exception != null) foreach (var e in task.Exception.InnerExceptions) {
                 Debug.Log(e.Message);
             }
         }
