@@ -11,6 +11,8 @@ public sealed class Play
 {
     public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     public string Output = string.Empty;
+    /// <summary>The engine log of the last run (Debug.Log, analytics events).</summary>
+    public string Log = string.Empty;
 
     /// <summary>Runs the Player with the commands (';' separates them) and keeps what it printed.</summary>
     public Play Run(string commands, params string[] options)
@@ -30,6 +32,7 @@ public sealed class Play
         p.StandardInput.Close();
         Output = p.StandardOutput.ReadToEnd();
         p.WaitForExit();
+        Log = err.Result;
         Assert.True(p.ExitCode == 0, Output + err.Result);
         Assert.DoesNotContain("exception in", err.Result);
         return this;
