@@ -1299,6 +1299,11 @@ public class DialogDate : MonoBehaviour {
 		}
 	}
 
+	public static string GetProcessDates(SF_DateClass.ClassID ProcessID, int InfoID)
+	{
+		return GetProcessDates((int)ProcessID, InfoID);
+	}
+
 	public static string GetProcessDates(int ProcessID, int InfoID)
 	{
 		List<string> DescriptionListStrings = ParsingStrings(ProcessDates[ProcessID][InfoID]);

@@ -400,7 +400,7 @@ public class Main_Chapter : MonoBehaviour {
 			}
 			if(UnlockItemCount < ItemObjs.Length){
 				if(Bottle[0].transform.localPosition.x >= ItemObjs[UnlockItemCount].transform.localPosition.x){
-					if(ItemObjs[UnlockItemCount].ItemStatus == ChapterItemObj.Status.Locked){
+					if(ItemObjs[UnlockItemCount].ItemStatus == ChapterItemObj.Status.Close){
 						ItemObjs[UnlockItemCount].ActiveItemObj();
 						SEPlayOneShot(SE_UnlockEvent);
 					}
@@ -1809,7 +1809,7 @@ public class Main_Chapter : MonoBehaviour {
 			MyProcess = Process.wait;
 			UI_RewardMessage.ShowGetSlot(1,"+"+ItemObj.ItemVaule.ToString());
 			yield return new WaitForSeconds(0.5f);
-			GameDate.Add_N_SongCount(ItemObj.ItemVaule,true);
+			GameDate.G_SongCount += ItemObj.ItemVaule; GameDate.AddSongDate();
 			UpdatePlayerUI();
 			break;
 		case ChapterItemObj.ItemType.UnlockBottle:
@@ -1970,10 +1970,10 @@ public class Main_Chapter : MonoBehaviour {
 
 		for (int i = 0; i < ItemObjs.Length; i++) {
 			if (MoveBottle >= ItemObjs[i].transform.localPosition.x){
-				if(ItemObjs[i].ItemStatus == ChapterItemObj.Status.Locked){
+				if(ItemObjs[i].ItemStatus == ChapterItemObj.Status.Close){
 					ItemObjs[i].ActiveItemObj();
 					UnlockItemCount =i;
-				}else if(ItemObjs[i].ItemStatus != ChapterItemObj.Status.Locked){
+				}else if(ItemObjs[i].ItemStatus != ChapterItemObj.Status.Close){
 					UnlockItemCount =i;
 				}
 			}else {
@@ -2596,8 +2596,8 @@ public class Main_Chapter : MonoBehaviour {
 				iEventElf.TargetValue = Mathf.Clamp(UnityEngine.Random.Range (12, 18) * 5,0,100);
 				break;
 			case 5:
-				BossElf.TargetType = GameDate.TargetType.FullCombo;
-				BossElf.TargetValue = 0;
+				iEventElf.TargetType = GameDate.TargetType.FullCombo;
+				iEventElf.TargetValue = 0;
 				break;
 			}
 			break;
@@ -2660,10 +2660,10 @@ public class Main_Chapter : MonoBehaviour {
 
 		if (SongLengthMin < 1.2f && iEventElf.TargetValue > 10) {
 			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue + 10,30,100);
-		}else if (SongLengthMin > 2.5f && iEventElf.TargetValue > 10) {
-			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 5,30,100);
 		}else if (SongLengthMin > 3.5f && iEventElf.TargetValue > 10) {
 			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 10,30,100);
+		}else if (SongLengthMin > 2.5f && iEventElf.TargetValue > 10) {
+			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 5,30,100);
 		}
 	}
 	private void EventElfSet_TargetType3(EventElf iEventElf){
@@ -2696,8 +2696,8 @@ public class Main_Chapter : MonoBehaviour {
 				iEventElf.TargetValue = Mathf.Clamp(UnityEngine.Random.Range (14, 19) * 5,0,100);
 				break;
 			case 4:
-				BossElf.TargetType = GameDate.TargetType.FullCombo;
-				BossElf.TargetValue = 0;
+				iEventElf.TargetType = GameDate.TargetType.FullCombo;
+				iEventElf.TargetValue = 0;
 				break;
 			}
 			break;
@@ -2723,8 +2723,8 @@ public class Main_Chapter : MonoBehaviour {
 				iEventElf.TargetValue = Mathf.Clamp(UnityEngine.Random.Range (14, 18) * 5,0,100);
 				break;
 			case 4:
-				BossElf.TargetType = GameDate.TargetType.FullCombo;
-				BossElf.TargetValue = 0;
+				iEventElf.TargetType = GameDate.TargetType.FullCombo;
+				iEventElf.TargetValue = 0;
 				break;
 			}
 			break;
@@ -2792,10 +2792,10 @@ public class Main_Chapter : MonoBehaviour {
 
 		if (SongLengthMin < 1.2f && iEventElf.TargetValue > 10) {
 			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue + 10,30,100);
-		}else if (SongLengthMin > 2.5f && iEventElf.TargetValue > 10) {
-			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 5,30,100);
 		}else if (SongLengthMin > 3.5f && iEventElf.TargetValue > 10) {
 			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 10,30,100);
+		}else if (SongLengthMin > 2.5f && iEventElf.TargetValue > 10) {
+			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 5,30,100);
 		}
 	}
 	private void EventElfSet_TargetType4(EventElf iEventElf){
@@ -2832,8 +2832,8 @@ public class Main_Chapter : MonoBehaviour {
 				iEventElf.TargetValue = Mathf.Clamp(UnityEngine.Random.Range (15, 19) * 5,0,100);
 				break;
 			case 4:
-				BossElf.TargetType = GameDate.TargetType.FullCombo;
-				BossElf.TargetValue = 0;
+				iEventElf.TargetType = GameDate.TargetType.FullCombo;
+				iEventElf.TargetValue = 0;
 				break;
 			case 6:
 				iEventElf.TargetType = GameDate.TargetType.PerfectPer;
@@ -2868,8 +2868,8 @@ public class Main_Chapter : MonoBehaviour {
 				break;
 			case 4:
 			case 6:
-				BossElf.TargetType = GameDate.TargetType.FullCombo;
-				BossElf.TargetValue = 0;
+				iEventElf.TargetType = GameDate.TargetType.FullCombo;
+				iEventElf.TargetValue = 0;
 				break;
 			}
 			break;
@@ -2939,10 +2939,10 @@ public class Main_Chapter : MonoBehaviour {
 
 		if (SongLengthMin < 1.2f && iEventElf.TargetValue > 10) {
 			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue + 10,30,100);
-		}else if (SongLengthMin > 2.5f && iEventElf.TargetValue > 10) {
-			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 5,30,100);
 		}else if (SongLengthMin > 3.5f && iEventElf.TargetValue > 10) {
 			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 10,30,100);
+		}else if (SongLengthMin > 2.5f && iEventElf.TargetValue > 10) {
+			iEventElf.TargetValue = Mathf.Clamp(iEventElf.TargetValue - 5,30,100);
 		}
 	}
 
