@@ -79,9 +79,27 @@ public static class GamePlayer
         }
     }
 
+    /// <summary>The active object at the path; `path#N` is the N-th of several such objects (as `show` numbers them).</summary>
     static GameObject FindActive(string path)
     {
-        return Runtime.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && Runtime.Matches(g, path));
+        int n = 1, hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
+        else n = 1;
+        return Runtime.LiveObjects().Where(g => g.activeInHierarchy && Runtime.Matches(g, path)).Skip(n - 1).FirstOrDefault();
+    }
+
+    /// <summary>The object's path for `show`, with `#N` when it is the N-th active object of that path.</summary>
+    static string Numbered(GameObject go, Dictionary<GameObject, string> names)
+    {
+        if (names.TryGetValue(go, out var name)) return name;
+        var counts = new Dictionary<string, int>();
+        foreach (var g in Runtime.LiveObjects().Where(g => g.activeInHierarchy))
+        {
+            string path = Runtime.PathOf(g);
+            counts[path] = counts.TryGetValue(path, out int c) ? c + 1 : 1;
+            names[g] = counts[path] > 1 ? path + "#" + counts[path] : path;
+        }
+        return names.TryGetValue(go, out name) ? name : Runtime.PathOf(go);
     }
 
     static readonly string[] mouseMessages = { "OnMouseDown", "OnMouseUpAsButton", "OnMouseUp" };
@@ -134,17 +152,18 @@ public static class GamePlayer
     {
         output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
         var active = Runtime.LiveObjects().Where(g => g.activeInHierarchy).ToList();
+        var names = new Dictionary<GameObject, string>();
         foreach (var go in active)
         {
             foreach (var t in go.GetComponents<Text>())
-                if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine(Runtime.PathOf(go) + ": " + t.text);
+                if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine(Numbered(go, names) + ": " + t.text);
             foreach (var t in go.GetComponents<TextMesh>())
-                if (!string.IsNullOrEmpty(t.text)) output.WriteLine(Runtime.PathOf(go) + ": " + t.text);
+                if (!string.IsNullOrEmpty(t.text)) output.WriteLine(Numbered(go, names) + ": " + t.text);
             foreach (var f in go.GetComponents<InputField>())
-                output.WriteLine(Runtime.PathOf(go) + ": [" + f.text + "]");
+                output.WriteLine(Numbered(go, names) + ": [" + f.text + "]");
         }
         foreach (var s in GUI.Drawn) output.WriteLine("gui: " + s);
         foreach (var go in active)
-            if (Clickable(go)) output.WriteLine("click: " + Runtime.PathOf(go));
+            if (Clickable(go)) output.WriteLine("click: " + Numbered(go, names));
     }
 }

@@ -202,7 +202,7 @@ public class BasicSongDate
         {
             for (int s = 0; s < MaxStage; s++)
             {
-                int TStage = GameDate.Stage + c * 100;
+                int TStage = s + c * 100;
                 if (PlayerPrefs.GetInt("BasicSongDate_" + SongID + "_ST" + TStage + "_UnlockDiff", -1) < 0)
                 {//沒這關的資料
                     continue;

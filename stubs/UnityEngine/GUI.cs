@@ -68,13 +68,16 @@ namespace UnityEngine
         /// <summary>The next text field drawn gets this text.</summary>
         public static void TypeNext(string text) { fields.Enqueue(text); }
 
-        internal static void BeginFrame() { drawing.Clear(); }
+        internal static void BeginFrame() { drawing.Clear(); caption = null; }
         internal static void EndFrame() { Drawn.Clear(); Drawn.AddRange(drawing); }
 
-        internal static bool Pressed(string label)
+        /// <summary>The last label drawn: an image button is also known by it, as a person reads the name under an icon.</summary>
+        static string caption;
+
+        internal static bool Pressed(string label, string alsoKnownAs = null)
         {
             if (label != null) drawing.Add("[" + label + "]");
-            if (!enabled || label == null || buttons.Count == 0 || buttons.Peek() != label) return false;
+            if (!enabled || label == null || buttons.Count == 0 || (buttons.Peek() != label && buttons.Peek() != alsoKnownAs)) return false;
             buttons.Dequeue();
             changed = true;
             return true;
@@ -87,7 +90,7 @@ namespace UnityEngine
         }
         internal static void Shown(string text) { if (!string.IsNullOrEmpty(text)) drawing.Add(text); }
 
-        public static void Label(Rect r, string text) { Shown(text); }
+        public static void Label(Rect r, string text) { Shown(text); caption = text; }
         public static void Label(Rect r, string text, GUIStyle style) { Shown(text); }
         public static void Label(Rect r, Texture image) { }
         public static void Label(Rect r, GUIContent content) { Shown(content.text); }
@@ -101,8 +104,8 @@ namespace UnityEngine
         public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend) { }
         public static bool Button(Rect r, string text) { return Pressed(text); }
         public static bool Button(Rect r, string text, GUIStyle style) { return Pressed(text); }
-        public static bool Button(Rect r, Texture image) { return Pressed(image != null ? image.name : null); }
-        public static bool Button(Rect r, Texture image, GUIStyle style) { return Pressed(image != null ? image.name : null); }
+        public static bool Button(Rect r, Texture image) { return Pressed(image != null ? image.name : null, caption); }
+        public static bool Button(Rect r, Texture image, GUIStyle style) { return Pressed(image != null ? image.name : null, caption); }
         public static bool Button(Rect r, GUIContent content) { return Pressed(content.text); }
         public static bool Button(Rect r, GUIContent content, GUIStyle style) { return Pressed(content.text); }
         public static bool RepeatButton(Rect r, string text) { return Pressed(text); }

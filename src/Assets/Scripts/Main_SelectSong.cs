@@ -1345,6 +1345,7 @@ public class Main_SelectSong : MonoBehaviour {
                 BasicSongObject[i].DateInitial(GameDate.BasicSongDates[i]);
                 index++;
             }
+            else BasicSongObject.Add(null);
         }
 
         for (int i = 0; i < GameDate.SongDates.Count; i++)
@@ -1390,6 +1391,7 @@ public class Main_SelectSong : MonoBehaviour {
                 BasicSongObject[i].DateInitial(GameDate.BasicSongDates[i]);
                 TotalSongCount++;
             }
+            else BasicSongObject.Add(null);
         }
 
         for (int i = 0; i < GameDate.SongDates.Count; i++)
@@ -2156,10 +2158,10 @@ public class Main_SelectSong : MonoBehaviour {
         iTween.MoveTo(MainCamera, iTween.Hash("x", 200, "y", 0, "easetype", iTween.EaseType.linear, "time", 0.3f));
         yield return new WaitForSeconds (0.3f);
         
-		iTween.MoveTo(MainCamera, iTween.Hash("x", 200, "y", Mathf.Clamp(SongObject[SongID].transform.position.y, -Songs_ListHeight, 0f), "easetype", iTween.EaseType.linear, "time", 0.1f));
+		iTween.MoveTo(MainCamera, iTween.Hash("x", 200, "y", Mathf.Clamp((UseBasicSong ? BasicSongObject[SongID] : SongObject[SongID]).transform.position.y, -Songs_ListHeight, 0f), "easetype", iTween.EaseType.linear, "time", 0.1f));
 		yield return new WaitForSeconds (0.1f);
 		
-		iTween.MoveTo(MainCamera, iTween.Hash("x", 0, "y", Mathf.Clamp(SongObject[SongID].transform.position.y, -Songs_ListHeight, 0f), "easetype", iTween.EaseType.easeOutQuad, "time", 0.3f));
+		iTween.MoveTo(MainCamera, iTween.Hash("x", 0, "y", Mathf.Clamp((UseBasicSong ? BasicSongObject[SongID] : SongObject[SongID]).transform.position.y, -Songs_ListHeight, 0f), "easetype", iTween.EaseType.easeOutQuad, "time", 0.3f));
 		yield return new WaitForSeconds (0.3f);
 
         UI_DelSlot.gameObject.SetActive(true);
@@ -3149,12 +3151,12 @@ public class Main_SelectSong : MonoBehaviour {
 
         if (UseBasicSong)
         {
-            SongLengthSet.UIInitial(TimeModeLength[0]);
+            SongLengthSet.UIInitial(TimeModeLength[GameDate.Difficulty - 1]);
             PatternsUISet(BasicSongObject[SongID].RankDiff - 1, true);
         }
         else
         {
-            SongLengthSet.UIInitial(TimeModeLength[0]);
+            SongLengthSet.UIInitial(TimeModeLength[GameDate.Difficulty - 1]);
             PatternsUISet(SongObject[SongID].RankDiff - 1, true);
         }
 

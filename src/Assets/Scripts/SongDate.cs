@@ -317,13 +317,13 @@ public class SongDate
 	public static void BasicStarSave(int chapter,int Stage,int SongID,int Diff,float StarV)
 	{
 		int tempstage = Stage + ((chapter - 1) * 100);
-		PlayerPrefs.SetFloat("BasicSongDate_" + SongID + "_ST" + tempstage + "_BasicStar_" + Diff, StarV);
+		PlayerPrefs.SetFloat("SongDate_" + SongID + "_ST" + tempstage + "_BasicStar_" + Diff, StarV);
 		PlayerPrefs.Save();
 	}
 	public static float BasicStarLoad(int chapter,int Stage,int SongID,int Diff)
 	{
 		int tempstage = Stage + ((chapter - 1) * 100);
-		return PlayerPrefs.GetFloat("BasicSongDate_" + SongID +"_ST" + tempstage + "_BasicStar_" + Diff,0);
+		return PlayerPrefs.GetFloat("SongDate_" + SongID +"_ST" + tempstage + "_BasicStar_" + Diff,0);
 	}
 
 	public void NewUseTimeModeSave(int SongID, int Diff)
@@ -424,7 +424,7 @@ public class SongDate
 					PlayerPrefs.SetFloat("SongDate_" + SongID + "_ST" + temp + "_CP_" + k, CP[k]);
 					PlayerPrefs.SetFloat("SongDate_" + SongID + "_ST" + temp + "_Star_" + k, Star[k]);
 					PlayerPrefs.SetInt("SongDate_" + SongID + "_ST" + temp + "_UseTimeMode_" + k, UseTimeMode [k]);
-					PlayerPrefs.SetFloat("BasicSongDate_" + SongID + "_ST" + temp + "_BasicStar_" + (k+1)	, 0);
+					PlayerPrefs.SetFloat("SongDate_" + SongID + "_ST" + temp + "_BasicStar_" + (k+1)	, 0);
 				}
 
 				PlayerPrefs.SetInt("SongDate_" + SongID + "_ST" + temp + "_UnlockDiff", UnlockDiff);
@@ -895,7 +895,7 @@ public class SongDate
 
 	public void RemoveAllNoteList(int SongID)
 	{
-		for (int i = 0; i < MaxChapter; i++)
+		for (int i = 1; i <= MaxChapter; i++)
 		{
 			for (int j = 0; j < MaxStage; j++)
 			{

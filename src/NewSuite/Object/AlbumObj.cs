@@ -42,7 +42,7 @@ public class AlbumObj : MonoBehaviour {
 		}
 	}
 
-	public void DateInitial(string AlbumName, int songCount, bool isDefIcon)
+	public void DateInitial(string AlbumName, int songCount, bool isDefIcon = false)
 	{
 		Album.text		=	AlbumName;
 
