@@ -98,10 +98,10 @@ public class ChapterTests
         var shows = play.Output.Split("scene: Chapter1").Skip(2).ToArray();
         Assert.DoesNotContain("click: Main_Chapter/bottleFrameObj/Role/RoleFrame_OK", shows[0]);
         Assert.Contains("StatsInfo1/Description: A bottle holding a music spirit of the waves.", shows[1]);
-        Assert.Contains("ChallengeItem(Clone)/LvText: Max", shows[2]);
-        Assert.Contains("ChallengeItem(Clone)/TargetText: 100 Pattern(s) Cleared.", shows[2]);
-        Assert.Contains("ChallengeItem(Clone)/TargetText: [Normal+] Combo over 40 %.", shows[2]);
-        Assert.Contains("ChallengeItem(Clone)/BonusText: + 10", shows[2]);
+        Assert.Matches(@"ChallengeItem\(Clone\)/LvText(#\d+)?: Max", shows[2]);
+        Assert.Matches(@"ChallengeItem\(Clone\)/TargetText(#\d+)?: 100 Pattern\(s\) Cleared\.", shows[2]);
+        Assert.Matches(@"ChallengeItem\(Clone\)/TargetText(#\d+)?: \[Normal\+\] Combo over 40 %\.", shows[2]);
+        Assert.Matches(@"ChallengeItem\(Clone\)/BonusText(#\d+)?: \+ 10", shows[2]);
         Assert.Matches("Info1_BottleElf1/BottleFrameDialog/DialogBox/UI_Text: .+", shows[3]);
         Assert.DoesNotContain("RoleFrame_OK", shows[4]);
     }

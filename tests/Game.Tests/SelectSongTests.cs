@@ -184,7 +184,7 @@ public class SelectSongTests
         Assert.Equal(3, play.Prefs("SongDate_0_ST0_UnlockDiff").GetInt32());
 
         play.SetPref("Crystal", 200);
-        In(play, buy + ";click MessageReward/UI_BlackFrame;wait 1;click Bnt_PlayBnt;wait 3");
+        In(play, buy + ";click RewardMessageBox/UI_BlackFrame;wait 1;click Bnt_PlayBnt;wait 3");
         Assert.Contains("RewardMessageBox/Message: Master unlocked!", play.Output);
         Assert.Equal(190, play.Prefs("Crystal").GetInt32());
         Assert.Equal(4, play.Prefs("SongDate_0_ST0_UnlockDiff").GetInt32());
@@ -249,7 +249,7 @@ public class SelectSongTests
         // the title signs in and syncs; SelectSong follows in the same process, as it will through SelectChapter
         Here(play.Data, "wait 1.5", "--platform", "Android");
         Then(play.Data, Preview + ";click UI_AlbumFrame;wait 3;click UI_SongFrame;wait 3;click UI_SongFrame;wait 3;click UI_SongFramePic#2;wait 3" + ToMaster
-            + ";click Bnt_PlayBnt;wait 1;click UIBnt_OK;wait 2;click MessageReward/UI_BlackFrame;wait 1;click UI_Back;wait 2;click UI_Back;wait 3", "--platform", "Android", "--scene", "SelectSong");
+            + ";click Bnt_PlayBnt;wait 1;click UIBnt_OK;wait 2;click RewardMessageBox/UI_BlackFrame;wait 1;click UI_Back;wait 2;click UI_Back;wait 3", "--platform", "Android", "--scene", "SelectSong");
         Assert.Contains("\"Crystal\":190", File.ReadAllText(Path.Combine(play.Data, "cloud", "AutoSavedGame.sav")));
     }
 }
