@@ -26,7 +26,7 @@ public class ToolConvert : MonoBehaviour
     {
         float angle = 0;
         angle = Vector3.Angle(new Vector3(0, 0,1), new Vector3(EndPos.x - StartPos.x, 0, EndPos.z - StartPos.z));
-        angle = 360 - angle;
+        if (StartPos.x > EndPos.x) angle = 360 - angle;
         return angle;
     }
 }
