@@ -21,6 +21,7 @@ public static partial class Scenes
         Row(list, 7, StoreItemObj.ItemtType.UnlockSE, StoreItemObj.PaymentType.Gem, 50, 3);
         Row(list, 8, StoreItemObj.ItemtType.AddLife, StoreItemObj.PaymentType.Crystal, 0, 1);
         Row(list, 9, StoreItemObj.ItemtType.AddLifeG, StoreItemObj.PaymentType.Gem, 0, 1);
+        AppStoreComponents();
     }
 
     static void Row(GameObject list, int id, StoreItemObj.ItemtType type, StoreItemObj.PaymentType payment, int price, int value)
