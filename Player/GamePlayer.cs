@@ -27,6 +27,7 @@ public static class GamePlayer
             }
         }
         Directory.CreateDirectory(Application.persistentDataPath);
+        Runtime.Reset();
         Runtime.Output = output;
         Runtime.SceneBuilder = Scenes.Build;
         Runtime.PrefabProvider = Prefabs.Load;
