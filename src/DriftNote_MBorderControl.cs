@@ -215,7 +215,7 @@ public class DriftNote_MBorderControl : MonoBehaviour
 		{
 			if (M_Borders[i].gameObject.activeSelf)
 			{
-				M_Borders[i].ScaleTo(select: false, new Vector3(0f, 0f, 0f), 0.5f);
+				M_Borders[i].ScaleTo(Scale_isValue: false, new Vector3(0f, 0f, 0f), 0.5f);
 			}
 		}
 		yield return new WaitForSeconds(0.5f);

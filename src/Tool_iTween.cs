@@ -270,7 +270,7 @@ public class Tool_iTween : MonoBehaviour
 				break;
 				
 			case Style.By:
-				iTween.ScaleAdd (gameObject, iTween.Hash("name","Scale","amount", ScaleSetMode.Value,"looptype", ScaleSetMode.Looptype, "easetype", ScaleSetMode.EaseType, "time", ScaleSetMode.Time,"oncomplete", "Scaleoncomplete"));
+				iTween.ScaleBy (gameObject, iTween.Hash("name","Scale","amount", ScaleSetMode.Value,"looptype", ScaleSetMode.Looptype, "easetype", ScaleSetMode.EaseType, "time", ScaleSetMode.Time,"oncomplete", "Scaleoncomplete"));
 				break;
 				
 			case Style.To:
@@ -912,7 +912,7 @@ public class Tool_iTween : MonoBehaviour
 				break;
 				
 			case Style.By:
-				iTween.ScaleAdd (gameObject, iTween.Hash("name","Scale","amount", ScaleSetMode.Value,"looptype", ScaleSetMode.Looptype, "easetype", ScaleSetMode.EaseType, "time", ScaleSetMode.Time,"oncomplete", "Scaleoncomplete"));
+				iTween.ScaleBy (gameObject, iTween.Hash("name","Scale","amount", ScaleSetMode.Value,"looptype", ScaleSetMode.Looptype, "easetype", ScaleSetMode.EaseType, "time", ScaleSetMode.Time,"oncomplete", "Scaleoncomplete"));
 				break;
 				
 			case Style.To:
@@ -1012,7 +1012,7 @@ public class Tool_iTween : MonoBehaviour
 				break;
 				
 			case Style.By:
-				iTween.ScaleAdd (gameObject, iTween.Hash("name","Scale","amount", ScaleSetMode.Value,"looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime,"oncomplete", "Scaleoncomplete"));
+				iTween.ScaleBy (gameObject, iTween.Hash("name","Scale","amount", ScaleSetMode.Value,"looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime,"oncomplete", "Scaleoncomplete"));
 				break;
 				
 			case Style.To:

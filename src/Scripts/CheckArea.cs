@@ -31,7 +31,7 @@ public class CheckArea : MonoBehaviour
             {
                 Note note = c.GetComponent<Note>();
 
-                if (note.MyStatus == Note.Status.Track)
+                if (note.MyStatus == Note.Status.Normal)
                 {
                     switch (MyCheckArea)
                     {

@@ -186,13 +186,13 @@ public class UI_GameTop : MonoBehaviour {
         UI_Point.SetActive(true);
     }
 
-    public void TimePointStart(float NoteDelayTime) {
+    public void TimePointStart(float NoteDelayTime = 0f) {
         TimePointReset();
 
         UIPointMoveSpeed = (UI_PointMaxPos - UI_PointMinPos) / (GameDate.SongLength + NoteDelayTime);
     }
 
-    public void TimePointUpdate(bool UseBPMRate) {
+    public void TimePointUpdate(bool UseBPMRate = false) {
         float x;
 
         if (UseBPMRate) {

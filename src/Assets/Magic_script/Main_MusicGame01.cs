@@ -870,21 +870,21 @@ public class Main_MusicGame01 : MonoBehaviour
         }
         else if (SuiteModeData.SongCount <= 14)//13~14
         {
-            GameDate.DensityLv = 3;
+            GameDate.DensityLv = 2;
             GameDate.UseDoubleNote = true;
             GameDate.UseSlideNote = true;
             GameDate.UseArrowNote = false;
         }
         else if (SuiteModeData.SongCount <= 18)//15~18
         {
-            GameDate.DensityLv = 3;
+            GameDate.DensityLv = 2;
             GameDate.UseDoubleNote = true;
             GameDate.UseSlideNote = true;
             GameDate.UseArrowNote = true;
         }
         else
         {
-            GameDate.DensityLv = 3;
+            GameDate.DensityLv = 2;
             GameDate.UseDoubleNote = true;
             GameDate.UseSlideNote = false;
             GameDate.UseArrowNote = true;
@@ -1267,6 +1267,7 @@ public class Main_MusicGame01 : MonoBehaviour
         {
             Debug.Log("Loading error");
             GetNextSong();
+            yield break;
         }
 
         UseIOSMode = false;
@@ -2365,7 +2366,7 @@ public class Main_MusicGame01 : MonoBehaviour
                 iTween.Resume(i.Arrow.gameObject);
             }
 
-            if (i.MyRendererType == Note.RendererType.MeshRenderer)
+            if (i.MyRendererType == Note.RendererType.Mesh)
             {
                 iTween.Resume(i.NoteRenderer.gameObject);
             }
@@ -2384,7 +2385,7 @@ public class Main_MusicGame01 : MonoBehaviour
                 iTween.Pause(i.Arrow.gameObject);
             }
 
-            if (i.MyRendererType == Note.RendererType.MeshRenderer)
+            if (i.MyRendererType == Note.RendererType.Mesh)
             {
                 iTween.Pause(i.NoteRenderer.gameObject);
             }

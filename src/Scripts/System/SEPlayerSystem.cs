@@ -9,6 +9,11 @@ public class SEPlayerSystem : UnitySingletonG<SEPlayerSystem>
     //同時發聲數
     const int SourceCount = 8;
     List<AudioSource> SEPlayers = new List<AudioSource>();
+    int SEPlayerID = 0;
+
+    //打擊音效 (一般 / 滑動)
+    AudioClip HitClip;
+    AudioClip DragClip;
 
     /// <summary>
     /// 建立音效播放器
@@ -26,4 +31,44 @@ public class SEPlayerSystem : UnitySingletonG<SEPlayerSystem>
             SEPlayers.Add(source);
         }
     }
+
+    #region 打擊音效
+    /// <summary>
+    /// 設定打擊音效 (遊戲場景開始時)
+    /// </summary>
+    /// <param name="MidiMode">動感模式 (音效由Midi決定)</param>
+    public void AudioClipSet(bool MidiMode = false)
+    {
+        Creation();
+        HitClip = GameDate.SEClip1;
+        DragClip = GameDate.SEClip2 != null ? GameDate.SEClip2 : GameDate.SEClip1;
+        for (int i = 0; i < SEPlayers.Count; i++)
+        {
+            SEPlayers[i].volume = GameDate.HitSEVolume;
+        }
+    }
+
+    //一般音符打擊音效
+    public void HitNoteSE(int SEID)
+    {
+        PlaySE(HitClip);
+    }
+
+    //滑動音符打擊音效
+    public void HitNoteSE_Drag(int SEID)
+    {
+        PlaySE(DragClip);
+    }
+
+    void PlaySE(AudioClip clip)
+    {
+        if (!GameDate.HitSEShow || clip == null)
+            return;
+        Creation();
+        AudioSource source = SEPlayers[SEPlayerID];
+        SEPlayerID = (SEPlayerID + 1) % SEPlayers.Count;
+        source.clip = clip;
+        source.Play();
+    }
+    #endregion
 }

@@ -761,13 +761,13 @@ public class CreationNotes : MonoBehaviour
 				{
 					NewAmplitude = NewAmplitude * 0.8f;
 				}
-				else if (NowDensity < MinDensity && NoteAudioBG.time > 10.0f)
-				{
-					NewAmplitude = NewAmplitude * 1.2f;
-				}
-				else if(NowDensity < MinDensity/2 && NoteAudioBG.time > 10.0f)
+				else if (NowDensity < MinDensity/2 && NoteAudioBG.time > 10.0f)
 				{
 					NewAmplitude = NewAmplitude * 1.5f;
+				}
+				else if(NowDensity < MinDensity && NoteAudioBG.time > 10.0f)
+				{
+					NewAmplitude = NewAmplitude * 1.2f;
 				}
 				//-------
 				if(NowDensity2 > MaxDensity +2)
@@ -913,13 +913,13 @@ public class CreationNotes : MonoBehaviour
 			{
 				NewAmplitude = NewAmplitude * 0.8f;
 			}
-			else if (NowDensity1 < MinDensity && NoteAudioBG.time > 10.0f)
-			{
-				NewAmplitude = NewAmplitude * 1.2f;
-			}
-			else if(NowDensity1 < MinDensity/2 && NoteAudioBG.time > 10.0f)
+			else if (NowDensity1 < MinDensity/2 && NoteAudioBG.time > 10.0f)
 			{
 				NewAmplitude = NewAmplitude * 1.5f;
+			}
+			else if(NowDensity1 < MinDensity && NoteAudioBG.time > 10.0f)
+			{
+				NewAmplitude = NewAmplitude * 1.2f;
 			}
 			//-------
 			if(NowDensity2 > MaxDensity +2)
@@ -1005,13 +1005,13 @@ public class CreationNotes : MonoBehaviour
 			{
 				NewAmplitude *= 0.8f;
 			}
-			else if (NowDensity1 < MinDensity && IOSNoteAudioBG.CurrentTime > 10.0f)
-			{
-				NewAmplitude *= 1.2f;
-			}
-			else if(NowDensity1 < MinDensity/2 && IOSNoteAudioBG.CurrentTime > 10.0f)
+			else if (NowDensity1 < MinDensity/2 && IOSNoteAudioBG.CurrentTime > 10.0f)
 			{
 				NewAmplitude *= 1.5f;
+			}
+			else if(NowDensity1 < MinDensity && IOSNoteAudioBG.CurrentTime > 10.0f)
+			{
+				NewAmplitude *= 1.2f;
 			}
 			//-------
 			if(NowDensity2 > MaxDensity +2)
@@ -1419,7 +1419,7 @@ public class CreationNotes : MonoBehaviour
 			{
 				StageData.OnNoteEvent(1);
 			}
-			else if(GameDate.NotePowerList[NoteEventId] == 2 || GameDate.NotePowerList[NoteEventId] == 0.95f)
+			else if(GameDate.NotePowerList[NoteEventId] == 0.9f)
 			{
 				StageData.OnNoteEvent(2);
 			}
@@ -3069,7 +3069,7 @@ public class CreationNotes : MonoBehaviour
 				NotePoolID = 0;
 			}
 		}
-		if(NewNote == FalseNote)
+		if(NewNote == FalseNote && DoubleNotePool != null && !DoubleNotePool[DoubleNotePoolID].activeSelf)
 		{
 			NewNote = CreationDoubleNote(Pos_x);
 		}
@@ -3094,7 +3094,7 @@ public class CreationNotes : MonoBehaviour
 				DoubleNotePoolID = 0;
 			}
 		}
-		if(NewNote == FalseNote)
+		if(NewNote == FalseNote && !NotePool[NotePoolID].activeSelf)
 		{
 			NewNote = CreationNote(Pos_x);
 		}
@@ -4473,7 +4473,7 @@ public class CreationNotes : MonoBehaviour
 						{
 							OutputList.Add(float.Parse(StringArray[i]));
 						}
-						catch(UnityException)
+						catch(System.FormatException)
 						{
 							Debug.Log("catchBug"+i+":"+StringArray[i]);
 						}
@@ -4509,7 +4509,7 @@ public class CreationNotes : MonoBehaviour
 						{
 							OutputList.Add(int.Parse(StringArray[i]));
 						}
-						catch(UnityException)
+						catch(System.FormatException)
 						{
 							Debug.Log("catchBug"+i+":"+StringArray[i]);
 						}

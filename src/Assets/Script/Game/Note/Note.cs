@@ -811,7 +811,7 @@ public class Note : MonoBehaviour
         }
     }
 
-    public void DelNote(int FXID)
+    public void DelNote(int FXID = -1)
     {
         //note is Death
         this.MyStatus = Status.Death;

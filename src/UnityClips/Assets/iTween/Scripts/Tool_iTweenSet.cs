@@ -554,7 +554,7 @@ public class Tool_iTweenSet : MonoBehaviour
 					iTween.ScaleAdd(this.gameObject, iTween.Hash("name", "Scale", "amount", ScaleValue, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
 					break;
 				case Style.By:
-					iTween.ScaleAdd(this.gameObject, iTween.Hash("name", "Scale", "amount", ScaleValue, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
+					iTween.ScaleBy(this.gameObject, iTween.Hash("name", "Scale", "amount", ScaleValue, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
 					break;
 				case Style.Form:
 					iTween.ScaleFrom(this.gameObject, iTween.Hash("name", "Scale", "scale", HashValue3, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
@@ -612,7 +612,7 @@ public class Tool_iTweenSet : MonoBehaviour
 					iTween.ScaleAdd(this.gameObject, iTween.Hash("name", "Scale", "amount", ScaleValue, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
 					break;
 				case Style.By:
-					iTween.ScaleAdd(this.gameObject, iTween.Hash("name", "Scale", "amount", ScaleValue, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
+					iTween.ScaleBy(this.gameObject, iTween.Hash("name", "Scale", "amount", ScaleValue, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
 					break;
 				case Style.Form:
 					iTween.ScaleFrom(this.gameObject, iTween.Hash("name", "Scale", "scale", HashValue3, "looptype", ScaleLooptype, "easetype", ScaleEaseType, "time", ScaleTime, "oncomplete", "Scaleoncomplete"));
