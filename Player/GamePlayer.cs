@@ -142,6 +142,8 @@ public static class GamePlayer
                 if (!string.IsNullOrEmpty(t.text)) output.WriteLine(Runtime.PathOf(go) + ": " + t.text);
             foreach (var f in go.GetComponents<InputField>())
                 output.WriteLine(Runtime.PathOf(go) + ": [" + f.text + "]");
+            foreach (var n in go.GetComponents<UINumber>())
+                output.WriteLine(Runtime.PathOf(go) + ": #" + (n.StringValue.Length > 0 ? n.StringValue : n.intValue.ToString()));
         }
         foreach (var s in GUI.Drawn) output.WriteLine("gui: " + s);
         foreach (var go in active)

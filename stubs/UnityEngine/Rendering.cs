@@ -102,6 +102,8 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
+        /// <summary>As in Unity, a new sprite renderer draws with the default sprite material.</summary>
+        public SpriteRenderer() { sharedMaterial = new Material(Shader.Find("Sprites/Default")) { name = "Sprites-Default" }; }
         Vector2 sizeValue = Vector2.one;
         bool sizeSet;
         public Sprite sprite { get; set; }

@@ -109,6 +109,7 @@ public class Main_MusicGame01 : MonoBehaviour
         FindObject();
 
         NoteDelayTime = GameDate.NoteDelayTime(Note.MoveType.Down);
+        FindObjectOfType<CheckArea_Bnt2>().NoteDelayTime = NoteDelayTime;
 
         StageData.Reset();
 
