@@ -90,6 +90,9 @@ public static class GamePlayer
     {
         var s = go.GetComponent<Selectable>();
         if (s != null) return s.IsInteractable();
+        // mouse messages come through a collider: one that is switched off takes no tap (one with none is the builder's shorthand)
+        var colliders = go.GetComponents<Collider>();
+        if (colliders.Length > 0 && colliders.All(c => !c.enabled)) return false;
         return go.GetComponents<MonoBehaviour>().Any(m => m.isActiveAndEnabled
             && (m is IPointerClickHandler || m is IPointerDownHandler || mouseMessages.Any(n => Runtime.Has(m, n))));
     }

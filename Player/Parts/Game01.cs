@@ -4,7 +4,7 @@ public static partial class Fill
 {
     /// <summary>The pause button's play/pause pictures and its frame per difficulty (1-5).</summary>
     [Parts(typeof(UI_GameTop))]
-    static void UI_GameTopParts(Component c)
+    static void Game1UI_GameTopParts(Component c)
     {
         Array(c, "PlaySprite", 2);
         Array(c, "PlayBGSprite", 5);
@@ -12,7 +12,7 @@ public static partial class Fill
 
     /// <summary>The combo's grade pictures (by hit grade 0-4) and crystal pictures (0, then one per combo step 100-1000).</summary>
     [Parts(typeof(UICombo))]
-    static void UIComboParts(Component c)
+    static void Game1UIComboParts(Component c)
     {
         Array(c, "GradeSprite", 5);
         Array(c, "CrystalSprite", 6);
@@ -20,8 +20,18 @@ public static partial class Fill
 
     /// <summary>The full-combo and all-perfect pictures.</summary>
     [Parts(typeof(EndFX))]
-    static void EndFXParts(Component c)
+    static void Game1EndFXParts(Component c)
     {
         Array(c, "FullComboTexture", 2);
+    }
+
+    /// <summary>The difficulty stars (up to 10) and their lit and unlit looks.</summary>
+    [Parts(typeof(DiffStarSet))]
+    static void Game1DiffStarParts(Component c)
+    {
+        Array(c, "DiffStar", 10);
+        foreach (var star in ((DiffStarSet)c).DiffStar) star.AddComponent<MeshRenderer>();
+        Array(c, "StarMaterial", 2);
+        Array(c, "StarSprite", 2);
     }
 }

@@ -8,7 +8,7 @@ using static Fill;
 public static partial class Prefabs
 {
     /// <summary>An object made as a prefab asset (not in the scene), as the scenes' inspector fields point at prefabs.</summary>
-    public static GameObject Asset(Func<GameObject> build)
+    public static GameObject G1Asset(Func<GameObject> build)
     {
         bool was = Runtime.CreatingAssets;
         Runtime.CreatingAssets = true;
@@ -20,7 +20,7 @@ public static partial class Prefabs
     /// A falling note (chapter 1): tagged "Note", a trigger box with a kinematic rigidbody (for the drag areas and the
     /// borders), its mesh with the tween tool; the arrow turns on a pivot of its own; the hold line and its effect.
     /// </summary>
-    static GameObject Note(string name, NoteDate.NoteType type, bool isDouble)
+    static GameObject G1Note(string name, NoteDate.NoteType type, bool isDouble)
     {
         var note = Add<Note>(name);
         note.tag = "Note";
@@ -46,25 +46,25 @@ public static partial class Prefabs
     }
 
     [Prefab("prefab/Note/Game01/Notes/G1_0_Note")]
-    static GameObject G1Note() { return Note("G1_0_Note", NoteDate.NoteType.Normal, false); }
+    static GameObject G1NormalNote() { return G1Note("G1_0_Note", NoteDate.NoteType.Normal, false); }
 
     [Prefab("prefab/Note/Game01/Notes/G1_0_DoubleNote")]
-    static GameObject G1DoubleNote() { return Note("G1_0_DoubleNote", NoteDate.NoteType.Double, true); }
+    static GameObject G1DoubleNote() { return G1Note("G1_0_DoubleNote", NoteDate.NoteType.Double, true); }
 
     [Prefab("prefab/Note/Game01/Notes/G1_0_DragNote")]
-    static GameObject G1DragNote() { return Note("G1_0_DragNote", NoteDate.NoteType.DragNote, false); }
+    static GameObject G1DragNote() { return G1Note("G1_0_DragNote", NoteDate.NoteType.DragNote, false); }
 
     [Prefab("prefab/Note/Game01/Notes/G1_0_ArrowNote")]
     [Prefab("prefab/Note/Game01/Notes/G1_C_ArrowNote")]
-    static GameObject G1ArrowNote(string path) { return Note(path.Substring(path.LastIndexOf('/') + 1), NoteDate.NoteType.ArrowNote, false); }
+    static GameObject G1ArrowNote(string path) { return G1Note(path.Substring(path.LastIndexOf('/') + 1), NoteDate.NoteType.ArrowNote, false); }
 
     [Prefab("prefab/Note/Game01/Notes/G1_0_HoldNote")]
-    static GameObject G1HoldNote() { return Note("G1_0_HoldNote", NoteDate.NoteType.HoldNote, false); }
+    static GameObject G1HoldNote() { return G1Note("G1_0_HoldNote", NoteDate.NoteType.HoldNote, false); }
 
     /// <summary>A hit effect that the hit areas clone into their pools: a particle system (with its "Particle" child).</summary>
-    public static GameObject HitFX(string name)
+    public static GameObject G1HitFX(string name)
     {
-        return Asset(() =>
+        return G1Asset(() =>
         {
             var fx = Obj(name);
             fx.AddComponent<ParticleSystem>();
@@ -79,7 +79,7 @@ public static partial class Prefabs
     /// challenge target banner.
     /// </summary>
     [Prefab("prefab/Game/UI_GameTop")]
-    static GameObject UI_GameTop()
+    static GameObject G1GameTop()
     {
         var top = Add<UI_GameTop>("UI_GameTop");
         top.gameObject.AddComponent<Canvas>();

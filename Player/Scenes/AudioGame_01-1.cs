@@ -15,6 +15,7 @@ public static partial class Scenes
 
     /// <summary>
     /// The chapter-1 game. Seen from above: notes fall along z from 150 to the check line at z = -100 (x within ±100);
+    /// the screen shows z from -150 to 150 (3.6 pixels a unit at 1920x1080, the line at y = 180);
     /// the camera looks straight down on the field; a ground box under it takes the hit area's raycasts.
     /// The song plays on three sources: AudioBG (heard; MP3Import loads suite songs), NoteAudioBG (its spectrum makes
     /// the notes) and Preview (measures the song's end, played at 3x as SpectrumPreview's time factor shows).
@@ -29,8 +30,8 @@ public static partial class Scenes
         main.Preview.gameObject.AddComponent<SpectrumPreview>();
         main.Preview.pitch = 3f;
         var cam = main.MainCamera.AddComponent<Camera>();
-        Camera(cam, 135f);
-        cam.transform.position = new Vector3(0, 300, 25);
+        Camera(cam, 150f);
+        cam.transform.position = new Vector3(0, 300, 0);
         cam.transform.rotation = Quaternion.Euler(90, 0, 0);
         main.CheckLine.transform.position = new Vector3(0, 0, -100);
         main.CheckLine.AddComponent<Tool_iTweenSet>();
@@ -39,8 +40,8 @@ public static partial class Scenes
         main.UI_ReadyFrame.transform.SetParent(main.UI_Ready.transform, false);
         main.AIMode = new CreationNotes.AIType[0];
         main.DragMode = new CreationNotes.DragType[0];
-        Border(main.L_Border, DriftNoteBorder.BorderDirection.Left);
-        Border(main.R_Border, DriftNoteBorder.BorderDirection.Right);
+        Game1Border(main.L_Border, DriftNoteBorder.BorderDirection.Left);
+        Game1Border(main.R_Border, DriftNoteBorder.BorderDirection.Right);
 
         var notes = Add<CreationNotes>("CreationNotes");
         notes.AudioBG = main.AudioBG;
@@ -74,7 +75,7 @@ public static partial class Scenes
             if (f.FieldType == typeof(GameObject) && f.Name.Contains("FX") && !f.Name.StartsWith("Double"))
             {
                 Object.DestroyImmediate((GameObject)f.GetValue(check));
-                f.SetValue(check, Prefabs.HitFX(f.Name));
+                f.SetValue(check, Prefabs.G1HitFX(f.Name));
             }
 
         var combo = Add<UICombo>("UICombo");
@@ -93,6 +94,7 @@ public static partial class Scenes
         {
             b.transform.SetParent(pause.pauseOption.transform, false);
             b.gameObject.AddComponent<BoxCollider>();
+            b.OnEnableEvent = UIBtn.EnableEvent.UIFadeIn;
         }
         pause.Bnt_Retry.gameObject.AddComponent<UnityEngine.UI.Image>();
         pause.pauseOption.gameObject.SetActive(false);
@@ -121,11 +123,11 @@ public static partial class Scenes
             border.transform.position = new Vector3(-80 + 40 * i, 0, 40);
             middle.M_Borders[i] = border.gameObject.AddComponent<Tool_iTweenSet>();
         }
-        Pictures();
+        Game1Pictures();
     }
 
     /// <summary>The scene's tweened objects are pictures: each Tool_iTweenSet with nothing to draw gets a mesh and its material.</summary>
-    static void Pictures()
+    static void Game1Pictures()
     {
         foreach (var tween in Runtime.LiveObjects().SelectMany(g => g.GetComponents<Tool_iTweenSet>()))
             if (tween.GetComponent<Renderer>() == null && tween.GetComponent<UnityEngine.UI.Graphic>() == null)
@@ -133,7 +135,7 @@ public static partial class Scenes
     }
 
     /// <summary>A side border of the field (drift notes turn at it): its picture, tween tool and trigger box.</summary>
-    static void Border(GameObject go, DriftNoteBorder.BorderDirection direction)
+    static void Game1Border(GameObject go, DriftNoteBorder.BorderDirection direction)
     {
         var border = go.AddComponent<DriftNoteBorder>();
         border.MyDirection = direction;

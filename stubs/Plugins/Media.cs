@@ -49,7 +49,8 @@ public class SongTrack
 /// <summary>
 /// Metering of one iOS native player (PlayerID: -1 basic, 0, 1; see IOSAudioPlayerManager), measured each frame from the clip's samples at the
 /// playing position, whatever the player's volume (the game meters a silent player):
-/// CurrentEnergy is the sum of the 64-band magnitude spectrum (the scale of the engine-side Spectrum's amplitude), CurrentSpectrumEnergy the level
+/// CurrentEnergy is the sum of the 64-band magnitude spectrum in hundredths of the engine-side Spectrum's amplitude (the game's iOS thresholds,
+/// 30/40/20, are 100 times its engine ones, 0.3/0.4/0.2), CurrentSpectrumEnergy the level
 /// in dB (-160 silence .. 0 full scale), AveSpectrumEnergy the mean level of what has played. CalEndTime finds the end of the song's last loud part.
 /// </summary>
 public class IOSSpectrum : MonoBehaviour
@@ -107,7 +108,7 @@ public class IOSSpectrum : MonoBehaviour
         furthest = Mathf.Max(furthest, t);
         var clip = src.clip;
         int at = (int)(t * clip.frequency);
-        CurrentEnergy = SpectrumSum(clip, at);
+        CurrentEnergy = 100f * SpectrumSum(clip, at);
         CurrentSpectrumEnergy = Level(clip, at);
         levelSum += CurrentSpectrumEnergy;
         levelCount++;
