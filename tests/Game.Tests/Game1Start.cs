@@ -109,7 +109,7 @@ public static class Game1Start
         float ready = date is SongDate s ? s.ReadyEndTime : date is BasicSongDate b ? b.ReadyEndTime : 0;
         float quiet = date is SongDate s2 ? s2.QuietTime : date is BasicSongDate b2 ? b2.QuietTime : 0;
         float last = GameDate.NoteList.Count > 0 ? GameDate.NoteList[GameDate.NoteList.Count - 1] : 0;
-        return string.Format(System.Globalization.CultureInfo.InvariantCulture, " last {0:0.00} record {1:0.00} {2:0.00} rank {3} complete {4:0.00} star {5:0.00}",
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, " last={0:0.00} readyend={1:0.00} quiet={2:0.00} rank={3} complete={4:0.00} star={5:0.00}",
             last, ready, quiet, GameDate.Rank, GameDate.Complete, GameDate.StarValue);
     }
 
@@ -118,9 +118,9 @@ public static class Game1Start
     {
         var fx = UnityEngine.Object.FindObjectOfType<EndFX>();
         if (fx == null) return string.Empty;
-        if (fx.FailFX.activeSelf) return " end fail";
-        if (fx.GemFX1.activeSelf) return " end " + fx.Gem.GetComponent<Renderer>().material.mainTexture.name;
-        return " end none";
+        if (fx.FailFX.activeSelf) return " end=fail";
+        if (fx.GemFX1.activeSelf) return " end=" + fx.Gem.GetComponent<Renderer>().material.mainTexture.name;
+        return " end=none";
     }
 
     /// <summary>The typed commands, with `counts` answered here: the judgements, combo, notes and stage state.</summary>
@@ -134,7 +134,7 @@ public static class Game1Start
             string line;
             while ((line = input.ReadLine()) != null && line.Trim() == "counts")
                 Console.Out.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                    "counts: P+ {0} P {1} G {2} B {3} M {4} combo {5} max {6} total {7} status {8} ready {9} life {10} suite {11} {12}/{13} score {14} pause {15}",
+                    "counts: P+={0} P={1} G={2} B={3} M={4} combo={5} max={6} total={7} status={8} ready={9} life={10} suite={11} songs={12}/{13} score={14} pause={15}",
                     GameDate.Perfect_P, GameDate.Perfect, GameDate.Good, GameDate.Bad, GameDate.Miss, GameDate.Combo, GameDate.MaxCombo,
                     GameDate.NoteTotal, GameDate.StageStatu, GameDate.ReadyEnd, StageData.Life, SuiteModeData.NowId,
                     SuiteModeData.SongCount, SuiteModeData.SongMaxCount, SuiteModeData.Score, GameDate.Pause) + Song() + End());
