@@ -7,7 +7,7 @@ public static partial class Scenes
     /// <summary>
     /// The suite's result: background pictures, the title and the suite's name, the difficulty icon with its stars,
     /// the judgement rows (each shown in turn), the score, the Retry / Next / rewarded-ad buttons (shown when the
-    /// result is in), the reward message and the ad's message box.
+    /// result is in), the reward message and the ad's message box (the store's box, which wires its buttons).
     /// </summary>
     [Scene("Result2")]
     static void Result2()
@@ -34,6 +34,8 @@ public static partial class Scenes
             b.gameObject.SetActive(false);
         }
         Game1RewardBox(main.vRewardMessage);
+        Object.DestroyImmediate(main.MessageBox.gameObject);
+        main.MessageBox = Add<MessageBox_Store>("MessageBox", main.transform);
         StoreBox(main.MessageBox);
         main.SynchronizeInfo.gameObject.AddComponent<Tool_iTween>().MyRendererMode = Tool_iTween.RendererMode.Text;
         main.SynchronizeInfo.gameObject.SetActive(false);

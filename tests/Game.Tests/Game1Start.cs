@@ -14,6 +14,7 @@ using UnityEngine;
 ///   --auto                   GameDate.AutoPlay
 ///   --suite COUNT            suite mode over the player's songs, COUNT songs (SelectChapter)
 ///   --event TARGET VALUE     an event stage with its challenge target (Chapter1)
+///   --menus SECONDS          time spent in the menus before the game (the game's clock starts with the app)
 /// </summary>
 public static class Game1Start
 {
@@ -25,7 +26,7 @@ public static class Game1Start
         {
             switch (args[i])
             {
-                case "--own": case "--basic": case "--difficulty": case "--time": case "--suite":
+                case "--own": case "--basic": case "--difficulty": case "--time": case "--suite": case "--menus":
                     game[args[i]] = new[] { args[++i] }; break;
                 case "--event": game[args[i]] = new[] { args[++i], args[++i] }; break;
                 case "--auto": case "--pattern": game[args[i]] = new string[0]; break;
@@ -43,6 +44,7 @@ public static class Game1Start
             Directory.CreateDirectory(Application.persistentDataPath);
             GameDate.DateInitialLoad();
             Set(game);
+            if (game.TryGetValue("--menus", out var menus)) Runtime.Run(float.Parse(menus[0], System.Globalization.CultureInfo.InvariantCulture));
             return GamePlayer.Run(player.ToArray(), new Counts(Console.In), Console.Out);
         });
     }

@@ -249,8 +249,9 @@ public class Game1Tests
     public void SuitePlaysSongsInARowThenResult2AddsTheRewards()
     {
         var suite = "wait 6;show;click StartBG;wait 20;show;click StartBG;wait 23;counts;show;" +
-            "click UI_BlackFrame;wait 1;click UI_BlackFrame;wait 1.5;show;click UI_Retry;wait 3";
-        var play = new Game1().Song(0, "A", 12, 0.5f).Song(1, "B", 12, 0.4f).Run(suite, "--suite", "2", "--auto");
+            "click UI_BlackFrame;wait 1;click UI_BlackFrame;wait 1.5;show;click RAdBnt;wait 1;show;click UIBnt_OK;wait 1;click UI_Retry;wait 3";
+        // the rewarded-ad button comes 450 s after the start
+        var play = new Game1().Song(0, "A", 12, 0.5f).Song(1, "B", 12, 0.4f).Run(suite, "--suite", "2", "--auto", "--menus", "450");
         Assert.Contains("UI_GameTop(Clone)/SuiteBG/SuiteStage: Song No. 1", play.Output);
         Assert.Contains("UI_GameTop(Clone)/StartBG/SuiteSongCount: 2/2", play.Output);
         Assert.Contains("scene: Result2", play.Output);
@@ -262,6 +263,8 @@ public class Game1Tests
         Assert.Equal(4, ((JsonElement)saved["Gem"]).GetInt32());      // 2 a song after the first
         Assert.Equal(4, ((JsonElement)saved["Crystal"]).GetInt32());  // the same, the score being under 100000
         Assert.Contains("click: Main_Result2/UI_Next", play.Output);
+        Assert.Contains("MessageText: Watch a short video to get 10 gems?", play.Output);  // the stand-in shows no ad: no gems
+
         Assert.EndsWith("scene: AudioGame_01-1", play.Output.Trim());
     }
 
