@@ -24,80 +24,29 @@ public static partial class Scenes
     static void AudioGame01()
     {
         var main = Add<Main_MusicGame01>("Main_MusicGame01");
-        main.gameObject.AddComponent<AudioSource>();
-        main.AudioBG.gameObject.AddComponent<MP3Import>();
-        main.NoteAudioBG.gameObject.AddComponent<Spectrum>();
-        main.Preview.gameObject.AddComponent<SpectrumPreview>();
-        main.Preview.pitch = 3f;
-        var cam = main.MainCamera.AddComponent<Camera>();
-        Camera(cam, 150f);
-        cam.transform.position = new Vector3(0, 300, 0);
-        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+        GameSources(main.gameObject, main.AudioBG, main.NoteAudioBG, main.Preview);
+        GameCamera(main.MainCamera, new Vector3(0, 300, 0));
         main.CheckLine.transform.position = new Vector3(0, 0, -100);
         main.CheckLine.AddComponent<Tool_iTweenSet>();
-        main.UI_Ready.AddComponent<Tool_iTweenSet>();
-        main.UI_Ready.SetActive(false);
-        main.UI_ReadyFrame.transform.SetParent(main.UI_Ready.transform, false);
+        GameReady(main.UI_Ready, main.UI_ReadyFrame);
         main.AIMode = new CreationNotes.AIType[0];
         main.DragMode = new CreationNotes.DragType[0];
         Game1Border(main.L_Border, DriftNoteBorder.BorderDirection.Left);
         Game1Border(main.R_Border, DriftNoteBorder.BorderDirection.Right);
 
-        var notes = Add<CreationNotes>("CreationNotes");
-        notes.AudioBG = main.AudioBG;
-        notes.NoteAudioBG = main.NoteAudioBG;
-        notes.IOSAudioBG = main.IOSAudioBG;
-        notes.IOSNoteAudioBG = main.IOSNoteAudioBG;
-        foreach (var f in new[] { "IOSAudioBG", "IOSNoteAudioBG" }) Object.DestroyImmediate(notes.transform.Find(f).gameObject);
+        var notes = GameNotes(main.AudioBG, main.NoteAudioBG, main.IOSAudioBG, main.IOSNoteAudioBG);
         notes.NotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_Note");
         notes.DoubleNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_DoubleNote");
         notes.DragNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_DragNote");
         notes.ArrowNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_ArrowNote");
         notes.HoldNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_HoldNote");
-        notes.LockStartFX = new GameObject[0];
 
-        var check = Add<CheckArea_Bnt2>("CheckArea_Bnt2");
-        var ground = check.RayCheckCube.AddComponent<BoxCollider>();
-        ground.size = new Vector3(600, 2, 400);
-        check.RayCheckCube.transform.position = new Vector3(0, -5, 25);
-        check.DragCheckArea = new Collider[2];
-        for (int i = 0; i < check.DragCheckArea.Length; i++)
-        {
-            var area = Obj("DragCheckArea" + i, check.transform);
-            area.AddComponent<CheckArea_Drag2>();
-            var box = area.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(20, 20, 20);
-            box.enabled = false;
-            check.DragCheckArea[i] = box;
-        }
-        foreach (var f in typeof(CheckArea_Bnt2).GetFields(BindingFlags.Instance | BindingFlags.Public))
-            if (f.FieldType == typeof(GameObject) && f.Name.Contains("FX") && !f.Name.StartsWith("Double"))
-            {
-                Object.DestroyImmediate((GameObject)f.GetValue(check));
-                f.SetValue(check, Prefabs.G1HitFX(f.Name));
-            }
-
-        var combo = Add<UICombo>("UICombo");
-        combo.ComboAnimator.gameObject.SetActive(false);
-        combo.UI_Crystal.gameObject.AddComponent<Tool_iTweenSet>();
-
-        var end = Add<EndFX>("EndFX");
-        end.CheckLine = main.CheckLine.GetComponent<Tool_iTweenSet>();
-        Object.DestroyImmediate(end.transform.Find("CheckLine").gameObject);
-        end.Gem.AddComponent<Tool_iTweenSet>();
+        var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 25));
+        check.DragCheckArea = GameDragAreas<CheckArea_Drag2>(check.transform, 2);
+        GameCombo();
+        var end = GameEndFX(main.CheckLine);
         foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
-
-        var pause = Add<PauseOption>("PauseOption");
-        pause.pauseOption.clip = new AnimationClip { name = "UI_In" };
-        foreach (var b in new[] { pause.Bnt_Resume, pause.Bnt_Retry, pause.Bnt_Quit })
-        {
-            b.transform.SetParent(pause.pauseOption.transform, false);
-            b.gameObject.AddComponent<BoxCollider>();
-            b.OnEnableEvent = UIBtn.EnableEvent.UIFadeIn;
-        }
-        pause.Bnt_Retry.gameObject.AddComponent<UnityEngine.UI.Image>();
-        pause.pauseOption.gameObject.SetActive(false);
+        GamePause();
 
         var role = Add<RolePicEvent>("RolePicEvent");
         Object.DestroyImmediate(role.RolePic);
@@ -124,6 +73,122 @@ public static partial class Scenes
             middle.M_Borders[i] = border.gameObject.AddComponent<Tool_iTweenSet>();
         }
         Game1Pictures();
+    }
+
+    /// <summary>
+    /// The game scenes' song players: AudioBG (heard; MP3Import loads suite songs), NoteAudioBG (its spectrum makes the
+    /// notes) and Preview (measures the song's end, played at 3x as SpectrumPreview's time factor shows); the main
+    /// script's own source plays the end sounds.
+    /// </summary>
+    static void GameSources(GameObject main, AudioSource bg, AudioSource note, AudioSource preview)
+    {
+        main.AddComponent<AudioSource>();
+        bg.gameObject.AddComponent<MP3Import>();
+        note.gameObject.AddComponent<Spectrum>();
+        preview.gameObject.AddComponent<SpectrumPreview>();
+        preview.pitch = 3f;
+    }
+
+    /// <summary>The camera straight above the field, looking down; the screen shows z from -150 to 150.</summary>
+    static Camera GameCamera(GameObject go, Vector3 position)
+    {
+        var cam = go.AddComponent<Camera>();
+        Camera(cam, 150f);
+        cam.transform.position = position;
+        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+        return cam;
+    }
+
+    /// <summary>The "Ready" sign (hidden until the game shows it) and its frame.</summary>
+    static void GameReady(GameObject ready, Tool_iTweenSet frame)
+    {
+        ready.AddComponent<Tool_iTweenSet>();
+        ready.SetActive(false);
+        frame.transform.SetParent(ready.transform, false);
+    }
+
+    /// <summary>The note maker on the main script's song players (the iOS players are not in a Unity build for PC).</summary>
+    static CreationNotes GameNotes(AudioSource bg, AudioSource note, IOSSpectrum iosBg, IOSSpectrum iosNote)
+    {
+        var notes = Add<CreationNotes>("CreationNotes");
+        notes.AudioBG = bg;
+        notes.NoteAudioBG = note;
+        notes.IOSAudioBG = iosBg;
+        notes.IOSNoteAudioBG = iosNote;
+        foreach (var f in new[] { "IOSAudioBG", "IOSNoteAudioBG" }) Object.DestroyImmediate(notes.transform.Find(f).gameObject);
+        notes.LockStartFX = new GameObject[0];
+        return notes;
+    }
+
+    /// <summary>
+    /// The tap area (CheckArea_Bnt2 or _Bnt3): a ground box under the field takes its raycasts; its hit effects are the
+    /// particle prefabs its pools clone.
+    /// </summary>
+    static T GameCheckArea<T>(Vector3 ground) where T : Component
+    {
+        var check = Add<T>(typeof(T).Name);
+        var cube = (GameObject)typeof(T).GetField("RayCheckCube").GetValue(check);
+        cube.AddComponent<BoxCollider>().size = new Vector3(600, 2, 400);
+        cube.transform.position = ground;
+        foreach (var f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
+            if (f.FieldType == typeof(GameObject) && f.Name.Contains("FX") && !f.Name.StartsWith("Double"))
+            {
+                Object.DestroyImmediate((GameObject)f.GetValue(check));
+                f.SetValue(check, Prefabs.G1HitFX(f.Name));
+            }
+        return check;
+    }
+
+    /// <summary>The drag areas that follow the fingers: trigger boxes, off until a finger holds.</summary>
+    static Collider[] GameDragAreas<T>(Transform parent, int count) where T : Component
+    {
+        var areas = new Collider[count];
+        for (int i = 0; i < count; i++)
+        {
+            var area = Obj("DragCheckArea" + i, parent);
+            area.AddComponent<T>();
+            var box = area.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(20, 20, 20);
+            box.enabled = false;
+            areas[i] = box;
+        }
+        return areas;
+    }
+
+    /// <summary>The combo display: its animator starts hidden, the crystal is tweened.</summary>
+    static UICombo GameCombo()
+    {
+        var combo = Add<UICombo>("UICombo");
+        combo.ComboAnimator.gameObject.SetActive(false);
+        combo.UI_Crystal.gameObject.AddComponent<Tool_iTweenSet>();
+        return combo;
+    }
+
+    /// <summary>The end effects, on the scene's check line; the gem is tweened.</summary>
+    static EndFX GameEndFX(GameObject checkLine)
+    {
+        var end = Add<EndFX>("EndFX");
+        end.CheckLine = checkLine.GetComponent<Tool_iTweenSet>();
+        Object.DestroyImmediate(end.transform.Find("CheckLine").gameObject);
+        end.Gem.AddComponent<Tool_iTweenSet>();
+        return end;
+    }
+
+    /// <summary>The pause panel ("UI_In" animation) with its Resume, Retry and Quit buttons, hidden.</summary>
+    static PauseOption GamePause()
+    {
+        var pause = Add<PauseOption>("PauseOption");
+        pause.pauseOption.clip = new AnimationClip { name = "UI_In" };
+        foreach (var b in new[] { pause.Bnt_Resume, pause.Bnt_Retry, pause.Bnt_Quit })
+        {
+            b.transform.SetParent(pause.pauseOption.transform, false);
+            b.gameObject.AddComponent<BoxCollider>();
+            b.OnEnableEvent = UIBtn.EnableEvent.UIFadeIn;
+        }
+        pause.Bnt_Retry.gameObject.AddComponent<UnityEngine.UI.Image>();
+        pause.pauseOption.gameObject.SetActive(false);
+        return pause;
     }
 
     /// <summary>The scene's tweened objects are pictures: each Tool_iTweenSet with nothing to draw gets a mesh and its material.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Debug = UnityEngine.Debug;
+//using Debug = UnityEngine.Debug;
 
 public class CreationNotes_Grid : MonoBehaviour
 {
@@ -1322,7 +1322,7 @@ public class CreationNotes_Grid : MonoBehaviour
                             continue;
                     }
 
-                    if (PuzzleGrids[i, MoveY].MyStatus == PuzzleGrid.Status.Null)
+                    if (PuzzleGrids[i, MoveY].MyStatus == PuzzleGrid.Status.Normal)
                     {
                         if (FoundNormal < 2)
                         {
@@ -1416,7 +1416,7 @@ public class CreationNotes_Grid : MonoBehaviour
                             continue;
                     }
 
-                    if (PuzzleGrids[i, MoveY].MyStatus == PuzzleGrid.Status.Null)
+                    if (PuzzleGrids[i, MoveY].MyStatus == PuzzleGrid.Status.Normal)
                     {
                         if (FoundNormal < 2)
                         {
@@ -1497,7 +1497,7 @@ public class CreationNotes_Grid : MonoBehaviour
                             continue;
                     }
 
-                    if (PuzzleGrids[i, MoveY].MyStatus == PuzzleGrid.Status.Null)
+                    if (PuzzleGrids[i, MoveY].MyStatus == PuzzleGrid.Status.Normal)
                     {
                         if (FoundNormal < 2)
                         {

@@ -89,7 +89,7 @@ public class CheckArea_Drag3 : MonoBehaviour {
 		if(GameDate.Pause == true)	return;//如果遊戲暫停則返回
 		if(c.CompareTag("Note")){//如果是Note
 			Note n = c.GetComponent<Note>();//獲取Note的脚本
-			if(n.MyStatus == Note.Status.NoHit && n.MyNoteType == NoteDate.NoteType.DragNote){//如果Note狀態為未觸發，且Note是Drag Note
+			if(n.MyStatus == Note.Status.Normal && n.MyNoteType == NoteDate.NoteType.DragNote){//如果Note狀態為未觸發，且Note是Drag Note
 				if(n.HitTime - NoteDelayTime < BadTime){	//如果在Bad時間內，檢查NoteがCheckArea內
 					HitNote(n); //Note觸發
 				}
@@ -102,7 +102,7 @@ public class CheckArea_Drag3 : MonoBehaviour {
 		if(c.CompareTag("Note")){//如果是Note
 			Note n = c.GetComponent<Note>();//獲取Note的脚本
 			
-			if(n.MyStatus == Note.Status.NoHit && n.MyNoteType == NoteDate.NoteType.DragNote){//如果是Drag Note，狀態為未觸發
+			if(n.MyStatus == Note.Status.Normal && n.MyNoteType == NoteDate.NoteType.DragNote){//如果是Drag Note，狀態為未觸發
 				if(n.HitTime - NoteDelayTime < BadTime){	//如果在Bad時間內，檢查Noteがcheckarea內
 					HitNote(n); //Note觸發
 				}

@@ -827,7 +827,7 @@ public class Main_MusicGame02 : MonoBehaviour
                         {
                             if (SuiteModeData.SongCount <= 14)
                             {
-                                GameDate.DensityLv = 3;
+                                GameDate.DensityLv = 2;
                                 GameDate.UseDoubleNote = true;
                                 GameDate.UseSlideNote = true;
                                 GameDate.UseArrowNote = false;
@@ -836,14 +836,14 @@ public class Main_MusicGame02 : MonoBehaviour
                             {
                                 if (SuiteModeData.SongCount <= 18)
                                 {
-                                    GameDate.DensityLv = 3;
+                                    GameDate.DensityLv = 2;
                                     GameDate.UseDoubleNote = true;
                                     GameDate.UseSlideNote = true;
                                     GameDate.UseArrowNote = true;
                                 }
                                 else
                                 {
-                                    GameDate.DensityLv = 3;
+                                    GameDate.DensityLv = 2;
                                     GameDate.UseDoubleNote = true;
                                     GameDate.UseSlideNote = false;
                                     GameDate.UseArrowNote = true;
@@ -1203,6 +1203,7 @@ public class Main_MusicGame02 : MonoBehaviour
             {
                 print("Loading error");
                 GetNextSong();
+                yield break;
             }
         }
         UseIOSMode = false;

@@ -1,0 +1,59 @@
+using UnityEngine;
+using static Fill;
+
+public static partial class Scenes
+{
+    /// <summary>
+    /// The chapter-2 game (rotating line). Seen from above: the check line turns about the centre on "Origin" (its
+    /// Tool_transform turns it RotationValue degrees a second, started by the game); the line lies along Origin's +z,
+    /// 110 long (220 through the centre with SpinDoubleLine). Notes appear on the circle where the line will be when
+    /// they are due (the note maker reads Origin's angle) and are tapped where they stand: the camera looks straight
+    /// down as in chapter 1, a ground box takes the taps' raycasts.
+    /// </summary>
+    [Scene("AudioGame_02-1")]
+    static void AudioGame02()
+    {
+        var main = Add<Main_MusicGame02>("Main_MusicGame02");
+        GameSources(main.gameObject, main.AudioBG, main.NoteAudioBG, main.Preview);
+        GameCamera(main.MainCamera, new Vector3(0, 300, 0));
+        GameReady(main.UI_Ready, main.UI_ReadyFrame);
+        main.AIMode = new CreationNotes.AIType[0];
+        main.DragMode = new CreationNotes.DragType[0];
+        main.PicBg.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
+        main.PicBg.transform.SetParent(Obj("BG", main.transform).transform, false); // the background shakes with its parent
+
+        var origin = Obj("Origin", main.transform);
+        origin.transform.localEulerAngles = new Vector3(0, 90, 0);
+        var turn = origin.AddComponent<Tool_transform>();
+        turn.RotationFlag = true;
+        turn.RealTime = true;
+        turn.enabled = false;
+        main.CheckLine.transform.SetParent(origin.transform, false);
+        main.CheckLine.transform.localPosition = new Vector3(0, 0, 55);
+        main.CheckLine.transform.localEulerAngles = new Vector3(0, -90, 0);
+        main.CheckLine.transform.localScale = new Vector3(110, 10, 10);
+        main.CheckLine.AddComponent<Tool_iTweenSet>();
+        main.CheckLine.SetActive(false);
+        main.OriginPic.SetActive(false);
+
+        var notes = GameNotes(main.AudioBG, main.NoteAudioBG, main.IOSAudioBG, main.IOSNoteAudioBG);
+        notes.NoteMoveType = Note.MoveType.Circle;
+        notes.OriginPlayer = origin.transform;
+        notes.NotePrefab = Prefabs.G2Note("G2_Note", NoteDate.NoteType.Normal, false);
+        notes.DoubleNotePrefab = Prefabs.G2Note("G2_DoubleNote", NoteDate.NoteType.Double, true);
+        notes.DragNotePrefab = Prefabs.G2Note("G2_DragNote", NoteDate.NoteType.DragNote, false);
+        notes.ArrowNotePrefab = Prefabs.G2Note("G2_ArrowNote", NoteDate.NoteType.ArrowNote, false);
+        notes.HoldNotePrefab = null; // the circle has no hold notes: Note moves none on it
+
+        var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 0));
+        check.DragCheckArea = GameDragAreas<CheckArea_Drag2>(check.transform, 2);
+        GameCombo();
+        var end = GameEndFX(main.CheckLine);
+        end.MyFXType = EndFX.FXType.Circle;
+        Object.DestroyImmediate(end.OriginPic.gameObject);
+        end.OriginPic = main.OriginPic.AddComponent<Tool_iTweenSet>();
+        foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX }) go.SetActive(false);
+        GamePause();
+        Game1Pictures();
+    }
+}
