@@ -18,4 +18,49 @@ public static partial class Prefabs
             return go;
         });
     }
+
+    /// <summary>
+    /// A note of the puzzle grid (chapter 3): the chapter-1 note standing on its tile; its picture plays the note-in
+    /// animation, its frame (shown) the note-out one, both tweened.
+    /// </summary>
+    public static GameObject G3Note(string name, NoteDate.NoteType type, bool isDouble)
+    {
+        return G1Asset(() =>
+        {
+            var go = G1Note(name, type, isDouble);
+            var note = go.GetComponent<Note>();
+            note.MyMoveType = global::Note.MoveType.Puzzle;
+            note.NoteRenderer.gameObject.AddComponent<Animation>();
+            note.NoteFrame.gameObject.AddComponent<Animation>();
+            note.NoteFrame.gameObject.AddComponent<Tool_iTweenSet>();
+            note.NoteFrame.sharedMaterial = new Material(Shader.Find("Unlit"));
+            note.NoteFrame.gameObject.SetActive(true);
+            return go;
+        });
+    }
+
+    /// <summary>A tile of the puzzle grid: its picture (one material per HP step) and its debug label, hidden.</summary>
+    public static GameObject G3Tile()
+    {
+        return G1Asset(() =>
+        {
+            var tile = Fill.Add<PuzzleGrid>("PuzzleGrid");
+            tile.GridRenderer.sharedMaterial = tile.HPStatus[0];
+            tile.DeBugID.gameObject.SetActive(false);
+            return tile.gameObject;
+        });
+    }
+
+    /// <summary>A note of the radial mode (chapter 0): the chapter-1 note flying out from the centre at 100 a second.</summary>
+    public static GameObject G0Note(string name, NoteDate.NoteType type, bool isDouble)
+    {
+        return G1Asset(() =>
+        {
+            var go = G1Note(name, type, isDouble);
+            var note = go.GetComponent<Note>();
+            note.MyMoveType = global::Note.MoveType.Radiation;
+            note.SpeedVaule = 100;
+            return go;
+        });
+    }
 }

@@ -42,7 +42,7 @@ public static partial class Scenes
         notes.HoldNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_HoldNote");
 
         var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 25));
-        check.DragCheckArea = GameDragAreas<CheckArea_Drag2>(check.transform, 2);
+        check.DragCheckArea = Colliders(GameDragAreas<CheckArea_Drag2>(check.transform, 2));
         GameCombo();
         var end = GameEndFX(main.CheckLine);
         foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
@@ -140,21 +140,22 @@ public static partial class Scenes
     }
 
     /// <summary>The drag areas that follow the fingers: trigger boxes, off until a finger holds.</summary>
-    static Collider[] GameDragAreas<T>(Transform parent, int count) where T : Component
+    static T[] GameDragAreas<T>(Transform parent, int count) where T : Component
     {
-        var areas = new Collider[count];
+        var areas = new T[count];
         for (int i = 0; i < count; i++)
         {
             var area = Obj("DragCheckArea" + i, parent);
-            area.AddComponent<T>();
+            areas[i] = area.AddComponent<T>();
             var box = area.AddComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = new Vector3(20, 20, 20);
             box.enabled = false;
-            areas[i] = box;
         }
         return areas;
     }
+
+    static Collider[] Colliders(Component[] areas) { return System.Array.ConvertAll(areas, a => a.GetComponent<Collider>()); }
 
     /// <summary>The combo display: its animator starts hidden, the crystal is tweened.</summary>
     static UICombo GameCombo()
@@ -165,12 +166,15 @@ public static partial class Scenes
         return combo;
     }
 
-    /// <summary>The end effects, on the scene's check line; the gem is tweened.</summary>
+    /// <summary>The end effects, on the scene's check line (a scene without one keeps the effects' own); the gem is tweened.</summary>
     static EndFX GameEndFX(GameObject checkLine)
     {
         var end = Add<EndFX>("EndFX");
-        end.CheckLine = checkLine.GetComponent<Tool_iTweenSet>();
-        Object.DestroyImmediate(end.transform.Find("CheckLine").gameObject);
+        if (checkLine != null)
+        {
+            end.CheckLine = checkLine.GetComponent<Tool_iTweenSet>();
+            Object.DestroyImmediate(end.transform.Find("CheckLine").gameObject);
+        }
         end.Gem.AddComponent<Tool_iTweenSet>();
         return end;
     }

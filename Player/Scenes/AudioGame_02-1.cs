@@ -46,7 +46,7 @@ public static partial class Scenes
         notes.HoldNotePrefab = null; // the circle has no hold notes: Note moves none on it
 
         var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 0));
-        check.DragCheckArea = GameDragAreas<CheckArea_Drag2>(check.transform, 2);
+        check.DragCheckArea = Colliders(GameDragAreas<CheckArea_Drag2>(check.transform, 2));
         GameCombo();
         var end = GameEndFX(main.CheckLine);
         end.MyFXType = EndFX.FXType.Circle;

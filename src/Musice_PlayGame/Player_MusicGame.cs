@@ -165,7 +165,7 @@ public class Player_MusicGame : MonoBehaviour{
 						FXBadID=0;
 					}
 				}			
-			}else if(FXID==1){
+			}else if(FXID>=2){
 				if(!FXPerfectPool[FXPerfectID].activeSelf){
 					StartCoroutine(PlayFX(FXPerfectPool[FXPerfectID],HitObj));
 					FXPerfectID++;

@@ -57,7 +57,7 @@ public class CheckArea : MonoBehaviour
                             {
                                 StageData.HitNoteSE(note.ID);
                             }
-                            StageData.HitNoteFX(1, note);
+                            StageData.HitNoteFX(2, note);
 
                             c.GetComponent<Note>().DelNote(1);
 
@@ -89,7 +89,7 @@ public class CheckArea : MonoBehaviour
                             {
                                 StageData.HitNoteSE(note.ID);
                             }
-                            StageData.HitNoteFX(2, note);
+                            StageData.HitNoteFX(1, note);
 
                             c.GetComponent<Note>().DelNote(1);
 

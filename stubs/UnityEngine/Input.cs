@@ -79,7 +79,18 @@ namespace UnityEngine
         public static bool GetKey(string name) { return System.Enum.TryParse(name, true, out KeyCode k) && GetKey(k); }
         public static bool GetKeyDown(string name) { return System.Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k); }
         public static bool GetButtonDown(string name) { return false; }
-        public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y : 0f; }
+        /// <summary>The default axes: the arrow keys (or A/D, W/S) held give -1, 0 or 1 (no smoothing); the scroll wheel.</summary>
+        public static float GetAxis(string axisName)
+        {
+            switch (axisName)
+            {
+                case "Horizontal": return Held(KeyCode.RightArrow, KeyCode.D) - Held(KeyCode.LeftArrow, KeyCode.A);
+                case "Vertical": return Held(KeyCode.UpArrow, KeyCode.W) - Held(KeyCode.DownArrow, KeyCode.S);
+                case "Mouse ScrollWheel": return mouseScrollDelta.y;
+                default: return 0f;
+            }
+        }
+        static float Held(KeyCode a, KeyCode b) { return held.Contains(a) || held.Contains(b) ? 1f : 0f; }
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
     }
 }

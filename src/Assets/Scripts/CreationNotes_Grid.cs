@@ -501,13 +501,13 @@ public class CreationNotes_Grid : MonoBehaviour
                 {
                     newAmplitude = newAmplitude * 0.8f;
                 }
-                else if (aveSum3 < MinDensity && NoteAudioBG.GetComponent<AudioSource>().time > 10f)
-                {
-                    newAmplitude = newAmplitude * 1.2f;
-                }
                 else if (aveSum3 < MinDensity / 2f && NoteAudioBG.GetComponent<AudioSource>().time > 10f)
                 {
                     newAmplitude = newAmplitude * 1.5f;
+                }
+                else if (aveSum3 < MinDensity && NoteAudioBG.GetComponent<AudioSource>().time > 10f)
+                {
+                    newAmplitude = newAmplitude * 1.2f;
                 }
 
                 if (aveSum1 > MaxDensity + 2f)
@@ -582,13 +582,13 @@ public class CreationNotes_Grid : MonoBehaviour
                 {
                     NewAmplitude = NewAmplitude * 0.8f;
                 }
-                else if (aveSum3 < MinDensity && NoteAudioBG.GetComponent<AudioSource>().time > 10f)
-                {
-                    NewAmplitude = NewAmplitude * 1.2f;
-                }
                 else if (aveSum3 < MinDensity / 2f && NoteAudioBG.GetComponent<AudioSource>().time > 10f)
                 {
                     NewAmplitude = NewAmplitude * 1.5f;
+                }
+                else if (aveSum3 < MinDensity && NoteAudioBG.GetComponent<AudioSource>().time > 10f)
+                {
+                    NewAmplitude = NewAmplitude * 1.2f;
                 }
 
                 if (aveSum1 > MaxDensity + 2f)
@@ -682,13 +682,13 @@ public class CreationNotes_Grid : MonoBehaviour
                 {
                     NewAmplitude = NewAmplitude * 0.8f;
                 }
-                else if (aveSum3 < MinDensity && IOSNoteAudioBG.CurrentTime > 10)
-                {
-                    NewAmplitude = NewAmplitude * 1.2f;
-                }
                 else if (aveSum3 < MinDensity / 2f && IOSNoteAudioBG.CurrentTime > 10)
                 {
                     NewAmplitude = NewAmplitude * 1.5f;
+                }
+                else if (aveSum3 < MinDensity && IOSNoteAudioBG.CurrentTime > 10)
+                {
+                    NewAmplitude = NewAmplitude * 1.2f;
                 }
 
                 if (aveSum1 > MaxDensity + 2f)
