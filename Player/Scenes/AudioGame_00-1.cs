@@ -52,6 +52,7 @@ public static partial class Scenes
         GameCombo();
         GamePause();
         Game1Pictures();
+        GameBackdrop(main.AudioBG, main.IOSAudioBG);
     }
 
     /// <summary>A hit area on the turret's circle: a trigger box with its picture, flash animation and sound.</summary>

@@ -73,6 +73,7 @@ public static partial class Scenes
             middle.M_Borders[i] = border.gameObject.AddComponent<Tool_iTweenSet>();
         }
         Game1Pictures();
+        GameBackdrop(main.AudioBG, main.IOSAudioBG);
     }
 
     /// <summary>

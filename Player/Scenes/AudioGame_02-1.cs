@@ -55,5 +55,6 @@ public static partial class Scenes
         foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX }) go.SetActive(false);
         GamePause();
         Game1Pictures();
+        GameBackdrop(main.AudioBG, main.IOSAudioBG);
     }
 }
