@@ -8,8 +8,8 @@ public static partial class Scenes
     /// name no scene; they read what each game scene holds: the heard song's player (the main script's AudioBG, tagged
     /// "AudioBG", with a Spectrum that keeps the 1024 bands the terrains read) and the main camera. Terrains are
     /// Unity planes (10x10 squares): TerrainSpectrum under the field (its texture scrolling), TerrainSpectrum1new and
-    /// TerrainSpectrum2 beyond it; SceneBox01 raises its row of boxes far behind; TerrainLoop and TextureLoop carry
-    /// two strips of scenery along the sides and loop them.
+    /// TerrainSpectrum2 beyond it; SceneBox01 raises its row of boxes far behind; TerrainLoop carries a strip of scenery along
+    /// the side, TextureLoop one across the far end, each back to its start at the end of its run.
     /// </summary>
     static void GameBackdrop(AudioSource heard, IOSSpectrum iosHeard)
     {
@@ -40,9 +40,9 @@ public static partial class Scenes
         strip.EndPos = new Vector3(-300, -40, -200);
         strip.LoopSpeed = 2;
         var slide = Obj("TextureLoop", root.transform).AddComponent<TextureLoop>();
-        slide.StartPos = slide.transform.localPosition = new Vector3(300, -40, 200);
-        slide.EndPos = new Vector3(300, -40, -200);
-        slide.LoopSpeed = new Vector3(0, 0, -120);
+        slide.StartPos = slide.transform.localPosition = new Vector3(300, -40, 300);
+        slide.EndPos = new Vector3(-300, -40, 300);
+        slide.LoopSpeed = new Vector3(-120, 0, 0);
         slide.isLocal = false;
         foreach (var go in new[] { strip.gameObject, slide.gameObject })
             go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
