@@ -29,15 +29,7 @@ public static partial class Scenes
         main.NoteAudioBG.gameObject.AddComponent<Spectrum>();
         main.Preview.gameObject.AddComponent<SpectrumPreview>();
         main.Preview.pitch = 3f;
-        var cam = main.MainCamera.AddComponent<Camera>();
-        Camera(cam, 150f);
-        cam.transform.position = new Vector3(0, 300, 0);
-        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
-        main.CheckLine.transform.position = new Vector3(0, 0, -100);
-        main.CheckLine.AddComponent<Tool_iTweenSet>();
-        main.UI_Ready.AddComponent<Tool_iTweenSet>();
-        main.UI_Ready.SetActive(false);
-        main.UI_ReadyFrame.transform.SetParent(main.UI_Ready.transform, false);
+        Game1View(main.MainCamera, main.CheckLine, main.UI_Ready, main.UI_ReadyFrame);
         main.AIMode = new CreationNotes.AIType[0];
         main.DragMode = new CreationNotes.DragType[0];
         Game1Border(main.L_Border, DriftNoteBorder.BorderDirection.Left);
@@ -56,6 +48,47 @@ public static partial class Scenes
         notes.HoldNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_HoldNote");
         notes.LockStartFX = new GameObject[0];
 
+        Game1Field(main.CheckLine, main.RolePic);
+
+        var middle = Add<DriftNote_MBorderControl>("DriftNote_MBorderControl");
+        middle.M_Borders = new Tool_iTweenSet[5];
+        for (int i = 0; i < middle.M_Borders.Length; i++)
+        {
+            var border = Add<DriftNoteBorder>("M_Border" + i, middle.transform);
+            border.MyDirection = DriftNoteBorder.BorderDirection.Light;
+            border.isMiniBorder = true;
+            border.Border.AddComponent<Animation>();
+            border.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            border.transform.position = new Vector3(-80 + 40 * i, 0, 40);
+            middle.M_Borders[i] = border.gameObject.AddComponent<Tool_iTweenSet>();
+        }
+        Game1Pictures();
+    }
+
+    /// <summary>
+    /// The chapter-1 field seen from above (the game scenes of chapter 1 share it): the camera looks straight down on the
+    /// field, the check line at z = -100, the "Ready" sign (hidden until shown) with its frame.
+    /// </summary>
+    static void Game1View(GameObject camera, GameObject checkLine, GameObject ready, Tool_iTweenSet readyFrame)
+    {
+        var cam = camera.AddComponent<Camera>();
+        Camera(cam, 150f);
+        cam.transform.position = new Vector3(0, 300, 0);
+        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+        checkLine.transform.position = new Vector3(0, 0, -100);
+        checkLine.AddComponent<Tool_iTweenSet>();
+        ready.AddComponent<Tool_iTweenSet>();
+        ready.SetActive(false);
+        readyFrame.transform.SetParent(ready.transform, false);
+    }
+
+    /// <summary>
+    /// What the chapter-1 game scenes hold beside their main script and note maker: the hit area (a ground box under the
+    /// field takes its raycasts; drag areas; hit effects), the combo, the end effects, the pause menu, the role picture
+    /// and the background switch.
+    /// </summary>
+    static void Game1Field(GameObject checkLine, GameObject rolePic)
+    {
         var check = Add<CheckArea_Bnt2>("CheckArea_Bnt2");
         var ground = check.RayCheckCube.AddComponent<BoxCollider>();
         ground.size = new Vector3(600, 2, 400);
@@ -83,7 +116,7 @@ public static partial class Scenes
         combo.UI_Crystal.gameObject.AddComponent<Tool_iTweenSet>();
 
         var end = Add<EndFX>("EndFX");
-        end.CheckLine = main.CheckLine.GetComponent<Tool_iTweenSet>();
+        end.CheckLine = checkLine.GetComponent<Tool_iTweenSet>();
         Object.DestroyImmediate(end.transform.Find("CheckLine").gameObject);
         end.Gem.AddComponent<Tool_iTweenSet>();
         foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
@@ -101,8 +134,8 @@ public static partial class Scenes
 
         var role = Add<RolePicEvent>("RolePicEvent");
         Object.DestroyImmediate(role.RolePic);
-        role.RolePic = main.RolePic;
-        main.RolePic.transform.SetParent(role.transform, false);
+        role.RolePic = rolePic;
+        rolePic.transform.SetParent(role.transform, false);
         foreach (var f in new[] { "BGAnimationObjs", "SimplifyObjs" }) typeof(RolePicEvent).GetField(f).SetValue(role, new GameObject[0]);
         role.RoleAnimation = new Animation[0];
         role.RoleiTweenSet = new Tool_iTweenSet[0];
@@ -111,19 +144,6 @@ public static partial class Scenes
         bg.BGAnimationObjs = new GameObject[0];
         bg.SimplifyObjs = new GameObject[0];
 
-        var middle = Add<DriftNote_MBorderControl>("DriftNote_MBorderControl");
-        middle.M_Borders = new Tool_iTweenSet[5];
-        for (int i = 0; i < middle.M_Borders.Length; i++)
-        {
-            var border = Add<DriftNoteBorder>("M_Border" + i, middle.transform);
-            border.MyDirection = DriftNoteBorder.BorderDirection.Light;
-            border.isMiniBorder = true;
-            border.Border.AddComponent<Animation>();
-            border.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            border.transform.position = new Vector3(-80 + 40 * i, 0, 40);
-            middle.M_Borders[i] = border.gameObject.AddComponent<Tool_iTweenSet>();
-        }
-        Game1Pictures();
     }
 
     /// <summary>The scene's tweened objects are pictures: each Tool_iTweenSet with nothing to draw gets a mesh and its material.</summary>

@@ -111,7 +111,7 @@ public class MidiSongObj : MonoBehaviour {
 	
 	public void UnlockSong(){		
 		Lockstatus = LockStatus.Unlock;		
-		MidiSongLib.MidiSongDates[SongID].Unlock();
+		(GameDate.chapter == 1 ? MidiSongLib.MidiSongDates : MidiSongLib.MidiSongDates2)[SongID].Unlock();
 		InfoReset();
 	}
 

@@ -232,6 +232,7 @@ public class Main_MusicGame01_Midi : MonoBehaviour
             NoteDelayTime = GameDate.NoteDelayTime(Note.MoveType.Circle);
         else
             NoteDelayTime = GameDate.NoteDelayTime(Note.MoveType.Down);
+        FindObjectOfType<CheckArea_Bnt2>().NoteDelayTime = NoteDelayTime;
         PhaseTimer = 0f;
         StageData.Reset();
         UI_GameTop.Instance.TimePointReset();
@@ -801,7 +802,7 @@ public class Main_MusicGame01_Midi : MonoBehaviour
         {
             if (GameDate.chapter == 1)
             {
-                if (note.MyRendererType == Note.RendererType.MeshRenderer)
+                if (note.MyRendererType == Note.RendererType.Mesh)
                     iTween.Resume(note.NoteRenderer.gameObject);
                 else
                     iTween.Resume(note.NoteSprite.gameObject);
@@ -831,7 +832,7 @@ public class Main_MusicGame01_Midi : MonoBehaviour
         {
             if (GameDate.chapter == 1)
             {
-                if (note.MyRendererType == Note.RendererType.MeshRenderer)
+                if (note.MyRendererType == Note.RendererType.Mesh)
                     iTween.Pause(note.NoteRenderer.gameObject);
                 else
                     iTween.Pause(note.NoteSprite.gameObject);

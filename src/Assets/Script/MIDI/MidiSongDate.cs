@@ -398,7 +398,7 @@ public class MidiSongDate
     {
         get
         {
-            int gameNub = PlayerPrefs.GetInt("MidiSong_C1_ID" + SongID + "_Unlock", 0);
+            int gameNub = PlayerPrefs.GetInt("MidiSong_C" + chapter + "_ID" + SongID + "_Unlock", 0);
             int gameNub1 = PlayerPrefs.GetInt("Un" + encryptNub(1), 0);
             int gameNub2 = PlayerPrefs.GetInt("Nl" + encryptNub(2), 0);
             int gameNub3 = PlayerPrefs.GetInt("Lo" + encryptNub(3), 0);
@@ -430,7 +430,7 @@ public class MidiSongDate
             int RandomNub2 = UnityEngine.Random.Range(1, 1000);
             int RandomNub3 = encrypt(RandomNub1, RandomNub2, LastNub);
 
-            PlayerPrefs.SetInt("MidiSong_C1_ID" + SongID + "_Unlock", LastNub);
+            PlayerPrefs.SetInt("MidiSong_C" + chapter + "_ID" + SongID + "_Unlock", LastNub);
             PlayerPrefs.SetInt("Un" + encryptNub(1), RandomNub1);
             PlayerPrefs.SetInt("Nl" + encryptNub(2), RandomNub2);
             PlayerPrefs.SetInt("Lo" + encryptNub(3), RandomNub3);

@@ -412,9 +412,10 @@ public class Main_SelectSong_Midi : MonoBehaviour
         SpeedRate = 1f;
         StageData.BPMRate = SpeedRate;
 
-        BGMidiDatas = MidiSongLib.MidiSongDates[NowSongId].BGMidiDatas[0];
-        GameMidiDatas = MidiSongLib.MidiSongDates[NowSongId].GameMidiDatas[0];
-        BPMRateDatas = MidiSongLib.MidiSongDates[NowSongId].BPMRateDatas[0];
+        List<MidiSongDate> MidiSongDates = GameDate.chapter == 1 ? MidiSongLib.MidiSongDates : MidiSongLib.MidiSongDates2;
+        BGMidiDatas = MidiSongDates[NowSongId].BGMidiDatas[0];
+        GameMidiDatas = MidiSongDates[NowSongId].GameMidiDatas[0];
+        BPMRateDatas = MidiSongDates[NowSongId].BPMRateDatas[0];
     }
 
     private void AutoPlayMidi()//Midi演示

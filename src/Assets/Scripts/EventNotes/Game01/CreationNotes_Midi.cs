@@ -309,7 +309,6 @@ public class CreationNotes_Midi : MonoBehaviour {
                 CreationRange = new Vector3(90, 0, 0);
                 break;
             case Note.MoveType.Radiation:
-                NoteDelayTime = (100 / NotePrefab.GetComponent<Note>().SpeedVaule) + GameDate.BgDelay;
                 OriginPosition = new Vector3(0, 0, 0);
                 CreationRange = new Vector3(0, 0, 50);
                 break;
@@ -317,6 +316,8 @@ public class CreationNotes_Midi : MonoBehaviour {
     }
     void Start() {
         NotePoolInitial();
+        if (NoteMoveType == Note.MoveType.Radiation)    //Note讀取後
+            NoteDelayTime = (100 / NotePrefab.GetComponent<Note>().SpeedVaule) + GameDate.BgDelay;
         if (UseLockPos)
             RposRangeSet();
     }
@@ -512,6 +513,7 @@ public class CreationNotes_Midi : MonoBehaviour {
         }
         if (((Object)TempObj) == ((Object)FalseNote)) {
             NoteInitial(NoteDate.NoteType.Normal);
+            NotePoolID = NotePool.Count - 1;   //使用新增的Note
             TempObj = CreationNote(Pos_x);
             Debug.Log("游標不足");
         }
@@ -531,6 +533,7 @@ public class CreationNotes_Midi : MonoBehaviour {
         }
         if (((Object)TempObj) == ((Object)FalseNote)) {
             NoteInitial(NoteDate.NoteType.Double);
+            DoubleNotePoolID = DoubleNotePool.Count - 1;   //使用新增的Note
             TempObj = CreationDoubleNote(Pos_x);
             Debug.Log("游標不足");
         }
@@ -550,6 +553,7 @@ public class CreationNotes_Midi : MonoBehaviour {
         }
         if (((Object)TempObj) == ((Object)FalseNote)) {
             NoteInitial(NoteDate.NoteType.DragNote);
+            DragNotePoolID = DragNotePool.Count - 1;   //使用新增的Note
             TempObj = CreationDragNote(Pos_x);
             Debug.Log("游標不足");
         }
@@ -570,6 +574,7 @@ public class CreationNotes_Midi : MonoBehaviour {
         }
         if (((Object)TempObj) == ((Object)FalseNote)) {
             NoteInitial(NoteDate.NoteType.ArrowNote);
+            ArrowNotePoolID = ArrowNotePool.Count - 1;   //使用新增的Note
             TempObj = CreationArrowNote(Pos_x, ArrowAngle);
             Debug.Log("游標不足");
         }
@@ -589,6 +594,7 @@ public class CreationNotes_Midi : MonoBehaviour {
         }
         if (((Object)TempObj) == ((Object)FalseNote)) {
             NoteInitial(NoteDate.NoteType.HoldNote);
+            HoldNotePoolID = HoldNotePool.Count - 1;   //使用新增的Note
             TempObj = CreationHoldNote(Pos_x, HoldTime);
             Debug.Log("游標不足");
         }
@@ -604,7 +610,7 @@ public class CreationNotes_Midi : MonoBehaviour {
             case Note.MoveType.Circle:
                 NewNote.HoldLengthSet(HoldTime);
                 NewNote.transform.position = OriginPosition;
-                NewNote.Angle = OriginPlayer.rotation.eulerAngles.y + GameDate.AudioGame_RotationSpeed;
+                NewNote.Angle = OriginPlayer.rotation.eulerAngles.y + GameDate.AudioGame_RotationSpeed * GameDate.NoteDelayTime(Note.MoveType.Circle);
                 if (NewNote.Angle > 360f)
                     NewNote.Angle -= 360f;
                 NewNote.CircleMode_Pos = Pos_x;

@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.UI;
+using static Fill;
+
+public static partial class Scenes
+{
+    /// <summary>
+    /// The MIDI game's result: the title and song name, the difficulty icon (a picture) with its stars, the judgement rows
+    /// (each shown in turn), the score, the rank picture, the Retry / Next / rewarded-ad buttons (shown when the result is
+    /// in), the reward message and the ad's message box (the store's box, as in Result2).
+    /// </summary>
+    [Scene("Result_Midi")]
+    static void ResultMidi()
+    {
+        var main = Obj("Main_Result_Midi").AddComponent<Main_Result_Midi>();
+        main.UI_DiffIcon = Obj("UI_DiffIcon", main.transform).AddComponent<MeshRenderer>();
+        main.UI_DiffIcon.sharedMaterial = new Material(Shader.Find("Unlit"));
+        Fields(main);
+        main.gameObject.AddComponent<AudioSource>();
+        Camera(main.Camera_2D, 40f);
+        Array(main, "DiffTextures", 5);
+        Array(main, "RankTexture", 7);
+        main.UI_Rank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
+        main.UI_Rank.SetActive(false);
+        main.UI_SongName.gameObject.SetActive(false);
+        main.UI_Line.SetActive(false);
+        Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
+        main.UI_DiffIcon.gameObject.SetActive(false);
+        foreach (var row in new[] { main.UI_Perfect, main.UI_Good, main.UI_Bad, main.UI_Combo }) row.SetActive(false);
+        main.Perfect_Number.transform.SetParent(main.UI_Perfect.transform, false);
+        main.Good_Number.transform.SetParent(main.UI_Good.transform, false);
+        main.Bad_Number.transform.SetParent(main.UI_Bad.transform, false);
+        main.Combo_Number.transform.SetParent(main.UI_Combo.transform, false);
+        main.Combo_NumberMax.transform.SetParent(main.UI_Combo.transform, false);
+        Group("ScoreRow", main.transform, main.Score).SetActive(false);
+        foreach (var b in new[] { main.RAdBnt, main.UI_Retry, main.UI_Next })
+        {
+            b.gameObject.AddComponent<BoxCollider>();
+            b.gameObject.SetActive(false);
+        }
+        Game1RewardBox(main.vRewardMessage);
+        Object.DestroyImmediate(main.MessageBox.gameObject);
+        main.MessageBox = Add<MessageBox_Store>("MessageBox", main.transform);
+        StoreBox(main.MessageBox);
+        main.SynchronizeInfo.gameObject.AddComponent<Tool_iTween>().MyRendererMode = Tool_iTween.RendererMode.Text;
+        main.SynchronizeInfo.gameObject.SetActive(false);
+    }
+}
