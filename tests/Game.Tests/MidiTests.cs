@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The Rhythm (MIDI) mode from the Player's start (Logo → TitleScreen → SelectChapter → Rhythm). The Player runs in this
+/// process (its start and command loop) so that the test can look at the game while it runs: a typed line `look` runs
+/// the test's next look at that moment.
+/// </summary>
+public class MidiTests
+{
+    const string ToSongs = "wait 8;click UI_GameLogo;wait 4;click Card_Rhythm;wait 4";
+    readonly string data = Path.Combine(Path.GetTempPath(), "game-midi-" + Guid.NewGuid().ToString("N"));
+    string log = string.Empty;
+
+    /// <summary>A player who has started before (the logo's first-start gifts are past), with these saved values.</summary>
+    MidiTests Seed(Dictionary<string, object> prefs)
+    {
+        prefs["PlayerDateInitial"] = 1;
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));
+        return this;
+    }
+
+    /// <summary>Starts the Player on this player's data with the commands; each `look` line runs the next look.</summary>
+    string Run(string commands, params Action[] looks) { return Run(commands, new string[0], looks); }
+
+    string Run(string commands, string[] options, params Action[] looks)
+    {
+        Application.persistentDataPath = data;
+        Directory.CreateDirectory(data);
+        PlayerPrefs.Reload();
+        GameDate.InitialLoad = true;
+        int errors = Runtime.ExceptionCount;
+        var output = new StringWriter();
+        var engineLog = new StringWriter();
+        Runtime.Log = engineLog;
+        var args = new List<string> { "--data", data };
+        args.AddRange(options);
+        try
+        {
+            Assert.Equal(0, MainThread.Run(() => GamePlayer.Run(args.ToArray(), new Looks(commands, looks), output)));
+            Assert.True(errors == Runtime.ExceptionCount, engineLog.ToString());
+        }
+        finally
+        {
+            // the run's objects end as at a player's exit (their OnDisable lets go of the static events)
+            MainThread.Run(() => { foreach (var g in Runtime.LiveObjects().Where(g => g.transform.parent == null)) UnityEngine.Object.DestroyImmediate(g); return 0; });
+            Runtime.Reset();
+            Runtime.Log = Console.Error;
+            Runtime.Output = Console.Out;
+            Application.platform = RuntimePlatform.WindowsPlayer;
+            AdsManager.RewardedAnswer = AdsManager.AdsResult.Failed;
+            log = engineLog.ToString();
+        }
+        return output.ToString();
+    }
+
+    /// <summary>The typed commands (';' between them); a `look` line runs the next look instead.</summary>
+    sealed class Looks : TextReader
+    {
+        readonly Queue<string> lines;
+        readonly Queue<Action> looks;
+        public Looks(string commands, Action[] looks) { lines = new Queue<string>(commands.Split(';')); this.looks = new Queue<Action>(looks); }
+
+        public override string ReadLine()
+        {
+            while (lines.Count > 0 && lines.Peek().Trim() == "look") { lines.Dequeue(); looks.Dequeue()(); }
+            return lines.Count > 0 ? lines.Dequeue() : null;
+        }
+    }
+
+    static GameObject Find(string path) { return Runtime.LiveObjects().First(g => Runtime.Matches(g, path)); }
+    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+    static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+    int Pref(string key) { return PlayerPrefs.GetInt(key); }
+
+    /// <summary>The texts `show` printed for objects of that name, in order.</summary>
+    static IEnumerable<string> Shown(string output, string name)
+    {
+        return output.Split('\n').Where(l => l.Contains("/" + name + ": ")).Select(l => l.Substring(l.IndexOf(": ") + 2).Trim());
+    }
+
+    /// <summary>The piano keys the sound player's sources hold (the last sound each played).</summary>
+    static string[] Keys()
+    {
+        return UnitySingletonG<SEPlayerSystem>.Instance.GetComponentsInChildren<AudioSource>()
+            .Where(s => s.clip != null).Select(s => s.clip.name).ToArray();
+    }
+
+    /// <summary>
+    /// Taps on each note of the song's pattern (chapter 1, song id, pattern 1-4) as it meets the check line, from the
+    /// frame of Play's click: the game starts 2.5 s after the click, plays 3.9 s later, and a note at song time T meets
+    /// the line the notes' fall time (1.43 s at speed 3) after T; a note at x is tapped at screen x 960 + 3.6 x.
+    /// </summary>
+    static string Taps(int song, int pattern, int count = int.MaxValue)
+    {
+        var notes = MidiTrack.LoadResourcesTracks(string.Empty, song, 1, pattern)[0].MidiDatas.Take(count);
+        var commands = new StringBuilder();
+        int frame = 0;
+        foreach (var n in notes)
+        {
+            int at = (int)Math.Round((7.83 + n.time) * 60);
+            if (at - frame - 1 > 0) commands.Append(";wait " + ((at - frame - 1) / 60.0).ToString("0.######", CultureInfo.InvariantCulture));
+            commands.Append(";tap " + Math.Round(960 + 3.6 * n.Pos) + " 180");
+            frame = at + 1;
+        }
+        return commands.ToString();
+    }
+
+    [Fact]
+    public void SongsAreListedByPagesAndAChosenSongsPreviewPlaysAfterTwoSeconds()
+    {
+        string output = Run(ToSongs + ";show;click PageNext;click Song0;wait 2;look;wait 1.4;look;wait 2;look;click UI_Back;wait 1;show;click UI_Back;wait 2",
+            () => Assert.Empty(Keys()),
+            () => Assert.Equal(new[] { "C 2", "E 3", "G 3" }, Keys().Distinct().OrderBy(k => k)),
+            () => Assert.Contains("E 4", Keys()));
+        Assert.Contains("SongRow0/Song0/UI_SongName: Ode to Joy", output);
+        Assert.Contains("SongRow1/Song1/UI_SongName: Minuet in G", output);
+        Assert.DoesNotContain("SongRow2", output);
+        Assert.Contains("Pages/PageText: 1 / 1", output);
+        Assert.DoesNotContain("Song0/UI_Compose", output.Substring(output.LastIndexOf("scene: SelectSong_Midi")));
+        Assert.EndsWith("scene: SelectChapter", output.Trim());
+    }
+    [Fact]
+    public void DifficultyLifeSpeedNoteStyleAndOptionsAreSetInTheSongInfo()
+    {
+        var patterns = new List<int>();
+        var styles = new List<int>();
+        Action pattern = () => patterns.Add(GameDate.MidiPatternId);
+        Action style = () => styles.Add(Array.FindIndex(Find<Main_SelectSong_Midi>().NoteStyles, n => n.activeSelf));
+        float optionsY = 0;
+        string output = Run(ToSongs + ";click Song0;wait 1;click DiffImage;look;click DiffImage;look;click DiffImage;look;click DiffImage;look;"
+            + "click LifeDiffR;click LifeDiffR;click LifeDiffR;click LifeDiffR;show;click LifeDiffR;show;click LifeDiffL;show;click SpeedR;show;"
+            + "click NoteStyleR;look;click NoteStyleR;look;click NoteStyleL;look;click OptionBtn;wait 1;look;click OptionOKBtn;wait 1;look",
+            pattern, pattern, pattern, pattern, style, style, style, () => optionsY = Find("MainKey").transform.localPosition.y,
+            () => Assert.Equal(0, Find("MainKey").transform.localPosition.y, 1));
+        Assert.Equal(new[] { 1, 3, 2, 0 }, patterns);
+        Assert.Equal(new[] { "5", "1", "5" }, Shown(output, "LifeDiffText").Take(3));
+        Assert.Equal(new[] { "+50%", "+0%", "+50%" }, Shown(output, "ScoreRate").Take(3));
+        Assert.Equal("4", Shown(output, "SpeedText").Last());
+        Assert.Equal(4, Pref("AudioGame_SpeedLv"));
+        Assert.Equal(new[] { 1, 0, 1 }, styles);
+        Assert.Equal(-1000, optionsY, 1);
+    }
+
+    static Main_SelectSong_Midi Menu() { return Find<Main_SelectSong_Midi>(); }
+    static bool Locked(int row) { return Menu().MidiSongObjs[row].LockIcon.activeSelf; }
+    static string LastSound() { return Menu().GetComponent<AudioSource>().lastOneShot.name; }
+
+    [Fact]
+    public void ALockedSongIsBoughtWithGemsOnlyWhenThePlayerHasEnoughAndTheAdShowsNone()
+    {
+        const string Buy = ToSongs + ";click Song1;wait 1;click StartBtn;wait 1;show;click UIBnt_OK;wait 1;look";
+        Seed(new Dictionary<string, object> { ["Gem"] = 20 });
+        string output = Run(Buy + ";click AdsActiveBtn;wait 3;look", () =>
+        {
+            Assert.Equal("SE_Error", LastSound());
+            Assert.True(Locked(1));
+        }, () => Assert.False(GameDate.isAdsMode));
+        Assert.Contains("MessageBox/PriceGem/Price_Gem: #-30", output);
+        Assert.Contains("MessageBox/MessageText: Minuet in G", output);
+        Assert.DoesNotContain("AudioGame_Midi", output);
+        Assert.Equal(20, Pref("Gem"));
+        Assert.False(PlayerPrefs.HasKey("MidiSong_C1_ID1_Unlock"));
+
+        PlayerPrefs.SetInt("Gem", 50);
+        PlayerPrefs.Save();
+        Run(Buy, () =>
+        {
+            Assert.Equal("SE_GetItem", LastSound());
+            Assert.False(Locked(1));
+            Assert.Equal("X 20", Text("UI_Gem"));
+        });
+        Assert.Equal(20, Pref("Gem"));
+
+        output = Run(ToSongs + ";click Song1;wait 1;look;click StartBtn;wait 3", () =>
+        {
+            Assert.False(Locked(1));
+            Assert.False(Menu().UnlockText.activeSelf);
+        });
+        Assert.EndsWith("scene: AudioGame_Midi", output.Trim());
+    }
+
+    [Fact]
+    public void InChapterTwoACrystalSongIsBoughtForThatChapterAndThePaidSongStaysLocked()
+    {
+        // the Rhythm card of the chapter-2 (spin) mode: the scene holds no such card, so the test sets the chapter it would
+        const string ToChapter2 = "wait 8;click UI_GameLogo;wait 4;click Card_Rhythm;look;wait 4";
+        Action chapter2 = () => GameDate.chapter = 2;
+        Seed(new Dictionary<string, object> { ["Crystal"] = 15 });
+        string output = Run(ToChapter2 + ";click Song0;wait 1;click StartBtn;wait 1;show;click UIBnt_OK;wait 1;click Song1;wait 1;click StartBtn;wait 1;show;click UIBnt_OK;wait 1;look",
+            chapter2, () =>
+            {
+                Assert.Equal("SE_Error", LastSound());
+                Assert.False(Locked(0));
+                Assert.True(Locked(1));
+            });
+        Assert.Contains("MessageBox/PriceCrystal/Price_Crystal: #-10", output);
+        Assert.Contains("MessageBox/PriceText: $ 0.99", output);
+        Assert.Equal(5, Pref("Crystal"));
+        Assert.Equal(1, Pref("MidiSong_C2_ID0_Unlock"));
+        Assert.False(PlayerPrefs.HasKey("MidiSong_C1_ID0_Unlock"));
+
+        Run(ToChapter2 + ";look", chapter2, () =>
+        {
+            Assert.False(Locked(0));
+            Assert.True(Locked(1));
+        });
+    }
+}
