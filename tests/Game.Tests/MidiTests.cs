@@ -96,17 +96,19 @@ public class MidiTests
     }
 
     /// <summary>
-    /// Taps on each note of the song's pattern (chapter 1, song id, pattern 1-4) as it meets the check line, from the
+    /// Taps on each note of the song's pattern (chapter 1, song id, pattern 1-4) as it meets the check line (a `look`
+    /// before the note numbered lookAfter), from the
     /// frame of Play's click: the game starts 2.5 s after the click, plays 3.9 s later, and a note at song time T meets
     /// the line the notes' fall time (1.43 s at speed 3) after T; a note at x is tapped at screen x 960 + 3.6 x.
     /// </summary>
-    static string Taps(int song, int pattern, int count = int.MaxValue)
+    static string Taps(int song, int pattern, int lookAfter = -1)
     {
-        var notes = MidiTrack.LoadResourcesTracks(string.Empty, song, 1, pattern)[0].MidiDatas.Take(count);
+        var notes = MidiTrack.LoadResourcesTracks(string.Empty, song, 1, pattern)[0].MidiDatas;
         var commands = new StringBuilder();
         int frame = 0;
         foreach (var n in notes)
         {
+            if (notes.IndexOf(n) == lookAfter) commands.Append(";look");
             int at = (int)Math.Round((7.83 + n.time) * 60);
             if (at - frame - 1 > 0) commands.Append(";wait " + ((at - frame - 1) / 60.0).ToString("0.######", CultureInfo.InvariantCulture));
             commands.Append(";tap " + Math.Round(960 + 3.6 * n.Pos) + " 180");
@@ -214,5 +216,88 @@ public class MidiTests
             Assert.False(Locked(0));
             Assert.True(Locked(1));
         });
+    }
+
+    static Dictionary<string, object> TwoOwnSongs()
+    {
+        return new Dictionary<string, object> { ["Gem"] = 100, ["G_SongCount"] = 2, ["SongDate_0_SongPath"] = "/music/a.mp3", ["SongDate_1_SongPath"] = "/music/b.mp3" };
+    }
+
+    [Fact]
+    public void APerfectPlayIsScoredRewardedAndItsBestIsSavedUploadedAndGuarded()
+    {
+        var pattern = MidiTrack.LoadResourcesTracks(string.Empty, 0, 1, 2)[0].MidiDatas;
+        Seed(TwoOwnSongs());
+        string output = Run(ToSongs + ";click Song0;wait 1;click DiffImage;click StartBtn" + Taps(0, 2, 10) + ";wait 8;show;click UI_BlackFrame;wait 1.5;click UI_Next;wait 3;show",
+            new[] { "--platform", "Android" }, () =>
+            {
+                Assert.Equal(pattern.Select(n => n.time), GameDate.NoteList);
+                Assert.Equal(10, GameDate.Perfect_P + GameDate.Perfect);
+                Assert.Equal(8, Keys().Length);
+                Assert.Equal(1f, StageData.BPMRate);
+            });
+        Assert.Contains("scene: AudioGame_Midi", output);
+        Assert.Contains("UI_Perfect/Perfect_Number: #32", output);
+        Assert.Contains("ScoreRow/Score: #1000000", output);
+        Assert.Contains("Reward_Number: #+1", output);
+        Assert.Contains("analytics: MidiFullCombo SongId=0, PatternId=1", log);
+        Assert.Contains("UI_Gem: X 101", output);
+        Assert.EndsWith("scene: SelectSong_Midi", output.Trim().Split('\n').Last(l => l.StartsWith("scene: ")));
+        Assert.Equal(1000000, Pref("MidiSong_C1_ID0_Pid1_HighestScore"));
+        Assert.Equal(0, Pref("MidiSong_C1_ID0_Pid1_Rank"));
+        Assert.Equal(1, Pref("MidiSong_C1_ID0_Pid1_HighestFullcombo"));
+        Assert.Contains("\"chapter1_Score2\":[1000000,0]", File.ReadAllText(Path.Combine(data, "cloud", "AutoSavedGame.sav")));
+
+        const string Info = ToSongs + ";click Song0;wait 1;click DiffImage;show";
+        Assert.Contains("MainKey/SongInfo_Score: 1000000", Run(Info));
+        PlayerPrefs.SetInt("MidiSong_C1_ID0_Pid1_HighestScore", 999999);
+        PlayerPrefs.Save();
+        Assert.DoesNotContain("SongInfo_Score", Run(Info));
+    }
+
+    [Fact]
+    public void TheGamePausesResumesRetriesAndQuitsToTheSongList()
+    {
+        float timer = 0;
+        Func<float> phase = () => Find<Main_MusicGame01_Midi>().PhaseTimer;
+        string output = Run(ToSongs + ";click Song0;wait 1;click StartBtn;wait 12;click UI_PlayBG;wait 1;look;wait 2;look;click Bnt_Resume;wait 3;look;"
+            + "click UI_PlayBG;wait 1;click Bnt_Retry;wait 2;look;wait 6;click UI_PlayBG;wait 1;click Bnt_Quit;wait 2",
+            () => { Assert.True(GameDate.Pause); Assert.True(Find("pauseOption").activeSelf); timer = phase(); },
+            () => Assert.Equal(timer, phase()),
+            () => { Assert.False(GameDate.Pause); Assert.True(phase() > timer); },
+            () => { Assert.Equal(0, phase()); Assert.Equal(0, GameDate.Miss); Assert.Equal(0, GameDate.NoteId); });
+        Assert.EndsWith("scene: AudioGame_Midi\nscene: SelectSong_Midi", output.Trim());
+    }
+
+    [Fact]
+    public void LifeFallsByTheLifeDifficultyAndAnEmptyLifeEndsInTheResult()
+    {
+        const string Play = ";click StartBtn;wait 16;look";
+        Run(ToSongs + ";click Song0;wait 1" + Play, () =>
+        {
+            Assert.True(GameDate.Miss > 1);
+            Assert.Equal(StageData.MaxLife - 2 * GameDate.Miss, StageData.Life);
+            Assert.Equal(GameDate.StageStatus.Playing, GameDate.StageStatu);
+        });
+
+        string output = Run(ToSongs + ";click Song0;wait 1;click LifeDiffR;click LifeDiffR;click LifeDiffR;click LifeDiffR" + Play + ";wait 3;click UI_Retry;wait 4", () =>
+        {
+            Assert.True(StageData.Life <= 0);
+            Assert.Equal(6, GameDate.Rank);
+            Assert.Equal("RankTexture6", Find("UI_Rank").GetComponent<Renderer>().material.mainTexture.name);
+        });
+        Assert.EndsWith("scene: AudioGame_Midi\nscene: Result_Midi\nscene: AudioGame_Midi", output.Trim());
+    }
+
+    [Fact]
+    public void AnAdPlaysALockedSongOnceWithoutRetryAndLeavesItLocked()
+    {
+        string output = Run(ToSongs + ";click Song1;wait 1;look;click AdsActiveBtn;wait 6;show;wait 9;click UI_PlayBG;wait 1;click Bnt_Retry;click Bnt_Quit;wait 2;look",
+            () => AdsManager.RewardedAnswer = AdsManager.AdsResult.Finished,
+            () => { Assert.False(GameDate.isAdsMode); Assert.True(Locked(1)); });
+        Assert.Contains("UI_GameTopObj/UI_SongName: Minuet in G", output);
+        Assert.Contains("nothing to click: Bnt_Retry", output);
+        Assert.EndsWith("scene: SelectSong_Midi", output.Trim());
+        Assert.False(PlayerPrefs.HasKey("MidiSong_C1_ID1_Unlock"));
     }
 }
