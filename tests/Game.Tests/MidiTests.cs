@@ -300,4 +300,57 @@ public class MidiTests
         Assert.EndsWith("scene: SelectSong_Midi", output.Trim());
         Assert.False(PlayerPrefs.HasKey("MidiSong_C1_ID1_Unlock"));
     }
+
+    /// <summary>
+    /// The result of a play as the MIDI game leaves it (100 s song of 2 stars, 20 notes, the player has two own songs):
+    /// the rank and the reward shown.
+    /// </summary>
+    (int rank, string reward) Result(int score, int life, bool allPerfect = false)
+    {
+        int rank = -1;
+        string output = Run("look;wait 4;show;look", new[] { "--scene", "Result_Midi" }, () =>
+        {
+            GameDate.DateInitialLoad();
+            MidiSongLib.DataInitialize();
+            GameDate.StageReset();
+            GameDate.SongCount = 2;
+            GameDate.chapter = 1;
+            GameDate.SongID = 0;
+            GameDate.MidiPatternId = 1;
+            GameDate.MidiLifeDifficulty = life;
+            GameDate.SongLength = 100;
+            GameDate.StarValue = 2;
+            GameDate.NoteList = Enumerable.Range(0, 20).Select(n => (float)n).ToList();
+            GameDate.NoteTotal = 20;
+            GameDate.Perfect_P = allPerfect ? 20 : 5;
+            GameDate.Good = allPerfect ? 0 : 15;
+            GameDate.MaxCombo = allPerfect ? 20 : 5;
+            StageData.Score = score;
+        }, () => rank = GameDate.Rank);
+        return (rank, Shown(output, "Reward_Number").LastOrDefault());
+    }
+
+    [Fact]
+    public void ResultRankComesFromTheScoreAndTheLifeDifficultyRaisesTheReward()
+    {
+        Assert.Equal((2, "#+1"), Result(950000, 1));
+        Assert.Equal((3, "#+5"), Result(850000, 1));
+        Assert.Equal((3, "#+7"), Result(850000, 5));
+        Assert.Equal((5, "#+2"), Result(650000, 3));
+        Assert.Equal((6, null), Result(100000, 1));
+        Assert.Equal((0, "#+8"), Result(1000000, 5, true));
+    }
+
+    [Fact]
+    public void EachChapterKeepsItsOwnSongUnlock()
+    {
+        Application.persistentDataPath = data;
+        Directory.CreateDirectory(data);
+        PlayerPrefs.Reload();
+        new MidiSongDate(1, 0).Unlock();
+        new MidiSongDate(2, 0).Unlock();
+        new MidiSongDate(2, 0).Lock();
+        Assert.Equal(1, new MidiSongDate(1, 0).isUnlock);
+        Assert.Equal(0, new MidiSongDate(2, 0).isUnlock);
+    }
 }
