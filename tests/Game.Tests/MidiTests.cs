@@ -39,6 +39,8 @@ public class MidiTests
         PlayerPrefs.Reload();
         GameDate.InitialLoad = true;
         int errors = Runtime.ExceptionCount;
+        // the sound player starts afresh, as at a player's start (an earlier run in this process may have left it)
+        MainThread.Run(() => { UnityEngine.Object.DestroyImmediate(UnitySingletonG<SEPlayerSystem>.Instance.gameObject); return 0; });
         var output = new StringWriter();
         var engineLog = new StringWriter();
         Runtime.Log = engineLog;
@@ -96,10 +98,10 @@ public class MidiTests
     }
 
     /// <summary>
-    /// Taps on each note of the song's pattern (chapter 1, song id, pattern 1-4) as it meets the check line (a `look`
-    /// before the note numbered lookAfter), from the
+    /// Taps on each note of the song's pattern (chapter 1, song id, pattern 1-4) as it meets the check line, from the
     /// frame of Play's click: the game starts 2.5 s after the click, plays 3.9 s later, and a note at song time T meets
-    /// the line the notes' fall time (1.43 s at speed 3) after T; a note at x is tapped at screen x 960 + 3.6 x.
+    /// the line the notes' fall time (1.43 s at speed 3) after T; a note at x is tapped at screen x 960 + 3.6 x. A `look`
+    /// comes before the note numbered lookAfter.
     /// </summary>
     static string Taps(int song, int pattern, int lookAfter = -1)
     {
@@ -120,10 +122,12 @@ public class MidiTests
     [Fact]
     public void SongsAreListedByPagesAndAChosenSongsPreviewPlaysAfterTwoSeconds()
     {
-        string output = Run(ToSongs + ";show;click PageNext;click Song0;wait 2;look;wait 1.4;look;wait 2;look;click UI_Back;wait 1;show;click UI_Back;wait 2",
+        string output = Run(ToSongs + ";show;click PageNext;click Song0;wait 2;look;wait 1.4;look;wait 2;look;click Song1;wait 45;look;"
+            + "click UI_Back;wait 1;show;click UI_Back;wait 2",
             () => Assert.Empty(Keys()),
             () => Assert.Equal(new[] { "C 2", "E 3", "G 3" }, Keys().Distinct().OrderBy(k => k)),
-            () => Assert.Contains("E 4", Keys()));
+            () => Assert.Contains("E 4", Keys()),
+            () => Assert.Equal(0.9f, StageData.BPMRate));
         Assert.Contains("SongRow0/Song0/UI_SongName: Ode to Joy", output);
         Assert.Contains("SongRow1/Song1/UI_SongName: Minuet in G", output);
         Assert.DoesNotContain("SongRow2", output);
@@ -131,6 +135,7 @@ public class MidiTests
         Assert.DoesNotContain("Song0/UI_Compose", output.Substring(output.LastIndexOf("scene: SelectSong_Midi")));
         Assert.EndsWith("scene: SelectChapter", output.Trim());
     }
+
     [Fact]
     public void DifficultyLifeSpeedNoteStyleAndOptionsAreSetInTheSongInfo()
     {
