@@ -60,6 +60,9 @@ public class MidiTests
             Runtime.Output = Console.Out;
             Application.platform = RuntimePlatform.WindowsPlayer;
             AdsManager.RewardedAnswer = AdsManager.AdsResult.Failed;
+            // the mode and chapter the Rhythm card set go back to a new player's, for the tests that start past the menus
+            GameDate.MidiMode = false;
+            GameDate.chapter = 1;
             log = engineLog.ToString();
         }
         return output.ToString();
