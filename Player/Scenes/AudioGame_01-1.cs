@@ -48,17 +48,7 @@ public static partial class Scenes
         foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
         GamePause();
 
-        var role = Add<RolePicEvent>("RolePicEvent");
-        Object.DestroyImmediate(role.RolePic);
-        role.RolePic = main.RolePic;
-        main.RolePic.transform.SetParent(role.transform, false);
-        foreach (var f in new[] { "BGAnimationObjs", "SimplifyObjs" }) typeof(RolePicEvent).GetField(f).SetValue(role, new GameObject[0]);
-        role.RoleAnimation = new Animation[0];
-        role.RoleiTweenSet = new Tool_iTweenSet[0];
-        role.ChangeAnimation = new Animation[0];
-        var bg = Add<Sce_BGAnimationControl>("Sce_BGAnimationControl");
-        bg.BGAnimationObjs = new GameObject[0];
-        bg.SimplifyObjs = new GameObject[0];
+        Game1Role(main.RolePic);
 
         var middle = Add<DriftNote_MBorderControl>("DriftNote_MBorderControl");
         middle.M_Borders = new Tool_iTweenSet[5];
@@ -74,6 +64,22 @@ public static partial class Scenes
         }
         Game1Pictures();
         GameBackdrop(main.AudioBG, main.IOSAudioBG);
+    }
+
+    /// <summary>The role picture's events and the background switch, with nothing to animate.</summary>
+    static void Game1Role(GameObject rolePic)
+    {
+        var role = Add<RolePicEvent>("RolePicEvent");
+        Object.DestroyImmediate(role.RolePic);
+        role.RolePic = rolePic;
+        rolePic.transform.SetParent(role.transform, false);
+        foreach (var f in new[] { "BGAnimationObjs", "SimplifyObjs" }) typeof(RolePicEvent).GetField(f).SetValue(role, new GameObject[0]);
+        role.RoleAnimation = new Animation[0];
+        role.RoleiTweenSet = new Tool_iTweenSet[0];
+        role.ChangeAnimation = new Animation[0];
+        var bg = Add<Sce_BGAnimationControl>("Sce_BGAnimationControl");
+        bg.BGAnimationObjs = new GameObject[0];
+        bg.SimplifyObjs = new GameObject[0];
     }
 
     /// <summary>
