@@ -35,21 +35,12 @@ public class ChapterTests
         for (int i = 0; i < 10; i++)
         {
             string path = Path.Combine(play.Data, "song" + i + ".wav");
-            Wav(path);
+            Play.Wav(path, 0.1f);
             all["SongDate_" + i + "_SongPath"] = path;
             all["SongDate_" + i + "_SongName"] = "Song " + i;
         }
         File.WriteAllText(Path.Combine(play.Data, "PlayerPrefs.json"), JsonSerializer.Serialize(all));
         return play;
-    }
-
-    static void Wav(string path)
-    {
-        const int rate = 8000, samples = 800;
-        using var w = new BinaryWriter(File.Create(path));
-        w.Write("RIFF"u8); w.Write(36 + samples * 2); w.Write("WAVEfmt "u8); w.Write(16); w.Write((short)1); w.Write((short)1);
-        w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16); w.Write("data"u8); w.Write(samples * 2);
-        for (int i = 0; i < samples; i++) w.Write((short)(i % 40 * 500 - 10000));
     }
 
     /// <summary>What the last `show` printed.</summary>

@@ -47,6 +47,26 @@ public sealed class Play
 
     public bool HasPref(string key) { return AllPrefs().TryGetProperty(key, out _); }
 
+    /// <summary>
+    /// A song file the test writes: 8 kHz 16-bit mono WAV of that length, a steady 440 Hz tone, or with `beat` a short
+    /// fading tone every `beat` seconds (a beat whose spectrum the game's note generation can follow).
+    /// </summary>
+    public static void Wav(string path, float seconds, float beat = 0)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        const int rate = 8000;
+        int n = (int)(rate * seconds);
+        using var w = new BinaryWriter(File.Create(path));
+        w.Write("RIFF"u8); w.Write(36 + n * 2); w.Write("WAVEfmt "u8); w.Write(16); w.Write((short)1); w.Write((short)1);
+        w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16); w.Write("data"u8); w.Write(n * 2);
+        for (int i = 0; i < n; i++)
+        {
+            double t = (double)i / rate, phase = beat > 0 ? t % beat : 0;
+            double level = beat <= 0 ? 0.6 : phase < 0.15 ? Math.Exp(-phase * 20) : 0;
+            w.Write((short)(26000 * level * Math.Sin(2 * Math.PI * 440 * t)));
+        }
+    }
+
     /// <summary>Changes one saved value between two runs, as a player's other device would.</summary>
     public void SetPref(string key, object value)
     {

@@ -16,11 +16,19 @@ public class SelectChapterTests
         return play;
     }
 
-    static Dictionary<string, object> Songs(int count)
+    /// <summary>A new player with that many own songs saved (short WAVs in the data folder: the suite plays them).</summary>
+    static Play WithSongs(int count)
     {
-        var prefs = new Dictionary<string, object>();
-        for (int i = 0; i < count; i++) prefs["SongDate_" + i + "_SongPath"] = "/music/song" + i + ".mp3";
-        return prefs;
+        var play = Seeded(new Dictionary<string, object>());
+        for (int i = 0; i < count; i++) AddSong(play, i);
+        return play;
+    }
+
+    static void AddSong(Play play, int slot)
+    {
+        string path = Path.Combine(play.Data, "Songs", "song" + slot + ".wav");
+        Play.Wav(path, 2);
+        play.SetPref("SongDate_" + slot + "_SongPath", path);
     }
 
     [Fact]
@@ -46,11 +54,11 @@ public class SelectChapterTests
     [Fact]
     public void SuiteNeedsFiveSongsThenStartsTheChapterGameWithItsSettings()
     {
-        var play = Seeded(Songs(4)).Run(ToChapters + ";show;click Card_Suite;wait 1;show");
+        var play = WithSongs(4).Run(ToChapters + ";show;click Card_Suite;wait 1;show");
         Assert.Contains("SuiteModeLockText1: Unlock 5 songs", play.Output);
         Assert.DoesNotContain("classicModeBtn", play.Output);
 
-        play.SetPref("SongDate_4_SongPath", "/music/song4.mp3");
+        AddSong(play, 4);
         play.Run(ToChapters + ";click SuiteCount1;wait 0.5;show;press 960 540;wait 0.3;release;show;click Speed1;click Speed1;click Speed2;"
             + "click UI_Menu/UI_Menu;click UI_Set;wait 1;click Close_Bnt;wait 1;click Card_Suite;wait 1;click classicModeBtn;wait 2");
         Assert.Contains("SuiteCountText1: 4", play.Output);
@@ -116,7 +124,7 @@ public class SelectChapterTests
     [Fact]
     public void CountersShowTheSavedGemsCrystalsAndSongSlots()
     {
-        var play = Seeded(Songs(3)).Run("wait 1.5");
+        var play = WithSongs(3).Run("wait 1.5");
         play.SetPref("Gem", 123456);
         play.SetPref("Crystal", 42);
         play.Run(ToChapters + ";show");
