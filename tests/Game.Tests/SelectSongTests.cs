@@ -7,8 +7,20 @@ using Xunit;
 
 // The scene is entered with --scene SelectSong after a first start has made the player's data (5 song slots, 200 Crystal);
 // once SelectChapter is in the build the same jobs run from the start through SelectChapter → Beat.
-public class SelectSongTests
+public class SelectSongTests : IDisposable
 {
+    /// <summary>
+    /// After each test, what its in-process runs left (for the test to look at) ends as at a player's exit: a later start in
+    /// this process only forgets the objects, and a SelectSong left subscribed to the device bridges' static events would
+    /// still be called by the next scene that raises them.
+    /// </summary>
+    public void Dispose() { EndRun(); }
+
+    internal static void EndRun()
+    {
+        foreach (var go in Runtime.LiveObjects().Where(g => g.transform.parent == null)) UnityEngine.Object.DestroyImmediate(go);
+        Runtime.Reset();
+    }
     const string Preview = "wait 3;click UI_SongFramePic#2;wait 3";
     const string ToMaster = ";click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0";
 
@@ -19,23 +31,11 @@ public class SelectSongTests
         return play.Run(commands, new[] { "--scene", "SelectSong" }.Concat(options).ToArray());
     }
 
-    /// <summary>A tone of that length: 8 kHz, 8-bit mono.</summary>
-    public static void Wav(string path, float seconds)
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        int n = (int)(8000 * seconds);
-        using var w = new BinaryWriter(File.Create(path));
-        w.Write("RIFF".ToCharArray()); w.Write(36 + n); w.Write("WAVEfmt ".ToCharArray());
-        w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(8000); w.Write((short)1); w.Write((short)8);
-        w.Write("data".ToCharArray()); w.Write(n);
-        for (int i = 0; i < n; i++) w.Write((byte)(128 + 100 * Math.Sin(2 * Math.PI * 440 * i / 8000)));
-    }
-
     /// <summary>The first slot filled through the file browser with Songs/tone.wav of that length.</summary>
     static Play Imported(float seconds)
     {
         var play = Started();
-        Wav(Path.Combine(play.Data, "Songs", "tone.wav"), seconds);
+        Play.Wav(Path.Combine(play.Data, "Songs", "tone.wav"), seconds);
         return In(play, "wait 3;click UI_SongFramePic#2;wait 1;gui Songs;gui Songs;gui tone.wav;gui OK;wait 2");
     }
 
@@ -48,18 +48,10 @@ public class SelectSongTests
 
     static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
-    /// <summary>Runs the Player in this process on a fresh engine, so that the game's state can be read after it; `then` goes on from the last run's objects.</summary>
-    internal static string Here(string data, string commands, params string[] options) { return Run(true, data, commands, options); }
-    static string Then(string data, string commands, params string[] options) { return Run(false, data, commands, options); }
-
-    static string Run(bool fresh, string data, string commands, string[] options)
+    /// <summary>Runs the Player in this process on a fresh engine, so that the game's state can be read after it.</summary>
+    internal static string Here(string data, string commands, params string[] options)
     {
-        if (fresh)
-        {
-            // the last run's objects end as at a player's exit (their OnDisable lets go of the static events)
-            foreach (var go in Runtime.LiveObjects().Where(g => g.transform.parent == null)) UnityEngine.Object.DestroyImmediate(go);
-            Runtime.Reset();
-        }
+        EndRun();
         Runtime.QuitRequested = false;
         Application.platform = RuntimePlatform.WindowsPlayer;
         var output = new StringWriter();
@@ -98,8 +90,8 @@ public class SelectSongTests
     public void AndroidFillsASlotFromTheLibraryAndRefusesSongsOf45SecondsOrLess()
     {
         var play = Started("--platform", "Android");
-        Wav(Path.Combine(play.Data, "Music", "Nina", "Road", "Nina - Highway.wav"), 50);
-        Wav(Path.Combine(play.Data, "Music", "Short", "jingle.wav"), 45);
+        Play.Wav(Path.Combine(play.Data, "Music", "Nina", "Road", "Nina - Highway.wav"), 50);
+        Play.Wav(Path.Combine(play.Data, "Music", "Short", "jingle.wav"), 45);
         string pick = ";click UI_SongFrame;wait 3;click UI_SongFrame";
         In(play, "wait 3;click UI_SongFramePic#2;wait 3;show;click Class_Album;wait 2;click UI_AlbumFrame#2;wait 3" + pick + ";wait 0.5;show;wait 2"
             + ";click UI_Back;wait 2;input SearchSongNameField high;click SearchBtn;wait 3" + pick + ";wait 3", "--platform", "Android");
@@ -244,19 +236,22 @@ public class SelectSongTests
     [Fact]
     public void AndroidLeavingAfterASpendUploadsTheCloudSave()
     {
-        var play = Started("--platform", "Android");
-        Wav(Path.Combine(play.Data, "Music", "Road", "Highway.wav"), 50);
-        // the title signs in and syncs; SelectSong follows in the same process, as it will through SelectChapter
-        Here(play.Data, "wait 1.5", "--platform", "Android");
-        Then(play.Data, Preview + ";click UI_AlbumFrame;wait 3;click UI_SongFrame;wait 3;click UI_SongFrame;wait 3;click UI_SongFramePic#2;wait 3" + ToMaster
-            + ";click Bnt_PlayBnt;wait 1;click UIBnt_OK;wait 2;click RewardMessageBox/UI_BlackFrame;wait 1;click UI_Back;wait 2;click UI_Back;wait 3", "--platform", "Android", "--scene", "SelectSong");
+        // from the start: the title signs in and syncs, SelectChapter's Beat opens the songs; Master for 10 Crystal, then Back twice
+        var play = new Play();
+        Play.Wav(Path.Combine(play.Data, "Music", "Road", "Highway.wav"), 50);
+        play.Run("wait 8;click UI_GameLogo;wait 4;click Card_Beat;wait 1;click classicModeBtn;wait 5;click UI_SongFramePic#2;wait 3"
+            + ";click UI_AlbumFrame;wait 3;click UI_SongFrame;wait 3;click UI_SongFrame;wait 3;click UI_SongFramePic#2;wait 3" + ToMaster
+            + ";click Bnt_PlayBnt;wait 1;click UIBnt_OK;wait 2;click RewardMessageBox/UI_BlackFrame;wait 1;click UI_Back;wait 2;click UI_Back;wait 3", "--platform", "Android");
+        Assert.EndsWith("scene: SelectChapter", play.Output.Trim());
         Assert.Contains("\"Crystal\":190", File.ReadAllText(Path.Combine(play.Data, "cloud", "AutoSavedGame.sav")));
     }
 }
 
 /// <summary>The rules under SelectSong's jobs.</summary>
-public class SelectSongRuleTests
+public class SelectSongRuleTests : IDisposable
 {
+    public void Dispose() { SelectSongTests.EndRun(); }
+
     static Play Started() { var play = new Play(); play.Run("wait 1.5"); return play; }
 
     [Fact]
@@ -284,7 +279,7 @@ public class SelectSongRuleTests
     public void ANewPatternsTimePanelStartsFromTheChosenDifficultysLength()
     {
         var play = Started();
-        SelectSongTests.Wav(Path.Combine(play.Data, "Songs", "tone.wav"), 100);
+        Play.Wav(Path.Combine(play.Data, "Songs", "tone.wav"), 100);
         play.Run("wait 3;click UI_SongFramePic#2;wait 1;gui Songs;gui Songs;gui tone.wav;gui OK;wait 2", "--scene", "SelectSong");
         foreach (var list in new[] { "NoteList", "NotePosList", "NoteTypeList", "NoteValueList" })
             play.SetPref(list + "_C1_Song0_ST0_Lv0_Diff2", "1,2,");
