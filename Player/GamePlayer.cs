@@ -68,6 +68,7 @@ public static class GamePlayer
                 var key = Enum.Parse<KeyCode>(rest, true);
                 Input.KeyDown(key); Runtime.Frame(); Input.KeyUp(key); Runtime.Frame();
                 break;
+            case "wheel": Input.mouseScrollDelta = new Vector2(0, Num(rest)); Runtime.Frame(); break;
             case "gui": GUI.PressNext(rest); Runtime.Frame(); break;
             case "input":
                 int cut = rest.IndexOf(' ');

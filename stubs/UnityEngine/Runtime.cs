@@ -198,16 +198,21 @@ namespace UnityEngine
             }
         }
 
-        // ---- OnMouse* messages: the collider under the pointer, as the main camera sees it (3D first, then 2D) ----
+        // ---- OnMouse* messages: the collider under the pointer (3D first, then 2D), as Unity finds it: the cameras
+        // from the highest depth down (the main camera first among equals), the first camera that sees one wins ----
         static GameObject mouseTarget;
 
         static GameObject UnderPointer()
         {
-            var cam = Camera.main;
-            if (cam == null) return null;
-            if (Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out var hit)) return hit.collider.gameObject;
-            var c2 = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(Input.mousePosition));
-            return c2 != null ? c2.gameObject : null;
+            var main = Camera.main;
+            foreach (var cam in Camera.allCameras.OrderByDescending(c => c.depth).ThenBy(c => c == main ? 0 : 1))
+            {
+                int mask = Physics.DefaultRaycastLayers & cam.cullingMask & cam.eventMask;
+                if (Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out var hit, float.PositiveInfinity, mask)) return hit.collider.gameObject;
+                var c2 = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(Input.mousePosition), mask);
+                if (c2 != null) return c2.gameObject;
+            }
+            return null;
         }
 
         static void SendMouse(GameObject go, string name)

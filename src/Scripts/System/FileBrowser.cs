@@ -509,7 +509,7 @@ public class FileBrowser : MonoBehaviour
                 break;
             case FileBrowserType.SaveFile:
                 FileName = DefaultSaveFileName;
-                FilePath = DirPath + DefaultSaveFileName;
+                FilePath = Path.Combine(DirPath, DefaultSaveFileName);
                 ExtensionString = Extension[0] + "(";
                 for (int i = 1; i < Extension.Length; i++)
                 {

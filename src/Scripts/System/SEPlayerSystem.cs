@@ -60,6 +60,12 @@ public class SEPlayerSystem : UnitySingletonG<SEPlayerSystem>
         PlaySE(DragClip);
     }
 
+    //Midi背景伴奏音 (編輯器第二章試玩的Midi模式)
+    public void PlayMidiBG(MidiNoteData N)
+    {
+        PlaySE(HitClip);
+    }
+
     void PlaySE(AudioClip clip)
     {
         if (!GameDate.HitSEShow || clip == null)

@@ -472,7 +472,7 @@ public class CheckArea_Bnt_Edit : MonoBehaviour {
 
         foreach(Note note in UnitySingletonG<StageData>.Instance.ActiveNoteList)
         {
-            if (note.MyStatus == Note.Status.Active)
+            if (note.MyStatus == Note.Status.Normal)
             {
                 float NoteDistance = Mathf.Abs(note.transform.position.x - HitPoint);
                 if (NoteDistance < HitRange && note.HitTime - note.NoteTime < BadTime && note.HitTime - note.NoteTime > -BadEarlyTime)
@@ -544,17 +544,17 @@ public class CheckArea_Bnt_Edit : MonoBehaviour {
             StageData.HitNoteSE(HitObj.ID);
         }
 
-        if (HitObj.HitTime - HitObj.NoteTime < PerfectS_Time && HitObj.HitTime - HitObj.NoteTime > -PerfectEarlyTime)
+        if (HitObj.HitTime - HitObj.NoteTime < PerfectS_Time && HitObj.HitTime - HitObj.NoteTime > -PerfectS_EarlyTime)
         {
             HitObj.MyStatus = Note.Status.DelayDeath;
             LockNoteHitResult[Id] = 4;
         }
-        else if (HitObj.HitTime - HitObj.NoteTime < PerfectTime && HitObj.HitTime - HitObj.NoteTime > -GoodEarlyTime)
+        else if (HitObj.HitTime - HitObj.NoteTime < PerfectTime && HitObj.HitTime - HitObj.NoteTime > -PerfectEarlyTime)
         {
             HitObj.MyStatus = Note.Status.DelayDeath;
             LockNoteHitResult[Id] = 3;
         }
-        else if (HitObj.HitTime - HitObj.NoteTime < GoodTime && HitObj.HitTime - HitObj.NoteTime > -BadEarlyTime)
+        else if (HitObj.HitTime - HitObj.NoteTime < GoodTime && HitObj.HitTime - HitObj.NoteTime > -GoodEarlyTime)
         {
             HitObj.MyStatus = Note.Status.DelayDeath;
             LockNoteHitResult[Id] = 2;
@@ -672,19 +672,19 @@ public class CheckArea_Bnt_Edit : MonoBehaviour {
             StageData.HitNoteSE(HitObj.ID);
         }
 
-        if (HitObj.HitTime - HitObj.NoteTime < PerfectS_Time && HitObj.HitTime - HitObj.NoteTime > -PerfectEarlyTime)
+        if (HitObj.HitTime - HitObj.NoteTime < PerfectS_Time && HitObj.HitTime - HitObj.NoteTime > -PerfectS_EarlyTime)
         {
             HitObj.HitHoldNote();
             StageData.HitNoteFX(2, HitObj);
             HitObj.MyStatus = Note.Status.DelayDeath;
         }
-        else if (HitObj.HitTime - HitObj.NoteTime < PerfectTime && HitObj.HitTime - HitObj.NoteTime > -GoodEarlyTime)
+        else if (HitObj.HitTime - HitObj.NoteTime < PerfectTime && HitObj.HitTime - HitObj.NoteTime > -PerfectEarlyTime)
         {
             HitObj.HitHoldNote();
             StageData.HitNoteFX(2, HitObj);
             HitObj.MyStatus = Note.Status.DelayDeath;
         }
-        else if (HitObj.HitTime - HitObj.NoteTime < GoodTime && HitObj.HitTime - HitObj.NoteTime > -BadEarlyTime)
+        else if (HitObj.HitTime - HitObj.NoteTime < GoodTime && HitObj.HitTime - HitObj.NoteTime > -GoodEarlyTime)
         {
             HitObj.HitHoldNote();
             StageData.HitNoteFX(2, HitObj);

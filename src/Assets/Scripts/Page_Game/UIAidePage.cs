@@ -132,7 +132,7 @@ public class UIAidePage : MonoBehaviour
             UIBnt_BPMSet.UIOn_NoAction(1.0f);
         }
 
-        if (GameDate.BPM > 10f)
+        if (GameDate.BPM > 30f)
         {
             Color Wtb = new Color(1f, 1f, 1f, 0.87f);
 
