@@ -11,8 +11,9 @@ public static partial class Scenes
     /// them that moves with the camera; the selection box floats 5 above its note. The panels are seen by the 2D camera
     /// (depth 1, at (1000, 0, 1000), 10.8 pixels a unit): the mode buttons top left, the edit tools beside them, the menu
     /// top right, the time bar on the right (its ± buttons at (82, ±33)), the boxes in the middle. The chapter-2 test
-    /// play's stage stands apart at x -2000 with a camera of its own; its hit area there (CheckArea_Bnt2, taking no taps)
-    /// plays the hit effects of the notes that play themselves.
+    /// play's stage (its centre at the origin, a camera of its own; the main camera is off during the play) holds the
+    /// chapter-2 hit area (CheckArea_Bnt2, taking no taps: the editor's CheckArea_Bnt_Edit judges them), which plays the
+    /// hit effects of the notes that play themselves.
     /// </summary>
     [Scene("AudioGame_Edit")]
     static void AudioGame_Edit()
@@ -286,7 +287,6 @@ public static partial class Scenes
     static void CircleStage(Main_MusicGame01_Edit main)
     {
         var game = Obj("EditModeMainGame02").AddComponent<EditModeMainGame02>();
-        game.transform.position = new Vector3(-2000, 0, 0);
         game.AudioBG = main.AudioBG;
         game.NotePrefab = Prefabs.EditCircleNote(NoteDate.NoteType.Normal);
         game.DoubleNotePrefab = Prefabs.EditCircleNote(NoteDate.NoteType.Double);
@@ -298,7 +298,7 @@ public static partial class Scenes
         var stage = game.MainScene.AddComponent<Camera>();
         stage.orthographic = true;
         stage.orthographicSize = 150;
-        stage.transform.SetPositionAndRotation(new Vector3(-2000, 300, 0), Quaternion.Euler(90, 0, 0));
+        stage.transform.SetPositionAndRotation(new Vector3(0, 300, 0), Quaternion.Euler(90, 0, 0));
 
         var fx = Obj("CheckArea_Bnt2", game.MainScene.transform).AddComponent<CheckArea_Bnt2>();
         fx.UseCheckBnt = false;

@@ -55,7 +55,9 @@ namespace UnityEngine
         public static readonly List<string> Drawn = new List<string>();
         static readonly List<string> drawing = new List<string>();
 
-        public static GUISkin skin { get; set; } = new GUISkin();
+        static GUISkin skinValue = new GUISkin(), defaultSkin = skinValue;
+        /// <summary>As in Unity, setting null brings back the default skin.</summary>
+        public static GUISkin skin { get { return skinValue; } set { skinValue = value ?? defaultSkin; } }
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;

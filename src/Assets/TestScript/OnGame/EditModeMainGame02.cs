@@ -381,7 +381,7 @@ public class EditModeMainGame02 : MonoBehaviour {
                 NotePoolID = 0;
             }
         }
-        if ((vEnemyGameObject) == FalseNote) {
+        if ((vEnemyGameObject) == FalseNote && DoubleNotePrefab && !DoubleNotePool[DoubleNotePoolID].activeSelf) {
             vEnemyGameObject = CreationDoubleNote(Pos_x);
         }
         return vEnemyGameObject;

@@ -1,0 +1,145 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The pattern editor (AudioGame_Edit), reached from the start: SelectChapter → Beat → classic (chapter 1) or spin
+/// (chapter 2) → SelectSong → the player's own song → difficulty 5 → Edit Pattern. The runs are in this process, so
+/// that the notes the editor holds can be read after them.
+/// On screen (1920x1080, speed level 3): a note at x and `t` seconds after the song's current time lies at
+/// (960 + 3.6 x, 180 + 630 t) in the edit mode, 234 pixels higher in the record mode.
+/// </summary>
+public class EditorTests
+{
+    const string Start = "wait 8;click UI_GameLogo;wait 4;click Card_Beat;wait 1;click ";
+    const string Import = ";wait 3;click UI_SongFramePic#2;wait 1;gui Songs;gui Songs;gui tone.wav;gui OK;wait 2";
+    const string Five = ";wait 3;click UI_SongFramePic#2;wait 3;click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0"
+        + ";click Bnt_CreateNewPattern;wait 5;";
+    public const string Classic = "classicModeBtn", Spin = "SpinModeBtn";
+
+    /// <summary>A first start that imports the player's own song (a tone of that length) into the first slot.</summary>
+    public static string Imported(float seconds = 50)
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-edit-" + Guid.NewGuid().ToString("N"));
+        SelectSongTests.Wav(Path.Combine(data, "Songs", "tone.wav"), seconds);
+        SelectSongTests.Here(data, Start + Classic + Import);
+        return data;
+    }
+
+    /// <summary>The editor from the start on the song in the first slot, then the commands; what the Player printed.</summary>
+    public static string Edit(string data, string commands, string mode = Classic, params string[] options)
+    {
+        return SelectSongTests.Here(data, Start + mode + Five + commands, options);
+    }
+
+    public static CreationNotes_Edit Notes { get { return UnityEngine.Object.FindObjectOfType<CreationNotes_Edit>(); } }
+    public static Main_MusicGame01_Edit Editor { get { return UnityEngine.Object.FindObjectOfType<Main_MusicGame01_Edit>(); } }
+
+    /// <summary>A tap on the field at x, `t` seconds after the current time (edit mode).</summary>
+    public static string Tap(float x, float t) { return string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", 960 + 3.6f * x, 180 + 630 * t); }
+
+    public static string Types() { return string.Join(",", Notes.EditNotePool.Select(n => n.MyNoteType)); }
+
+    static float Time(string output, int nth)
+    {
+        var lines = output.Split('\n').Where(l => l.StartsWith("UI/UI_time: ")).ToArray();
+        var t = lines[nth].Substring(12).Split(' ')[0].Split(':');
+        return int.Parse(t[0]) * 60 + float.Parse(t[1], CultureInfo.InvariantCulture);
+    }
+
+    [Fact]
+    public void EditAddsMovesAndDeletesNotes()
+    {
+        string data = Imported();
+        Edit(data, "click UI_AddNote;" + Tap(0, 0.2f) + ";click UI_NoteTypeSwitch1;" + Tap(20, 0.4f) + ";click UI_NoteTypeSwitch2;" + Tap(40, 0.6f)
+            + ";click UI_NoteTypeSwitch3;" + Tap(60, 0.8f) + ";click UI_NoteTypeSwitch0;" + Tap(-30, 1f));
+        Assert.Equal("Normal,DragNote,ArrowNote,HoldNote,Normal", Types());
+
+        // free, then horizontal, then vertical moves; delete by the delete tool and by the Delete key
+        string drag = "press {0} {1};move {2} {3};release";
+        Func<float, float, float, float, string> move = (x, t, x2, t2) => string.Format(CultureInfo.InvariantCulture, drag, 960 + 3.6f * x, 180 + 630 * t, 960 + 3.6f * x2, 180 + 630 * t2);
+        // the selection box (type buttons 16 above a note, value buttons 14 below) stays by the last note moved: the notes stand apart
+        Edit(data, "click UI_AddNote;" + Tap(-80, 0.1f) + ";click UI_NoteTypeSwitch1;" + Tap(-20, 0.5f) + ";click UI_NoteTypeSwitch2;" + Tap(50, 0.8f)
+            + ";click UI_NoteTypeSwitch3;" + Tap(90, 1.2f) + ";click UI_Move;" + move(-80, 0.1f, -70, 0.2f)
+            + ";click UI_Move;" + move(-20, 0.5f, 10, 0.6f) + ";click UI_Move;" + move(50, 0.8f, 80, 0.9f)
+            + ";click UI_SubNote;" + Tap(90, 1.2f) + ";click UI_Move;" + Tap(50, 0.9f) + ";key Delete");
+        Assert.Equal("Normal,DragNote", Types());
+        Assert.Equal(new[] { -70f, 10f }, Notes.EditNotePool.Select(n => (float)Math.Round(n.transform.position.x)));
+        Assert.Equal(new[] { 0.2f, 0.5f }, Notes.EditNotePool.Select(n => (float)Math.Round(n.MusicTime, 2)));
+    }
+
+    [Fact]
+    public void TheSelectionBoxChangesTypeAngleAndLength()
+    {
+        string data = Imported();
+        // the note at (0, 0.6 s): its box's - / + buttons lie 14 below it, 25 to each side
+        string minus = "click AddVauleBtn0", plus = "click AddVauleBtn1";
+        string output = Edit(data, "click UI_AddNote;" + Tap(0, 0.6f) + ";click UI_Move;" + Tap(0, 0.6f) + ";click NoteTypeBtn2;show;" + plus + ";" + plus
+            + ";show;" + minus + ";" + minus + ";" + minus + ";" + minus + ";" + minus + ";show;click NoteTypeBtn3;show;" + minus + ";" + minus + ";" + minus
+            + ";show;press 1050 508;wait 10;release;show;click NoteTypeBtn1;show");
+        var values = output.Split('\n').Where(l => l.Contains("SpVaule")).Select(l => l.Split(": ")[1]).ToArray();
+        Assert.Equal(new[] { "90°", "180°", "315°", "0.300s", "0.100s", "10.0s" }, values);
+        Assert.Equal("DragNote", Types());
+        Assert.DoesNotContain("Value/SpVaule", output.Substring(output.LastIndexOf("scene: AudioGame_Edit")));
+    }
+
+    [Fact]
+    public void TheTimelineMovesByDragButtonsWheelAndKeys()
+    {
+        string data = Imported();
+        string output = Edit(data, "press 1845 896;wait 1;release;show;press 1845 540;move 1845 648;release;show;press 1845 184;wait 1;release;show"
+            + ";wheel 0.5;show;wheel -0.5;show;key PageDown;show;key PageUp;show;click UI_ToEndTime;show;click UI_ToStartTime;show"
+            + ";press 960 600;move 960 492;release;show"
+            + ";click UI_PlayPitch;show;click UI_PlayPitch;click UI_PlayPitch;click UI_PlayPitch;click UI_PlayPitch;click UI_PlayPitch;click UI_PlayPitch;click UI_PlayPitch;show");
+        Assert.Equal(0.8f, Time(output, 0), 1);
+        Assert.Equal(5.8f, Time(output, 1), 1);
+        Assert.Equal(5.0f, Time(output, 2), 1);
+        Assert.Equal(17.5f, Time(output, 3), 1);
+        Assert.Equal(5.0f, Time(output, 4), 1);
+        Assert.Equal(50f, Time(output, 5), 1);
+        Assert.Equal(0f, Time(output, 6), 1);
+        Assert.Equal(50f, Time(output, 7), 1);
+        Assert.Equal(0f, Time(output, 8), 1);
+        Assert.Equal(1f, Time(output, 9), 1);
+        Assert.Contains("PlayPitch_Value: x 0.3", output);
+        Assert.Contains("PlayPitch_Value: x 1.0", output);
+    }
+
+    [Fact]
+    public void RecordTurnsTapsHoldsSlidesAndFlicksIntoNotes()
+    {
+        string data = Imported();
+        // in the record mode the song plays; a tap is a normal note, a hold a hold note, a slide drag notes, a flick up an arrow (0°)
+        Edit(data, "key Return;wait 0.5;tap 960 400;wait 0.5;press 1100 400;wait 0.6;release;wait 0.5;press 800 400;wait 0.1;move 1000 400;wait 0.5;release"
+            + ";wait 0.5;press 960 300;move 960 500;release;wait 0.5;key Return;wait 1");
+        var pool = Notes.EditNotePool;
+        Assert.Equal(NoteDate.NoteType.Normal, pool[0].MyNoteType);
+        Assert.Equal(NoteDate.NoteType.HoldNote, pool[1].MyNoteType);
+        Assert.Equal(0.6f, pool[1].HoldLength, 1);
+        Assert.Equal(NoteDate.NoteType.Normal, pool[2].MyNoteType);
+        Assert.True(pool.Skip(3).Take(pool.Count - 4).All(n => n.MyNoteType == NoteDate.NoteType.DragNote) && pool.Count > 6, Types());
+        Assert.Equal(NoteDate.NoteType.ArrowNote, pool.Last().MyNoteType);
+        Assert.Equal(0f, pool.Last().ArrowNoteAngle);
+        Assert.Equal(Main_MusicGame01_Edit.Process.Edit, Editor.MyProcess);
+    }
+
+    [Fact]
+    public void Scratch()
+    {
+        string data = Imported();
+        string drag = "press {0} {1};move {2} {3};release";
+        Func<float, float, float, float, string> move = (x, t, x2, t2) => string.Format(CultureInfo.InvariantCulture, drag, 960 + 3.6f * x, 180 + 630 * t, 960 + 3.6f * x2, 180 + 630 * t2);
+        var log = new System.Text.StringBuilder();
+        Action dump = () => log.AppendLine(Types() + " " + string.Join(",", Notes.EditNotePool.Select(n => n.MusicTime.ToString("0.00") + "@" + n.transform.position.x.ToString("0"))) + " lock=" + Editor.LockNote);
+        Edit(data, "click UI_AddNote;" + Tap(0, 0.2f) + ";click UI_NoteTypeSwitch1;" + Tap(20, 0.4f)
+            + ";click UI_NoteTypeSwitch2;" + Tap(40, 0.6f) + ";click UI_NoteTypeSwitch3;" + Tap(60, 0.8f) + ";click UI_Move;" + move(0, 0.2f, 10, 0.3f)
+            + ";click UI_Move;" + move(20, 0.4f, 50, 0.5f) + ";click UI_Move;" + move(40, 0.6f, 70, 0.7f)
+            + ";click UI_SubNote;" + Tap(60, 0.8f) + ";click UI_Move;" + Tap(40, 0.7f));
+        dump();
+        File.WriteAllText("/tmp/e10/scratch.txt", log.ToString());
+        Assert.True(false);
+    }
+}
