@@ -127,18 +127,48 @@ public class EditorTests
     }
 
     [Fact]
+    public void ModesSwitchByButtonsAndKeysAndAutoPlayHitsTheNotes()
+    {
+        string data = Imported();
+        string output = Edit(data, "click UI_AddNote;" + Tap(0, 0.3f) + ";" + Tap(50, 0.6f) + ";" + Tap(-50, 0.9f)
+            + ";key Return;wait 1;show;key Return;wait 1;show;click UI_ToStartTime;key P;wait 1.5;show;key Space;wait 1;show"
+            + ";click UI_Record;wait 1;click UI_Edit;wait 1;show;click UI_ToStartTime;click UI_AutoPlay;wait 1;click UI_Edit;wait 1;show");
+        Assert.Equal(1f, Time(output, 0), 1);                 // record: the song plays
+        Assert.Equal(Time(output, 1), Time(output, 0), 1);    // edit: it stops
+        Assert.Equal(1.5f, Time(output, 2), 1);               // autoplay from the start
+        Assert.Contains("UI_Combo1/ComboNumber: #3", output);
+        Assert.Equal(1f, Time(output, 4) - Time(output, 3), 1);
+        Assert.Equal(Time(output, 3) + 1, Time(output, 5), 1); // the start: where the last record began
+        Assert.Equal(Main_MusicGame01_Edit.Process.Edit, Editor.MyProcess);
+        Assert.True(Notes.EditNotePool.All(n => n.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void ChapterTwoTestPlaysThroughItsOwnStageAndJudgesTaps()
+    {
+        string data = Imported();
+        GameDate.Perfect = GameDate.Perfect_P = GameDate.Good = GameDate.Bad = 0;
+        // P: the chapter-2 stage takes over; its notes appear 1.14 s ahead and play themselves, unless tapped first
+        // (the note at 1.2 s turns up at x 50: a tap at screen x 960 + 8 x, 0.07 s early, is a Perfect)
+        Edit(data, "click UI_AddNote;" + Tap(60, 0.6f) + ";" + Tap(-60, 0.9f) + ";" + Tap(60, 1.2f) + ";key P;wait 2.13;tap 1357 300;wait 1;show;key P;wait 1", Spin);
+        Assert.Equal(2, GameDate.Perfect_P);
+        Assert.Equal(1, GameDate.Perfect);
+        Assert.Equal(3, GameDate.Combo);
+        Assert.True(Notes.EditNotePool.All(n => Math.Abs(n.transform.position.x) >= 40), "chapter 2 keeps notes 40-90 from the centre");
+        Assert.Equal(Main_MusicGame01_Edit.Process.Edit, Editor.MyProcess);
+        Assert.True(Editor.MainCamera.activeSelf);
+        Assert.Empty(StageData.Instance.ActiveNoteList);
+    }
+
+    [Fact]
     public void Scratch()
     {
         string data = Imported();
-        string drag = "press {0} {1};move {2} {3};release";
-        Func<float, float, float, float, string> move = (x, t, x2, t2) => string.Format(CultureInfo.InvariantCulture, drag, 960 + 3.6f * x, 180 + 630 * t, 960 + 3.6f * x2, 180 + 630 * t2);
         var log = new System.Text.StringBuilder();
-        Action dump = () => log.AppendLine(Types() + " " + string.Join(",", Notes.EditNotePool.Select(n => n.MusicTime.ToString("0.00") + "@" + n.transform.position.x.ToString("0"))) + " lock=" + Editor.LockNote);
-        Edit(data, "click UI_AddNote;" + Tap(0, 0.2f) + ";click UI_NoteTypeSwitch1;" + Tap(20, 0.4f)
-            + ";click UI_NoteTypeSwitch2;" + Tap(40, 0.6f) + ";click UI_NoteTypeSwitch3;" + Tap(60, 0.8f) + ";click UI_Move;" + move(0, 0.2f, 10, 0.3f)
-            + ";click UI_Move;" + move(20, 0.4f, 50, 0.5f) + ";click UI_Move;" + move(40, 0.6f, 70, 0.7f)
-            + ";click UI_SubNote;" + Tap(60, 0.8f) + ";click UI_Move;" + Tap(40, 0.7f));
-        dump();
+        string output = Edit(data, "click UI_AddNote;" + Tap(60, 1.2f) + ";key P;wait 2;show", Spin);
+        log.AppendLine(output.Substring(output.LastIndexOf("scene:")));
+        log.AppendLine("proc " + Editor.MyProcess + " combo " + GameDate.Combo + " P+ " + GameDate.Perfect_P + " active " + StageData.Instance.ActiveNoteList.Count + " audio " + Editor.AudioBG.time + " " + Editor.AudioBG.isPlaying);
+        foreach (var n in StageData.Instance.ActiveNoteList) log.AppendLine(n.name + " " + n.transform.position + " " + n.HitTime + " " + n.NoteTime + " " + n.MyStatus);
         File.WriteAllText("/tmp/e10/scratch.txt", log.ToString());
         Assert.True(false);
     }
