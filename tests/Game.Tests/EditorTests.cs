@@ -160,6 +160,49 @@ public class EditorTests
         Assert.Empty(StageData.Instance.ActiveNoteList);
     }
 
+    /// <summary>A saved pattern of the song in the first slot (chapter 1, difficulty 5) at that stage: `count` normal notes 0.5 s apart.</summary>
+    public static void Pattern(int stage, int count)
+    {
+        string times = string.Concat(Enumerable.Range(1, count).Select(i => (i * 0.5f).ToString("0.000", CultureInfo.InvariantCulture) + ","));
+        string zeros = string.Concat(Enumerable.Repeat("0,", count));
+        string key = "_C1_Song0_ST" + stage + "_Lv0_Diff5";
+        PlayerPrefs.SetString("NoteList" + key, times);
+        PlayerPrefs.SetString("NotePosList" + key, zeros);
+        PlayerPrefs.SetString("NoteTypeList" + key, string.Concat(Enumerable.Repeat("1,", count)));
+        PlayerPrefs.SetString("NoteValueList" + key, zeros);
+        PlayerPrefs.Save();
+    }
+
+    const string Menu = "click UI_Menu;click ";
+
+    [Fact]
+    public void MenuSavesLoadsDeletesAndQuitsAndTheSavedPatternPlaysAfterARestart()
+    {
+        string data = Imported();
+        Pattern(1, 90);
+        string output = Edit(data, "click UI_AddNote;" + Tap(0, 0.3f) + ";" + Menu + "UI_Save;wait 0.5;show;wait 2"
+            + ";" + Menu + "UI_Load;wait 1;click UIBnt_PatternList;wait 1;show;click BtnFrame;click UIPatternList_Game/MessageBox/UIBnt_OK;wait 2"
+            + ";" + Menu + "UI_Save;wait 1;show;click MessageBox_Store/MessageBox/UIBnt_OK;wait 0.5;show;wait 2");
+        Assert.Contains("RewardMessageBox/Message: Too few notes to save.", output);
+        Assert.Contains("Items/PatternObj(Clone)/BtnFrame", output);
+        Assert.Contains("MessageText: Save this pattern?", output);
+        Assert.Contains("RewardMessageBox/Message: Pattern saved.", output);
+        Assert.Equal(90, Notes.EditNotePool.Count);
+        Assert.StartsWith("0.500,1.000,", PlayerPrefs.GetString("NoteList_C1_Song0_ST0_Lv0_Diff5"));
+        Assert.True(SongDate.BasicStarLoad(1, 0, 0, 5) > 0);
+
+        output = Edit(data, Menu + "UI_Load;wait 1;click UIBnt_PatternList;wait 1;show;click UIPatternList_Game/MessageBox/UIBnt_Cancel;wait 1"
+            + ";" + Menu + "UI_Aid;wait 1;show;click UIAidePage/MessageBox/UIBnt_Close;wait 1;" + Menu + "UI_Del;wait 1;click MessageBox_Store/MessageBox/UIBnt_OK;wait 1"
+            + ";" + Menu + "UI_Quit;wait 1;show;click MessageBox_Store/MessageBox/UIBnt_OK;wait 3");
+        Assert.Contains("BtnFrame#2", output);                        // both stages' patterns
+        Assert.Contains("UIAidePage/MessageBox/TitleText: Editor Tools", output);
+        Assert.Contains("MessageText: Too few notes to save. Leave without saving?", output);   // all 90 deleted
+        Assert.EndsWith("scene: SelectSong", output.Trim());
+
+        output = SelectSongTests.Here(data, Start + Classic + Five.Replace("click Bnt_CreateNewPattern", "click Bnt_PlayBnt"));
+        Assert.EndsWith("scene: AudioGame_01-1", output.Trim());
+    }
+
     [Fact]
     public void Scratch()
     {
