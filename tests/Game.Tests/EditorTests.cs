@@ -204,6 +204,65 @@ public class EditorTests
     }
 
     [Fact]
+    public void TheAssistPageSetsBpmGridlinesAlignmentAndOffsets()
+    {
+        string data = Imported();
+        string aid = Menu + "UI_Aid;wait 1;", keys = "UINumberInput/MessageBox/UIBnt_Number", value = "UIValueInput/MessageBox/UIBnt_";
+        string output = Edit(data, aid + "show;click UIBnt_BPMSet;wait 1;click " + keys + "2;click " + keys + "0;click UINumberInput/MessageBox/UIBnt_OK;wait 0.5;show;wait 2"
+            + ";" + aid + "click UIBnt_BPMSet;wait 1;click " + keys + "1;click " + keys + "2;click " + keys + "0;click UINumberInput/MessageBox/UIBnt_OK;wait 1"
+            + ";" + aid + "show;click GridlinesSetBtn1;click UIBnt_GridlinesAlign;show;click UIAidePage/MessageBox/UIBnt_Close;wait 1"
+            + ";click UI_AddNote;" + Tap(0, 0.3f) + ";" + aid + "click UIBnt_GridlinesAlign;click UIBnt_GridlinesAlign;click UIBnt_GridlinesAlign;show"
+            + ";click UIBnt_GridlinesAdj;wait 1;click " + value + "Add;click " + value + "Add;show;click " + value + "OK;wait 1"
+            + ";" + aid + "click UIBnt_NoteTimeAdj;wait 1;press 1219 410;wait 1.5;release;show;click " + value + "Cancel;wait 1"
+            + ";" + aid + "click UIBnt_NoteTimeAdj;wait 1;click " + value + "Sub;click " + value + "Sub;click " + value + "OK;wait 1");
+        var shows = output.Split("scene: AudioGame_Edit\n");
+        Assert.Contains("MessageBox/BPMText: -----", shows[2]);
+        Assert.Contains("RewardMessageBox/Message: The BPM must be greater than 30.", shows[3]);
+        Assert.Contains("MessageBox/BPMText: 120", shows[4]);
+        Assert.Contains("MessageBox/BeatText: 1/4 Beat", shows[5]);
+        Assert.Contains("MessageBox/BeatText: 1/8 Beat", shows[6]);                // 1/2, off, then 1/8
+        Assert.Contains("UIValueInput/MessageBox/ValueText: + 0.002 s", shows[7]);
+        Assert.Matches(@"ValueText: \+ 0\.(0[5-9]|1)\d* s", shows[8]);             // held: faster and faster
+        Assert.Equal(120f, PlayerPrefs.GetFloat("SongDate_0_BPM"));
+        Assert.Equal(0.002f, PlayerPrefs.GetFloat("SongDate_0_MusicStartPos"), 4);
+        Assert.False(Editor.GridlineContainer.activeSelf);
+        // the note added at 0.3 s with 1/4-beat alignment (0.125 s) sits at 0.25 s; the held offset was cancelled, the last -0.002 kept
+        Assert.Equal(0.248f, Notes.EditNotePool[0].MusicTime, 4);
+    }
+
+    [Fact]
+    public void TheOnlineMenuItemsOpenTheirBoxes()
+    {
+        string data = Imported();
+        string output = Edit(data, Menu + "UI_Load;wait 1;click UIBnt_SearchPattern;wait 1;show"
+            + ";click UISearchPattern/MessageBox/Close;wait 1;" + Menu + "UI_Load;wait 1;click UIBnt_MyPattern;wait 1;show;click UISearchPattern_MyPattern/MessageBox/Close;wait 1"
+            + ";" + Menu + "UI_Load;wait 1;click UILoadPattern/MessageBox/UIBnt_Close;wait 1;show;" + Menu + "UI_Upload;wait 1;show");
+        var shows = output.Split("scene: AudioGame_Edit\n");
+        Assert.Contains("UISearchPattern/MessageBox/SongNameField: [tone]", shows[2]);
+        Assert.Contains("click: UI/UISearchPattern_MyPattern/MessageBox/Search", shows[3]);
+        Assert.DoesNotContain("UILoadPattern/MessageBox", shows[4]);
+        Assert.Contains("click: UI/UI_ParseAccountCreation/Obj/AutoCreation", shows[5]);   // no account yet: make one first
+    }
+
+    [Fact]
+    public void OnTheEditorsPlayerSaveExportsABuiltInSongsPatternFile()
+    {
+        // the editor's play button on the scene: the first built-in song, difficulty 1, whose shipped pattern file is overwritten (and put back here)
+        GameDate.chapter = 1; GameDate.Stage = 0; GameDate.SongID = 0; GameDate.Difficulty = 1; GameDate.UseBasicSong = true; GameDate.AudioBGClip = null;
+        string data = Path.Combine(Path.GetTempPath(), "game-edit-" + Guid.NewGuid().ToString("N"));
+        string file = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SongPattern", "SongPattern000_C1_S0_1.txt");
+        var shipped = File.ReadAllBytes(file);
+        try
+        {
+            string output = SelectSongTests.Here(data, "wait 5;" + Menu + "UI_Del;wait 1;click MessageBox_Store/MessageBox/UIBnt_OK;wait 1;click UI_AddNote;" + Tap(0, 0.5f) + ";" + Tap(-90, 1f) + ";" + Menu + "UI_Save;wait 1;show;gui OK;wait 1",
+                "--scene", "AudioGame_Edit", "--platform", "WindowsEditor");
+            Assert.Contains("gui: SongPattern000_C1_S0_1.txt", output);
+            Assert.Equal(new[] { "0.500,1.000,", "0.000,-90.000,", "1,1,", "0.000,0.000," }, File.ReadAllLines(file));
+        }
+        finally { File.WriteAllBytes(file, shipped); }
+    }
+
+    [Fact]
     public void Scratch()
     {
         string data = Imported();
