@@ -261,17 +261,123 @@ public class EditorTests
         }
         finally { File.WriteAllBytes(file, shipped); }
     }
+}
+
+/// <summary>The rules under the editor's jobs, on a live editor (after a run that stays in it).</summary>
+public class EditorRuleTests
+{
+    static readonly string Data = EditorTests.Imported();
+    static CreationNotes_Edit Notes { get { return EditorTests.Notes; } }
+
+    static Note Add(NoteDate.NoteType type, float time, float x = 0) { return Notes.AddNote(type, x, 0, time, true, false).GetComponent<Note>(); }
 
     [Fact]
-    public void Scratch()
+    public void APatternSavesWithMoreThan80NotesAndTheLastAfter40Seconds()
     {
-        string data = Imported();
-        var log = new System.Text.StringBuilder();
-        string output = Edit(data, "click UI_AddNote;" + Tap(60, 1.2f) + ";key P;wait 2;show", Spin);
-        log.AppendLine(output.Substring(output.LastIndexOf("scene:")));
-        log.AppendLine("proc " + Editor.MyProcess + " combo " + GameDate.Combo + " P+ " + GameDate.Perfect_P + " active " + StageData.Instance.ActiveNoteList.Count + " audio " + Editor.AudioBG.time + " " + Editor.AudioBG.isPlaying);
-        foreach (var n in StageData.Instance.ActiveNoteList) log.AppendLine(n.name + " " + n.transform.position + " " + n.HitTime + " " + n.NoteTime + " " + n.MyStatus);
-        File.WriteAllText("/tmp/e10/scratch.txt", log.ToString());
-        Assert.True(false);
+        EditorTests.Edit(Data, "wait 0.1");
+        for (int i = 1; i <= 80; i++) Add(NoteDate.NoteType.Normal, i * 0.5f);
+        Assert.False(Notes.CheckSaveOK());                       // 80 notes, the last at 40 s
+        Add(NoteDate.NoteType.Normal, 20.25f);
+        Assert.False(Notes.CheckSaveOK());                       // 81 notes, the last at 40 s
+        Add(NoteDate.NoteType.Normal, 40.1f);
+        Notes.SubNote(Notes.EditNotePool.First(), false);
+        Assert.True(Notes.CheckSaveOK());                        // 81 notes, the last after 40 s
+    }
+
+    [Fact]
+    public void NotesAlignToTheBeatFromTheGridOffsetAndThePatternShiftsWhole()
+    {
+        EditorTests.Edit(Data, "wait 0.1");
+        GameDate.BPM = 120;                                      // a beat is 0.5 s, a quarter of it 0.125 s
+        var a = Add(NoteDate.NoteType.Normal, 0.3f);
+        var b = Add(NoteDate.NoteType.Normal, 0.33f, 50);
+        var c = Add(NoteDate.NoteType.Normal, 1.3f);
+        Notes.Note_BPMCheck(a, 50, 0, 4);
+        Notes.Note_BPMCheck(b, 50, 0, 4);
+        Notes.Note_BPMCheck(c, 50, 0.01f, 4);
+        Assert.Equal(new[] { 0.25f, 0.375f, 1.26f }, new[] { a, b, c }.Select(n => (float)Math.Round(n.MusicTime, 3)));
+        Assert.Equal(0.375f * GameDate.AudioGame_DownSpeed, b.transform.position.z, 2);
+        Notes.PatternOffset(0.5f);
+        Assert.Equal(new[] { 0.75f, 0.875f, 1.76f }, Notes.EditNotePool.Select(n => (float)Math.Round(n.MusicTime, 3)));
+        Assert.Equal(1.76f * GameDate.AudioGame_DownSpeed, c.transform.position.z, 2);
+    }
+
+    [Fact]
+    public void TypeChangesKeepTimeAndPlaceAndCloseNormalNotesBecomeADouble()
+    {
+        EditorTests.Edit(Data, "wait 0.1");
+        Add(NoteDate.NoteType.Normal, 1f, -60);
+        Add(NoteDate.NoteType.Normal, 1.02f, 60);
+        Add(NoteDate.NoteType.Normal, 2f, 30);
+        Notes.EditNotePoolDoubleNoteSet();
+        Assert.Equal("Double,Double,Normal", EditorTests.Types());
+        Assert.Equal(1f, Notes.EditNotePool[1].MusicTime);
+        Assert.Null(Notes.EditNotePool_TypeChange(2, NoteDate.NoteType.Normal));
+        var hold = Notes.EditNotePool_TypeChange(2, NoteDate.NoteType.HoldNote);
+        Assert.Equal((2f, 30f, 0.3f), (hold.MusicTime, hold.transform.position.x, hold.HoldLength));
+        var arrow = Notes.EditNotePool_TypeChange(2, NoteDate.NoteType.ArrowNote);
+        Assert.Equal((2f, 30f, 90f), (arrow.MusicTime, arrow.transform.position.x, arrow.ArrowNoteAngle));
+        Assert.False(hold.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AFlickRecordsTheNearestOfEightDirections()
+    {
+        // right (90°) and down-left (225°); chapter 2 keeps notes 40-90 from the centre
+        EditorTests.Edit(Data, "key Return;press 960 400;move 1160 420;release;wait 0.5;press 900 400;move 780 280;release;wait 0.5;press 960 400;release;key Return;wait 1", EditorTests.Spin);
+        Assert.Equal(new[] { 90f, 225f }, Notes.EditNotePool.Take(2).Select(n => n.ArrowNoteAngle));
+        Assert.Equal(NoteDate.NoteType.Normal, Notes.EditNotePool[2].MyNoteType);
+        Assert.Equal(40f, Notes.EditNotePool[2].transform.position.x);
+    }
+
+    [Fact]
+    public void ArrowAndHoldStartsAreJudgedWithTheSameEarlyBoundsAsTaps()
+    {
+        EditorTests.Edit(Data, "wait 0.1");
+        var check = UnityEngine.Object.FindObjectOfType<CheckArea_Bnt_Edit>();
+        var start = typeof(CheckArea_Bnt_Edit).GetMethod("CheckArrowNoteStart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var results = (int[])typeof(CheckArea_Bnt_Edit).GetField("LockNoteHitResult", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(check);
+        var note = Add(NoteDate.NoteType.ArrowNote, 1f);
+        var grades = new[] { -0.03f, -0.07f, -0.2f }.Select(early =>
+        {
+            note.MyStatus = Note.Status.Normal;
+            note.HitTime = note.NoteTime + early;
+            start.Invoke(check, new object[] { note, 0 });
+            return results[0];
+        });
+        Assert.Equal(new[] { 4, 3, 2 }, grades.ToArray());     // Perfect+, Perfect, Good (they were one grade up)
+    }
+
+    [Fact]
+    public void FullNotePoolsOfTheChapterTwoPlayRunOutInsteadOfLoopingForever()
+    {
+        EditorTests.Edit(Data, "wait 0.1", EditorTests.Spin);
+        var game = UnityEngine.Object.FindObjectOfType<EditModeMainGame02>();
+        for (int i = 0; i < 85; i++) game.AddNote(1, 50, 0);
+        Assert.Equal(80, StageData.Instance.ActiveNoteList.Count); // 40 normal, then 40 double notes
+        while (StageData.Instance.ActiveNoteList.Count > 0) StageData.Instance.ActiveNoteList[0].DelNote(-1);
+    }
+
+    [Fact]
+    public void TheAssistPageOffersTheGridFromTheBpmItsHandlersNeed()
+    {
+        EditorTests.Edit(Data, "wait 0.1");
+        foreach (var (bpm, status) in new[] { (20f, UISwitchBtn.Status.Close), (31f, UISwitchBtn.Status.Normal) })
+        {
+            PlayerPrefs.SetFloat("SongDate_0_BPM", bpm);
+            EditorTests.Edit(Data, "click UI_Menu;click UI_Aid;wait 1");
+            Assert.Equal(status, UnityEngine.Object.FindObjectOfType<UIAidePage>().GridlinesSetBtn1.MyStatus);
+        }
+    }
+
+    [Fact]
+    public void TheFileBrowserSavesIntoTheChosenFolder()
+    {
+        EditorTests.Edit(Data, "wait 0.1");
+        var browser = UnityEngine.Object.FindObjectOfType<FileBrowser>();
+        browser.DirPath = Data;
+        browser.DefaultSaveFileName = "pattern.txt";
+        browser.OpenFileBrowser();
+        Assert.Equal(Path.Combine(Data, "pattern.txt"), browser.FilePath);
     }
 }
