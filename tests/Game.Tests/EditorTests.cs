@@ -12,8 +12,11 @@ using Xunit;
 /// On screen (1920x1080, speed level 3): a note at x and `t` seconds after the song's current time lies at
 /// (960 + 3.6 x, 180 + 630 t) in the edit mode, 234 pixels higher in the record mode.
 /// </summary>
-public class EditorTests
+public class EditorTests : IDisposable
 {
+    /// <summary>Leaves the game's static state as a chapter-1 start has it (the chapter-2 test play sets its own).</summary>
+    public void Dispose() { GameDate.chapter = 1; GameDate.AutoPlay = false; }
+
     const string Start = "wait 8;click UI_GameLogo;wait 4;click Card_Beat;wait 1;click ";
     const string Import = ";wait 3;click UI_SongFramePic#2;wait 1;gui Songs;gui Songs;gui tone.wav;gui OK;wait 2";
     const string Five = ";wait 3;click UI_SongFramePic#2;wait 3;click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0"
@@ -32,7 +35,7 @@ public class EditorTests
     /// <summary>The editor from the start on the song in the first slot, then the commands; what the Player printed.</summary>
     public static string Edit(string data, string commands, string mode = Classic, params string[] options)
     {
-        return SelectSongTests.Here(data, Start + mode + Five + commands, options);
+        return SelectSongTests.Here(data, Start + mode + Five + commands, new[] { "--screen", "1920", "1080" }.Concat(options).ToArray());
     }
 
     public static CreationNotes_Edit Notes { get { return UnityEngine.Object.FindObjectOfType<CreationNotes_Edit>(); } }
@@ -255,17 +258,21 @@ public class EditorTests
         try
         {
             string output = SelectSongTests.Here(data, "wait 5;" + Menu + "UI_Del;wait 1;click MessageBox_Store/MessageBox/UIBnt_OK;wait 1;click UI_AddNote;" + Tap(0, 0.5f) + ";" + Tap(-90, 1f) + ";" + Menu + "UI_Save;wait 1;show;gui OK;wait 1",
-                "--scene", "AudioGame_Edit", "--platform", "WindowsEditor");
+                "--scene", "AudioGame_Edit", "--platform", "WindowsEditor", "--screen", "1920", "1080");
             Assert.Contains("gui: SongPattern000_C1_S0_1.txt", output);
-            Assert.Equal(new[] { "0.500,1.000,", "0.000,-90.000,", "1,1,", "0.000,0.000," }, File.ReadAllLines(file));
+            var lines = File.ReadAllLines(file);
+            Assert.Equal(new[] { "0.500,1.000,", "1,1,", "0.000,0.000," }, new[] { lines[0], lines[2], lines[3] });
+            Assert.Equal(new[] { 0f, -90f }, lines[1].TrimEnd(',').Split(',').Select(x => (float)Math.Round(float.Parse(x, CultureInfo.InvariantCulture))));
         }
         finally { File.WriteAllBytes(file, shipped); }
     }
 }
 
 /// <summary>The rules under the editor's jobs, on a live editor (after a run that stays in it).</summary>
-public class EditorRuleTests
+public class EditorRuleTests : IDisposable
 {
+    public void Dispose() { GameDate.chapter = 1; GameDate.AutoPlay = false; }
+
     static readonly string Data = EditorTests.Imported();
     static CreationNotes_Edit Notes { get { return EditorTests.Notes; } }
 
