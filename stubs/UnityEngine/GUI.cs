@@ -55,9 +55,10 @@ namespace UnityEngine
         public static readonly List<string> Drawn = new List<string>();
         static readonly List<string> drawing = new List<string>();
 
-        static GUISkin skinValue = new GUISkin(), defaultSkin = skinValue;
-        /// <summary>As in Unity, setting null brings back the default skin.</summary>
-        public static GUISkin skin { get { return skinValue; } set { skinValue = value ?? defaultSkin; } }
+        static readonly GUISkin defaultSkin = new GUISkin();
+        static GUISkin current = defaultSkin;
+        /// <summary>As in Unity, setting no skin (null, or one destroyed with its scene) gives the default skin.</summary>
+        public static GUISkin skin { get { return current == null ? defaultSkin : current; } set { current = value; } }
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
