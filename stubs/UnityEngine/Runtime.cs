@@ -546,6 +546,11 @@ namespace UnityEngine
         /// <summary>Forgets every object and timer: a fresh engine for the next start in the same process.</summary>
         public static void Reset()
         {
+            foreach (var go in live)
+            {
+                foreach (var c in go.components) c.destroyed = true;
+                go.destroyed = true;
+            }
             live.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); pendingAwake.Clear();
             loading = 0; pendingScene = null; fixedTime = 0; QuitRequested = false; ActiveScene = string.Empty;
             Time.Reset();

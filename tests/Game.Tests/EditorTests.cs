@@ -27,7 +27,7 @@ public class EditorTests : IDisposable
     public static string Imported(float seconds = 50)
     {
         string data = Path.Combine(Path.GetTempPath(), "game-edit-" + Guid.NewGuid().ToString("N"));
-        SelectSongTests.Wav(Path.Combine(data, "Songs", "tone.wav"), seconds);
+        Play.Wav(Path.Combine(data, "Songs", "tone.wav"), seconds);
         SelectSongTests.Here(data, Start + Classic + Import);
         return data;
     }
