@@ -1454,6 +1454,7 @@ public class CreationNotes_EditMidi : MonoBehaviour
                             if (midiData.bar <= StageData.MidiTracks[0].beatMax2[i + 1].x)
                             {
                                 MusicTime = MusicTime + ((midiData.bar - StageData.MidiTracks[0].beatMax2[i].x) * StageData.MidiTracks[0].beatMax2[i].y);
+                                break;
                             }
                             else
                             {

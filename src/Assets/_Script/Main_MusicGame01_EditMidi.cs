@@ -484,9 +484,9 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
         StageData.ComboClear -= this.ComboClose;
         StageData._ComboSet -= this.ComboSet;
 
-        StageData.HitNoteSE -= UnitySingletonG<SEPlayerSystem>.Instance.HitNoteSE;
+        StageData.HitNoteSE -= UnitySingletonG<SEPlayerSystem>.Instance.HitMidiSE;
         StageData.HitMidiSE -= UnitySingletonG<SEPlayerSystem>.Instance.HitMidiSE;
-        StageData.HitNoteSE_Drag -= UnitySingletonG<SEPlayerSystem>.Instance.HitNoteSE_Drag;
+        StageData.HitNoteSE_Drag -= UnitySingletonG<SEPlayerSystem>.Instance.HitMidiSE;
         StageData.HitMidiSE_Drag -= UnitySingletonG<SEPlayerSystem>.Instance.HitMidiSE;
     }
 
@@ -2228,7 +2228,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
             {
                 foreach (Note N in NoteGroups)
                 {
-                    if (N.MyRendererType == Note.RendererType.MeshRenderer)
+                    if (N.MyRendererType == Note.RendererType.Mesh)
                     {
                         N.NoteRenderer.material.SetColor("_TintColor", new Color(0.5f, 0, 0.5f, 0.5f));
                     }
@@ -2242,7 +2242,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
             {
                 foreach (Note N in NoteGroups)
                 {
-                    if (N.MyRendererType == Note.RendererType.MeshRenderer)
+                    if (N.MyRendererType == Note.RendererType.Mesh)
                     {
                         N.NoteRenderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.5f));
                     }
@@ -2299,7 +2299,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
         {
             NoteMove_y(N, add_y);
         }
-        UI_SelectionGroups.transform.position += new Vector3(0, add_y, 0);
+        UI_SelectionGroups.transform.position += new Vector3(0, 0, add_y);
         creationNotes_Edit.EditNotePoolSequence();
     }
 
@@ -2443,7 +2443,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
                 NoteGroups[0].SETime.AddRange(NoteGroups[i + 1].SETime);
 
                 creationNotes_Edit.SubNote(NoteGroups[i + 1]);
-                if (NoteGroups[i + 1].MyRendererType == Note.RendererType.MeshRenderer)
+                if (NoteGroups[i + 1].MyRendererType == Note.RendererType.Mesh)
                 {
                     NoteGroups[i + 1].NoteRenderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.5f));
                 }
@@ -2470,7 +2470,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
         }
         if (N.SETime.Count > N.SEID.Count && N.SEID.Count >= 1)
         {
-            N.SETime.RemoveRange(N.SEID.Count - 1, N.SETime.Count - N.SEID.Count);
+            N.SETime.RemoveRange(N.SEID.Count, N.SETime.Count - N.SEID.Count);
             Debug.Log("SETime數量異常，SETime>SEID");
         }
     }
@@ -2485,7 +2485,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
                 NoteGroups[i].SEID.AddRange(NoteGroups[i + 1].SEID);
 
                 creationNotes_Edit.SubNote(NoteGroups[i + 1]);
-                if (NoteGroups[i + 1].MyRendererType == Note.RendererType.MeshRenderer)
+                if (NoteGroups[i + 1].MyRendererType == Note.RendererType.Mesh)
                 {
                     NoteGroups[i + 1].NoteRenderer.material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.5f));
                 }
@@ -4348,7 +4348,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
         {
             temp = creationNotes_Edit.EditNotePool_TypeChange(AutoPatternList[id], noteType);
             AutoPatternList.Insert(id, temp);
-            AutoPatternList.RemoveAt(id);
+            AutoPatternList.RemoveAt(id + 1);
         }
         else
             temp = AutoPatternList[id];
@@ -4453,7 +4453,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
         {
             temp = creationNotes_Edit.EditNotePool_TypeChange(AutoPatternList[id], noteType);
             AutoPatternList.Insert(id, temp);
-            AutoPatternList.RemoveAt(id);
+            AutoPatternList.RemoveAt(id + 1);
         }
         else
             temp = AutoPatternList[id];
@@ -5003,7 +5003,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
                     LastTrack -= 2;
                 }
                 vAICount += 1;
-                if (LastTrack < TrackMid)
+                if (LastTrack < TrackMin)
                 {
                     vAICount = 1;
                     if (MyAIType == AIType.ComboSub)
