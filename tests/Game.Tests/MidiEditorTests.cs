@@ -15,6 +15,15 @@ public class MidiEditorTests
     }
 
     [Fact]
+    public void AutoPlayRunsTheTimeAndStoppingReturnsToWhereItStarted()
+    {
+        var play = new Play().Run("wait 3;click UI/ModeButtons/AutoPlayBtn;wait 2;show;click UI/ModeButtons/AutoPlayBtn;wait 1;show",
+            "--scene", "AudioGame_EditMidi");
+        Assert.Contains("UI/UI_time: 00:02.", play.Output);
+        Assert.Equal("UI/UI_time: 00:00.00 / 10:00", play.Last("UI/UI_time:"));
+    }
+
+    [Fact]
     public void GetDataAndSaveConvertsTheChosenMidiListingInPlace()
     {
         var play = new Play();
