@@ -3829,6 +3829,7 @@ public class Main_MusicGame01_Edit : MonoBehaviour {
                 switch (t)
                 {
                     case 1:
+                        MyParseUser = ParseUser.CurrentUser;
                         UnitySingletonG<ParseGameSetting>.Instance.UpdataSignin();
                         break;
                     case 0:
