@@ -32,12 +32,16 @@ public static partial class Scenes
         mine.MessageBox.SetActive(false);
 
         var download = Add<UIPatternList_Download>("UIPatternList_Download", ui);
+        Object.DestroyImmediate(download.Item);
+        download.Item = ListRow<PatternObj_Download>("PatternObj_Download");
         Inside(download.MessageBox);
         ButtonTo("OK", download.MessageBox.transform, main.OnUIPatternListOKBtn);
         ButtonTo("Close", download.MessageBox.transform, main.OnUIPatternListCloseBtn);
         download.MessageBox.SetActive(false);
 
         var myList = Add<UIPatternList_MyPattern>("UIPatternList_MyPattern", ui);
+        Object.DestroyImmediate(myList.Item);
+        myList.Item = ListRow<PatternObj_MyPattern>("PatternObj_MyPattern");
         Inside(myList.MessageBox);
         ButtonTo("OK", myList.MessageBox.transform, main.OnUIMyPatternListOKBtn);
         ButtonTo("Close", myList.MessageBox.transform, main.OnUIMyPatternListCloseBtn);
@@ -52,6 +56,18 @@ public static partial class Scenes
         var user = Add<UI_Parse_UserTool>("UI_Parse_UserTool", ui);
         Inside(user.ToolObj.gameObject);
         user.ToolObj.gameObject.SetActive(false);
+    }
+
+    /// <summary>A row of an online list (a prefab asset): clicked on itself, its mark off at first.</summary>
+    static GameObject ListRow<T>(string name) where T : Component
+    {
+        return Prefabs.G1Asset(() =>
+        {
+            var row = Add<T>(name);
+            row.gameObject.AddComponent<BoxCollider>();
+            ((GameObject)typeof(T).GetField("OnIcon").GetValue(row)).SetActive(false);
+            return row.gameObject;
+        });
     }
 
     /// <summary>The panel holds the other parts of its box (the box shows them when it opens the panel).</summary>

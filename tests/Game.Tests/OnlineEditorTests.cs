@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Globalization;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using static EditorTests;
+
+/// <summary>The editor's online jobs (account, upload, search, download, my patterns) from the start, on the store
+/// beside the player's data (parse-server/).</summary>
+public class OnlineEditorTests : IDisposable
+{
+    public void Dispose() { GameDate.chapter = 1; GameDate.AutoPlay = false; }
+
+    const string Menu = "click UI_Menu;click ";
+
+    const string Load = "click UI_Menu;click UI_Load;wait 1;click UIBnt_PatternList;wait 1;click BtnFrame;click UIPatternList_Game/MessageBox/UIBnt_OK;wait 2;";
+
+    const string Up = "click UI_Menu;click UI_Upload;wait 1;", Box = "UIParse_SavePattern/MessageBox/";
+
+    /// <summary>The editor from the start with the saved 90-note pattern loaded, then the commands.</summary>
+    static string Loaded(string data, string commands) { return Edit(data, Load + commands); }
+
+    [Fact]
+    public void UploadOffersAnAccountRefusesOfflineAndReservedNamesThenIsFoundBySearch()
+    {
+        string data = Imported();
+        Pattern(0, 90);
+        string output = Loaded(data, Up + "show;click AutoCreation;wait 3;show");
+        Assert.Contains("click: UI/UI_ParseAccountCreation/Obj/AutoCreation", output);
+        Assert.Contains("RewardMessageBox/Message: Account created.", output);
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try { output = Loaded(data, Up + "show"); }
+        finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+        Assert.Contains("RewardMessageBox/Message: Network error. Please try again later.", output);
+
+        // a reserved provider name is refused; then the first upload after the log-in goes through (the editor keeps the user)
+        output = Loaded(data, Up + "input " + Box + "ProviderField SampleStudio;click " + Box + "Upload;wait 1;show;click RewardMessageBox/UI_BlackFrame;wait 1;"
+            + Up + "input " + Box + "ProviderField maker;show;click " + Box + "Upload;wait 2;click MessageBox_Store/MessageBox/UIBnt_OK;wait 3;show;click RewardMessageBox/UI_BlackFrame;wait 1;"
+            + "click UI_Menu;click UI_Load;wait 1;click UIBnt_SearchPattern;wait 1;input UISearchPattern/MessageBox/ProviderField maker;click UISearchPattern/MessageBox/ProviderToggle;show;click UISearchPattern/MessageBox/Search;wait 3;show");
+        Assert.Contains("RewardMessageBox/Message: This provider name cannot be used.", output);
+        Assert.Contains(Box + "ProviderField: [maker]", output);
+        Assert.Contains(Box + "NoteCount: 90", output);
+        Assert.Contains(Box + "PatternId: New Pattern", output);
+        Assert.Contains("RewardMessageBox/Message: Upload complete.", output);
+        Assert.Contains("PatternObj_Download(Clone)/Provider: maker", output);
+        Assert.Contains("PatternObj_Download(Clone)/SongName: tone", output);
+    }
+}
