@@ -66,6 +66,8 @@ public static partial class Scenes
             var row = Add<T>(name);
             row.gameObject.AddComponent<BoxCollider>();
             ((GameObject)typeof(T).GetField("OnIcon").GetValue(row)).SetActive(false);
+            var mine = row as PatternObj_MyPattern;
+            if (mine != null) ButtonTo("DelBtn", row.transform, mine.OnDelBtn);
             return row.gameObject;
         });
     }

@@ -48,4 +48,39 @@ public class OnlineEditorTests : IDisposable
         Assert.Contains("PatternObj_Download(Clone)/Provider: maker", output);
         Assert.Contains("PatternObj_Download(Clone)/SongName: tone", output);
     }
+
+    /// <summary>The saved pattern uploaded from the editor by a new account (provider left as "----").</summary>
+    static string Uploaded()
+    {
+        string data = Imported();
+        Pattern(0, 90);
+        Loaded(data, Up + "click AutoCreation;wait 3;click RewardMessageBox/UI_BlackFrame;wait 1;" + Up + "click " + Box + "Upload;wait 2;click MessageBox_Store/MessageBox/UIBnt_OK;wait 3");
+        return data;
+    }
+
+    [Fact]
+    public void SearchBySongNameAndDownloadIntoTheEditorWhichThenRefusesItsUpload()
+    {
+        string data = Uploaded();
+        string output = Edit(data, "click UI_Menu;click UI_Load;wait 1;click UIBnt_SearchPattern;wait 1;input UISearchPattern/MessageBox/SongNameField t;click UISearchPattern/MessageBox/SongToggle;click UISearchPattern/MessageBox/Search;wait 2;show;click RewardMessageBox/UI_BlackFrame;wait 1;"
+            + "click UI_Menu;click UI_Load;wait 1;click UIBnt_SearchPattern;wait 1;input UISearchPattern/MessageBox/SongNameField to;click UISearchPattern/MessageBox/Search;wait 3;show;"
+            + "click PatternObj_Download(Clone);click UIPatternList_Download/MessageBox/OK;wait 3;click RewardMessageBox/UI_BlackFrame;wait 1;" + Up + "show");
+        Assert.Contains("RewardMessageBox/Message: Enter a name to search for.", output);     // one character is too few
+        Assert.Contains("PatternObj_Download(Clone)/Download: 0", output);
+        Assert.Equal(90, Notes.EditNotePool.Count);
+        Assert.True(GameDate.Patternisdownload);
+        var row = (JObject)OnlineTests.Table(data, "NotePattern").Properties().Single().Value;
+        Assert.Equal(1, (int)row["downloadCount"]);
+        Assert.Contains("RewardMessageBox/Message: Downloaded patterns cannot be uploaded.", output);
+    }
+
+    [Fact]
+    public void MyPatternsListSearchAndDelete()
+    {
+        string data = Uploaded();
+        string output = Edit(data, "click UI_Menu;click UI_Load;wait 1;click UIBnt_MyPattern;wait 1;click UISearchPattern_MyPattern/MessageBox/Search;wait 3;show;"
+            + "click PatternObj_MyPattern(Clone)/DelBtn;wait 1;show;click MessageBox_Store/MessageBox/UIBnt_OK;wait 3;show");
+        Assert.Contains("PatternObj_MyPattern(Clone)/SongName: tone", output);
+        Assert.Empty(OnlineTests.Table(data, "NotePattern").Properties());
+    }
 }
