@@ -55,6 +55,12 @@ public static partial class Scenes
 
         var user = Add<UI_Parse_UserTool>("UI_Parse_UserTool", ui);
         Inside(user.ToolObj.gameObject);
+        foreach (var (b, h) in new (UIButton, System.Action)[] { (user.RegisteredBtn, user.OnSigningUp), (user.AccountSetBtn, user.OnAccountSet), (user.PWSetBtn, user.OnPasswordSet) })
+        {
+            if (b.GetComponent<Image>() == null) b.gameObject.AddComponent<Image>();
+            Wire(b, _ => h());
+        }
+        user.LoginBtn.gameObject.AddComponent<Button>().onClick.AddListener(user.OnLoggingIn);
         user.ToolObj.gameObject.SetActive(false);
     }
 

@@ -83,4 +83,17 @@ public class OnlineEditorTests : IDisposable
         Assert.Contains("PatternObj_MyPattern(Clone)/SongName: tone", output);
         Assert.Empty(OnlineTests.Table(data, "NotePattern").Properties());
     }
+
+    [Fact]
+    public void AccountSignsUpAndComesBackAfterARestart()
+    {
+        string data = Imported();
+        const string Tool = "UI_Parse_UserTool/ToolObj/";
+        string output = Edit(data, "click UI_Menu;click UI_Account;wait 1;input " + Tool + "nameInputField alice;input " + Tool + "pwInputField secret1;click " + Tool + "RegisteredBtn;wait 3;show");
+        Assert.Contains(Tool + "LoginText: Log Out", output);
+        Assert.Equal("alice", PlayerPrefs.GetString("ParseUser_name"));
+        output = Edit(data, "click UI_Menu;click UI_Account;wait 1;show");   // a restart: still logged in as alice
+        Assert.Contains(Tool + "nameInputField: [alice]", output);
+        Assert.Contains(Tool + "LoginText: Log Out", output);
+    }
 }
