@@ -147,6 +147,7 @@ public static partial class Scenes
             main.TrackOnText[i] = Add<Text>("On", main.TrackBtns[i].transform);
             main.TrackNoteCountText[i] = Add<Text>("Count", main.TrackBtns[i].transform);
         }
+        ButtonTo("GetMidiTrack", main.UI_LoadMidi.transform, main.GetMidiTrack);
         org.gameObject.SetActive(false);
         main.UI_LoadMidi.SetActive(false);
     }
