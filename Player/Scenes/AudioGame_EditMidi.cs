@@ -146,8 +146,26 @@ public static partial class Scenes
             main.TrackBtns[i].gameObject.AddComponent<Image>();
             main.TrackOnText[i] = Add<Text>("On", main.TrackBtns[i].transform);
             main.TrackNoteCountText[i] = Add<Text>("Count", main.TrackBtns[i].transform);
+            int k = i;
+            main.OrgTrackBtns[i].onClick.AddListener(() => main.OnOrgTrackBtn(k));
+            main.TrackBtns[i].onClick.AddListener(() => main.SwitchTrack(k));
+            ButtonTo("OnTrackBtn", main.TrackBtns[i].transform, () => main.OnTrackBtn(k));
         }
         ButtonTo("GetMidiTrack", main.UI_LoadMidi.transform, main.GetMidiTrack);
+        // the panel's inspector-wired buttons, named after their methods
+        var p = main.UI_LoadMidi.transform;
+        ButtonTo("SetPatternIdAdd", p, () => main.SetPatternId(true));
+        ButtonTo("SetPatternIdSub", p, () => main.SetPatternId(false));
+        ButtonTo("OnOrgTrackSwitch", p, main.OnOrgTrackSwitch);
+        ButtonTo("chapterSet", p, main.chapterSet);
+        ButtonTo("patternIdSet", p, main.patternIdSet);
+        ButtonTo("ExportTrack", p, main.ExportTrack);
+        ButtonTo("InputTrack", p, main.InputTrack);
+        ButtonTo("InputTrack2", p, main.InputTrack2);
+        ButtonTo("C2NoteLimitConvert", p, main.C2NoteLimitConvert);
+        main.LoadMidiText.transform.SetParent(p, false);
+        main.chapterText.transform.SetParent(p, false);
+        main.patternIdText.transform.SetParent(p, false);
         org.gameObject.SetActive(false);
         main.UI_LoadMidi.SetActive(false);
     }
