@@ -51,6 +51,7 @@ public static partial class Scenes
         var panel = creation.transform.GetChild(0);
         ButtonTo("AutoCreation", panel, creation.OnAutoCreationAccount);
         ButtonTo("Creation", panel, creation.OnCreationAccount);
+        ButtonTo("Close", panel, creation.Close);
         panel.gameObject.SetActive(false);
 
         var user = Add<UI_Parse_UserTool>("UI_Parse_UserTool", ui);
@@ -61,6 +62,13 @@ public static partial class Scenes
             Wire(b, _ => h());
         }
         user.LoginBtn.gameObject.AddComponent<Button>().onClick.AddListener(user.OnLoggingIn);
+        ButtonTo("Close", user.ToolObj.transform, user.Close);
+        // the password field shows its text through a label, masked until the show toggle is on
+        user.pwInputField.textComponent = Obj("Text", user.pwInputField.transform).AddComponent<Text>();
+        user.pwInputField.contentType = InputField.ContentType.Password;
+        var showPW = Obj("ShowPWToggle", user.ToolObj.transform).AddComponent<Toggle>();
+        showPW.isOn = false;
+        showPW.onValueChanged.AddListener(_ => user.OnShowPWToggle(showPW));
         user.ToolObj.gameObject.SetActive(false);
     }
 

@@ -96,4 +96,29 @@ public class OnlineEditorTests : IDisposable
         Assert.Contains(Tool + "nameInputField: [alice]", output);
         Assert.Contains(Tool + "LoginText: Log Out", output);
     }
+
+    /// <summary>What the lines of `show` give for the path's end, in order.</summary>
+    static string[] Shown(string output, string path)
+    {
+        return output.Split('\n').Where(l => l.Contains(path + ": ")).Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()).ToArray();
+    }
+
+    [Fact]
+    public void AccountLogsInRenamesChangesThePasswordLogsOutAndShowsThePassword()
+    {
+        string data = Imported();
+        const string T = "UI_Parse_UserTool/ToolObj/", Name = "input " + T + "nameInputField ", PW = "input " + T + "pwInputField ", Login = "click " + T + "LoginBtn;wait 0.5;";
+        string output = Edit(data, "click UI_Menu;click UI_Account;wait 1;"
+            + Name + "bobby;" + PW + "bobpass;click " + T + "RegisteredBtn;wait 1;" + Login + Name + "alice;" + PW + "secret1;click " + T + "RegisteredBtn;wait 1;" + Login
+            + PW + "wrongpw;" + Login + "show;wait 1;" + PW + "secret1;" + Login + "show;wait 1;"
+            + "click " + T + "AccountSetBtn;" + Name + "bobby;" + Login + "show;wait 1;click " + T + "AccountSetBtn;" + Name + "carol;" + Login + "show;wait 1;"
+            + "click " + T + "PWSetBtn;" + PW + "newpass1;" + Login + "show;wait 1;" + Login + PW + "secret1;" + Login + "show;wait 1;" + PW + "newpass1;" + Login + "show;wait 1;"
+            + "click " + T + "ShowPWToggle;show;click " + T + "ShowPWToggle;show;click " + T + "Close;wait 1");
+        string fail = "Login failed. Check your name and password.";
+        Assert.Equal(new[] { fail, "Logged in.", "This name is already taken.", "Saved.", "Saved.", fail, "Logged in." }, Shown(output, "MessageText"));
+        Assert.Equal(new[] { "newpass1", "********" }, Shown(output, "pwInputField/Text").TakeLast(2));
+        Assert.Equal(new[] { "bobby", "carol" }, OnlineTests.Table(data, "_User").Properties().Select(p => (string)p.Value["username"]).OrderBy(n => n));
+        Assert.Equal("carol", PlayerPrefs.GetString("ParseUser_name"));
+        Assert.Equal(Main_MusicGame01_Edit.Process.Edit, Editor.MyProcess);    // closed, back to editing
+    }
 }
