@@ -23,12 +23,15 @@ public static partial class Scenes
         Under(search.MessageBox, search.Title, search.NameTitle, search.SongNameField, search.SongToggle, search.ProviderTitle, search.ProviderField, search.ProviderToggle);
         ButtonTo("Search", search.MessageBox.transform, main.OnSearchPatternOKBtn);
         ButtonTo("Close", search.MessageBox.transform, main.OnSearchPatternCloseBtn);
+        search.SongToggle.onValueChanged.AddListener(_ => search.SongToggleSet());
+        search.ProviderToggle.onValueChanged.AddListener(_ => search.ProviderToggleSet());
         search.MessageBox.SetActive(false);
 
         var mine = Add<UISearchPattern_MyPattern>("UISearchPattern_MyPattern", ui);
         Inside(mine.MessageBox);
         ButtonTo("Search", mine.MessageBox.transform, main.OnMyPatternSearchPatternOK);
         ButtonTo("Close", mine.MessageBox.transform, main.OnMyPatternSearchPatternClose);
+        mine.SongToggle.onValueChanged.AddListener(_ => mine.SongToggleSet());
         mine.MessageBox.SetActive(false);
 
         var download = Add<UIPatternList_Download>("UIPatternList_Download", ui);

@@ -121,4 +121,57 @@ public class OnlineEditorTests : IDisposable
         Assert.Equal("carol", PlayerPrefs.GetString("ParseUser_name"));
         Assert.Equal(Main_MusicGame01_Edit.Process.Edit, Editor.MyProcess);    // closed, back to editing
     }
+
+    /// <summary>Patterns in the store (id, song, provider, founder's id, downloads), merged into the class's table.</summary>
+    static void Seed(string data, string cls, params (string id, string song, string provider, string founder, int downloads)[] rows)
+    {
+        var table = OnlineTests.Table(data, cls);
+        foreach (var r in rows)
+            table[r.id] = OnlineTests.Row(r.id, new DateTime(2026, 1, 1), new
+            {
+                Provider = r.provider, songName = r.song, NoteCount = 3, SongLength = 50.0, Stars = 2.5, Ratings = 0, downloadCount = r.downloads,
+                founder = new { __type = "Pointer", className = "_User", objectId = r.founder },
+                NoteTime = new[] { 1.5, 2, 2.5 }, NotePos = new[] { 10, 20, 30 }, NoteType = new[] { 0, 1, 0 }, NoteValue = new[] { 0, 0, 1 },
+            });
+        OnlineTests.Seed(data, cls, table);
+    }
+
+    /// <summary>From the chapter-1 editor back to SelectChapter, then the spin mode's (chapter 2) editor on the same song.</summary>
+    const string ToChapter2 = "click UI_Menu;click UI_Quit;wait 1;click MessageBox_Store/MessageBox/UIBnt_OK;wait 3;click UI_Back;wait 2;click UI_Back;wait 3;"
+        + "click Card_Beat;wait 1;click SpinModeBtn;wait 3;click UI_SongFramePic#2;wait 3;click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0;click SongInfoFrame0;click Bnt_CreateNewPattern;wait 5;";
+
+    /// <summary>The providers each search listed, one line per search.</summary>
+    static string[] Listed(string output, string row)
+    {
+        return output.Split("scene: AudioGame_Edit\n").Select(s => string.Join(",", s.Split('\n').Where(l => l.Contains(row + "(Clone)/Provider"))
+            .Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()))).Where(l => l.Length > 0).ToArray();
+    }
+
+    [Fact]
+    public void SearchBySongAndProviderTogetherAndEachFormInChapter2()
+    {
+        string data = Imported();
+        Seed(data, "NotePattern", ("C1ToneMake", "tone", "maker", "SomeUser01", 1), ("C1ToneOthr", "tone", "other", "SomeUser01", 2), ("C1MeloMake", "melody", "maker", "SomeUser01", 3));
+        Seed(data, "NotePattern2", ("C2ToneMake", "tone", "Maker2", "SomeUser01", 1), ("C2ToneOthr", "tone", "other2", "SomeUser01", 2), ("C2MeloMake", "melody", "maker2", "SomeUser01", 3));
+        const string S = "UISearchPattern/MessageBox/", Open = "click UI_Menu;click UI_Load;wait 1;click UIBnt_SearchPattern;wait 1;", Close = "click UIPatternList_Download/MessageBox/Close;wait 1;";
+        string output = Edit(data, Open + "click " + S + "SongToggle;click " + S + "ProviderToggle;input " + S + "ProviderField mak;click " + S + "Search;wait 2;show;" + Close + ToChapter2
+            + Open + "click " + S + "SongToggle;click " + S + "Search;wait 2;show;" + Close                                             // the song's name ("tone")
+            + Open + "click " + S + "ProviderToggle;input " + S + "ProviderField MAK;click " + S + "Search;wait 2;show;" + Close           // and the provider
+            + Open + "click " + S + "SongToggle;input " + S + "ProviderField oth;click " + S + "Search;wait 2;show;" + Close);             // the provider alone
+        Assert.Equal(new[] { "maker", "other2,Maker2", "Maker2", "other2" }, Listed(output, "PatternObj_Download"));
+    }
+
+    [Fact]
+    public void MyPatternsSearchFiltersBySongInBothChapters()
+    {
+        string data = Uploaded();
+        string me = (string)((JObject)OnlineTests.Table(data, "NotePattern").Properties().Single().Value)["founder"]["objectId"];
+        Seed(data, "NotePattern", ("C1MeloMine", "melody", "mine1", me, 0), ("C1ToneOthr", "tone", "other", "SomeUser01", 0));
+        Seed(data, "NotePattern2", ("C2ToneMine", "tone", "mine2", me, 0), ("C2MeloMine", "melody", "mine2b", me, 0), ("C2MeloOthr", "melody", "other", "SomeUser01", 0));
+        const string M = "UISearchPattern_MyPattern/MessageBox/", Open = "click UI_Menu;click UI_Load;wait 1;click UIBnt_MyPattern;wait 1;", Close = "click UIPatternList_MyPattern/MessageBox/Close;wait 1;";
+        string output = Edit(data, Open + "click " + M + "SongToggle;click " + M + "Search;wait 2;show;" + Close                           // the song's name ("tone")
+            + Open + "click " + M + "SongToggle;click " + M + "Search;wait 2;show;" + Close + ToChapter2                                     // no filter
+            + Open + "click " + M + "SongToggle;input " + M + "SongNameField mel;click " + M + "Search;wait 2;show;" + Close);
+        Assert.Equal(new[] { "----", "----,mine1", "mine2b" }, Listed(output, "PatternObj_MyPattern"));
+    }
 }
