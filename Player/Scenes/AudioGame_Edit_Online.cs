@@ -23,12 +23,15 @@ public static partial class Scenes
         Under(search.MessageBox, search.Title, search.NameTitle, search.SongNameField, search.SongToggle, search.ProviderTitle, search.ProviderField, search.ProviderToggle);
         ButtonTo("Search", search.MessageBox.transform, main.OnSearchPatternOKBtn);
         ButtonTo("Close", search.MessageBox.transform, main.OnSearchPatternCloseBtn);
+        search.SongToggle.onValueChanged.AddListener(_ => search.SongToggleSet());
+        search.ProviderToggle.onValueChanged.AddListener(_ => search.ProviderToggleSet());
         search.MessageBox.SetActive(false);
 
         var mine = Add<UISearchPattern_MyPattern>("UISearchPattern_MyPattern", ui);
         Inside(mine.MessageBox);
         ButtonTo("Search", mine.MessageBox.transform, main.OnMyPatternSearchPatternOK);
         ButtonTo("Close", mine.MessageBox.transform, main.OnMyPatternSearchPatternClose);
+        mine.SongToggle.onValueChanged.AddListener(_ => mine.SongToggleSet());
         mine.MessageBox.SetActive(false);
 
         var download = Add<UIPatternList_Download>("UIPatternList_Download", ui);
@@ -51,6 +54,7 @@ public static partial class Scenes
         var panel = creation.transform.GetChild(0);
         ButtonTo("AutoCreation", panel, creation.OnAutoCreationAccount);
         ButtonTo("Creation", panel, creation.OnCreationAccount);
+        ButtonTo("Close", panel, creation.Close);
         panel.gameObject.SetActive(false);
 
         var user = Add<UI_Parse_UserTool>("UI_Parse_UserTool", ui);
@@ -61,6 +65,13 @@ public static partial class Scenes
             Wire(b, _ => h());
         }
         user.LoginBtn.gameObject.AddComponent<Button>().onClick.AddListener(user.OnLoggingIn);
+        ButtonTo("Close", user.ToolObj.transform, user.Close);
+        // the password field shows its text through a label, masked until the show toggle is on
+        user.pwInputField.textComponent = Obj("Text", user.pwInputField.transform).AddComponent<Text>();
+        user.pwInputField.contentType = InputField.ContentType.Password;
+        var showPW = Obj("ShowPWToggle", user.ToolObj.transform).AddComponent<Toggle>();
+        showPW.isOn = false;
+        showPW.onValueChanged.AddListener(_ => user.OnShowPWToggle(showPW));
         user.ToolObj.gameObject.SetActive(false);
     }
 
