@@ -54,7 +54,6 @@ public static partial class Scenes
         var panel = creation.transform.GetChild(0);
         ButtonTo("AutoCreation", panel, creation.OnAutoCreationAccount);
         ButtonTo("Creation", panel, creation.OnCreationAccount);
-        ButtonTo("Close", panel, creation.Close);
         panel.gameObject.SetActive(false);
 
         var user = Add<UI_Parse_UserTool>("UI_Parse_UserTool", ui);
