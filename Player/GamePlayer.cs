@@ -65,8 +65,11 @@ public static class GamePlayer
             case "move": Input.Move(new Vector2(Num(words[0]), Num(words[1]))); Runtime.Frame(); break;
             case "release": Input.Release(); Runtime.Frame(); break;
             case "key":
-                var key = Enum.Parse<KeyCode>(rest, true);
-                Input.KeyDown(key); Runtime.Frame(); Input.KeyUp(key); Runtime.Frame();
+                var keys = Array.ConvertAll(rest.Split('+'), k => Enum.Parse<KeyCode>(k.Trim(), true));   // X+C: pressed together
+                foreach (var k in keys) Input.KeyDown(k);
+                Runtime.Frame();
+                foreach (var k in keys) Input.KeyUp(k);
+                Runtime.Frame();
                 break;
             case "wheel": Input.mouseScrollDelta = new Vector2(0, Num(rest)); Runtime.Frame(); break;
             case "gui": GUI.PressNext(rest); Runtime.Frame(); break;

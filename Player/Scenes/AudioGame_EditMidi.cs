@@ -54,6 +54,7 @@ public static partial class Scenes
         main.SelectionBox = Add<Edit_SelectionBox>("Edit_SelectionBox");
         SelectionBox(main.SelectionBox);
         MidiBoxes(ui);
+        MidiGroupTools(main, ui);
 
         // the chapter-2 test play's stage, as the pattern editor's (it plays to its own audio source)
         Object.DestroyImmediate(main.EditModeGame02.gameObject);
@@ -188,5 +189,22 @@ public static partial class Scenes
         At(number.UIBnt_OK, keys, 10, -32);
         At(number.UIBnt_Cancel, keys, -10, -32);
         number.MessageBox.SetActive(false);
+    }
+
+    /// <summary>
+    /// The box drawn round a group (a uGUI image) and buttons for the group and alignment methods that only the
+    /// inspector wires, named after them (GroupsSetType0..3 give the type).
+    /// </summary>
+    static void MidiGroupTools(Main_MusicGame01_EditMidi main, Transform ui)
+    {
+        main.UI_SelectionGroups.AddComponent<Image>();
+        var tools = Obj("GroupTools", ui).transform;
+        for (int i = 0; i < 4; i++)
+        {
+            int type = i;
+            ButtonTo("GroupsSetType" + i, tools, () => main.GroupsSetType(type));
+        }
+        ButtonTo("GroupsMergeNote_TimeSame", tools, main.GroupsMergeNote_TimeSame);
+        ButtonTo("FastAlignBeat", tools, main.FastAlignBeat);
     }
 }
