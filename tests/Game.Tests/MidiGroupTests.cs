@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class MidiGroupTests : IDisposable
 {
-    public void Dispose() { GameDate.MidiMode = false; GameDate.BPM = 0; StageData.BPM = 100; }
+    public void Dispose() { GameDate.MidiMode = false; GameDate.UseBasicSong = true; GameDate.BPM = 0; StageData.BPM = 100; }
 
     const string Loaded = "wait 3;click UI/ModeButtons/LoadMidiBtn;wait 1;click UI/UI_LoadMidi/GetMidiTrack;wait 1;click UI/ModeButtons/EditBtn;wait 1;";
 
@@ -38,11 +38,6 @@ public class MidiGroupTests : IDisposable
             .Select(n => Math.Round(n.MusicTime, 4).ToString(CultureInfo.InvariantCulture) + ":" + string.Join("/", n.SEID)));
     }
 
-    static string Dump()
-    {
-        return string.Join("\n", Notes.EditNotePool.Select(n => n.MyNoteType + " " + n.transform.position.x + " " + Math.Round(n.MusicTime, 4).ToString(CultureInfo.InvariantCulture) + " " + string.Join("/", n.SEID) + " [" + string.Join("/", n.SETime) + "] " + n.transform.parent.name));
-    }
-
     [Fact]
     public void ABoxedGroupIsDeletedAndAnotherMovesAcrossAndAlongWithItsBox()
     {
@@ -51,7 +46,7 @@ public class MidiGroupTests : IDisposable
             + "key RightArrow;wait 0.3;key Keypad9;wait 0.3;click UI/ModeButtons/LoadMidiBtn;wait 1;show");
         Assert.Contains("UI/UI_LoadMidi/Track1/Count: 30", output);
         Assert.Contains("UI/UI_LoadMidi/Track2/Count: 17", output);
-        Assert.Equal("0:51 1.5:56 2:53", Column(-80).Substring(0, 16));
+        Assert.StartsWith("0:51 1.5:56 2:53", Column(-80));
         Assert.StartsWith("0:39 2:39 3:34", Column(-60));
         Assert.Contains("11:34 11.9286:53 12:39 12.4286:55 13:34", Column(-60));
         Assert.Equal("(-60.0, 0.0, 2140.0)", Editor.UI_SelectionGroups.transform.position.ToString());   // the box went with them
@@ -102,5 +97,85 @@ public class MidiGroupTests : IDisposable
         string output = Edit(Box(-90, 0.4f, -70, 1.2f) + "key X+C;wait 0.3;key X+V;wait 0.3;key X+V;wait 0.3;click UI/ModeButtons/LoadMidiBtn;wait 1;show");
         Assert.Contains("UI/UI_LoadMidi/Track1/Count: 34", output);     // one paste: it empties the copy
         Assert.StartsWith("0:51 0.5:53 0.5:53 1:55 1:55 1.5:56", Column(-80));
+    }
+
+    [Fact]
+    public void TheAssistPageSetsBpmGridlinesAlignmentGridOffsetAndShiftsThePattern()
+    {
+        // the game's data loaded from the start, then the editor opened on the player's first own song (as SelectSong leaves it)
+        string data = Path.Combine(Path.GetTempPath(), "game-midigroup-" + Guid.NewGuid().ToString("N"));
+        SelectSongTests.Here(data, "wait 8");
+        GameDate.UseBasicSong = false; GameDate.SongID = 0;
+        string menu = "click UI/UIMenu_Edit/UI_Menu/UI_Aid;wait 1;";       // the menu, once open, stays open
+        string keys = "click UINumberInput/MessageBox/UIBnt_Number", ok = "click UINumberInput/MessageBox/UIBnt_OK;wait 1;", value = "click UIValueInput/MessageBox/UIBnt_";
+        string output = Edit("click UI/UIMenu_Edit/UI_Menu;wait 1;" + menu + "show;click UIBnt_BPMSet;wait 1;" + keys + "2;" + keys + "0;" + ok + "show;wait 2;"
+            + menu + "click UIBnt_BPMSet;wait 1;" + keys + "1;" + keys + "4;" + keys + "0;" + ok
+            + menu + "show;click GridlinesSetBtn1;click UIBnt_GridlinesAlign;show;click UIAidePage/MessageBox/UIBnt_Close;wait 1;"
+            + Box(-90, 0.4f, -70, 1.2f) + "key A;wait 0.3;key Escape;wait 0.3;"
+            + menu + "click UIBnt_GridlinesAdj;wait 1;" + value + "Add;" + value + "Add;show;" + value + "OK;wait 1;"
+            + menu + "click UIBnt_NoteTimeAdj;wait 1;" + value + "Sub;" + value + "Sub;" + value + "OK;wait 1", data);
+        var shows = output.Split("scene: AudioGame_EditMidi\n");
+        Assert.Contains("MessageBox/BPMText: 120", shows[2]);                          // the MIDI data's BPM
+        Assert.Contains("RewardMessageBox/Message: The BPM must be greater than 30.", shows[3]);
+        Assert.Contains("MessageBox/BPMText: 140", shows[4]);
+        Assert.Contains("MessageBox/BeatText: 1/16 Beat", shows[5]);                    // from 1/8
+        Assert.Contains("UIValueInput/MessageBox/ValueText: + 0.002 s", shows[6]);
+        Assert.Equal(140f, PlayerPrefs.GetFloat("SongDate_0_BPM"));
+        Assert.Equal(0.002f, PlayerPrefs.GetFloat("SongDate_0_MusicStartPos"), 4);
+        Assert.False(Editor.GridlineContainer.activeSelf);
+        // 0.5 and 1 s on the 1/16 grid of 140 BPM (60/140/16 s): 0.5089 and 0.9911 s, then the whole pattern 0.002 s earlier
+        Assert.StartsWith("-0.002:51 0.5069:53 0.9891:55 1.498:56", Column(-80));
+    }
+
+    static Note Id(int id, float time) { return Notes.EditNotePool.First(n => n.ID == id && Math.Abs(n.MusicTime - time) < 0.001f); }
+
+    [Fact]
+    public void GroupOperationsKeepTheGroupsSpacingAndEachMergedSoundsTime()
+    {
+        // two notes 20 apart pushed left twice: the second push stops at the field's edge (-100), the spacing kept
+        Edit(Box(-90, -0.1f, -50, 0.1f) + "key LeftArrow;wait 0.3;key LeftArrow;wait 0.3;key Escape;wait 0.3");
+        Assert.Equal("0:51", Column(-100));
+        Assert.StartsWith("0:39 ", Column(-80));
+
+        // a merge pads a note's sound times to its sounds (or cuts them), then adds each later note's at its distance
+        Note a = Id(53, 0.5f), b = Id(55, 1), c = Id(56, 1.5f);
+        a.SETime.AddRange(new[] { 0f, 0.3f });
+        b.SEID.Add(62);
+        Editor.NoteGroups.Clear();
+        Editor.NoteGroups.AddRange(new[] { c, a, b });
+        Editor.GroupsMergeNote();
+        Assert.Equal(new[] { 53, 55, 62, 56 }, a.SEID);
+        Assert.Equal(new[] { 0f, 0.5f, 0.5f, 1f }, a.SETime);
+        Assert.False(b.gameObject.activeSelf || c.gameObject.activeSelf);
+
+        // in pitch order a second note of the same pitch and time goes to the far right (100)
+        var twin = Notes.AddNote(new NoteDate(Id(34, 1)));
+        Editor.NoteGroups.Clear();
+        Editor.NoteGroups.AddRange(new[] { Id(34, 1), twin, Id(39, 2) });
+        Editor.GroupsPitchArray();
+        Assert.Equal(new[] { 80f, 100f, 80f }, Editor.NoteGroups.Select(n => n.transform.position.x));
+    }
+
+    [Fact]
+    public void BeatAlignmentTakesTheNearestStepFromTheGridOffsetAndSpacesDragChainsByAStep()
+    {
+        Edit("wait 0.1");
+        // 120 BPM, 1/8 beat: steps of 0.0625 s from the offset 0.01 s
+        Editor.GridOffset = 0.01f;
+        Note a = Id(53, 0.5f), b = Id(55, 1);
+        a.MusicTime = 0.53f;                                   // 0.02 past 0.51: back
+        b.MusicTime = 1.05f;                                   // 0.04 past 1.01: on to 1.0725
+        Editor.NoteGroups.Clear();
+        Editor.NoteGroups.AddRange(new[] { a, b });
+        Editor.GroupsFastAlignBeat();
+        Assert.Equal(new[] { 0.51f, 1.0725f }, new[] { a.MusicTime, b.MusicTime }.Select(t => (float)Math.Round(t, 4)));
+        Assert.Equal(1.0725f * GameDate.AudioGame_DownSpeed, b.transform.position.z, 2);
+
+        // the whole pattern, from the offset 0: a drag note after a drag note lies one step after it
+        Editor.GridOffset = 0;
+        Notes.EditNotePool_TypeChange(Id(56, 1.5f), NoteDate.NoteType.DragNote);
+        Notes.EditNotePool_TypeChange(Id(53, 2), NoteDate.NoteType.DragNote);
+        Editor.FastAlignBeat();
+        Assert.StartsWith("0:51 0.5:53 1.0625:55 1.5:56 1.5625:53 2.5:55", Column(-80));
     }
 }
