@@ -41,11 +41,15 @@ public class MidiGroupTests : IDisposable
     [Fact]
     public void ABoxedGroupIsDeletedAndAnotherMovesAcrossAndAlongWithItsBox()
     {
-        // track 2's note at 1 s deleted; track 1's notes at 0.5 and 1 s moved one track right and 2000 along (11.43 s)
-        string output = Edit(Box(-58, 0.9f, -42, 1.1f) + "key Delete;wait 0.3;" + Box(-90, 0.4f, -70, 1.2f)
+        // track 2's note at 1 s chosen (its selection box shows its pitch), then boxed (the selection box goes) and deleted;
+        // track 1's notes at 0.5 and 1 s moved one track right and 2000 along (11.43 s)
+        string output = Edit("tap " + At(-60, 1) + ";wait 0.3;show;" + Box(-58, 0.9f, -42, 1.1f) + "show;key Delete;wait 0.3;" + Box(-90, 0.4f, -70, 1.2f)
             + "key RightArrow;wait 0.3;key Keypad9;wait 0.3;click UI/ModeButtons/LoadMidiBtn;wait 1;show");
-        Assert.Contains("UI/UI_LoadMidi/Track1/Count: 30", output);
-        Assert.Contains("UI/UI_LoadMidi/Track2/Count: 17", output);
+        var shows = output.Split("scene: AudioGame_EditMidi\n");
+        Assert.Contains("Edit_SelectionBox/PitchText: G 2", shows[2]);
+        Assert.DoesNotContain("Edit_SelectionBox", shows[3]);
+        Assert.Contains("UI/UI_LoadMidi/Track1/Count: 30", shows[4]);
+        Assert.Contains("UI/UI_LoadMidi/Track2/Count: 17", shows[4]);
         Assert.StartsWith("0:51 1.5:56 2:53", Column(-80));
         Assert.StartsWith("0:39 2:39 3:34", Column(-60));
         Assert.Contains("11:34 11.9286:53 12:39 12.4286:55 13:34", Column(-60));
