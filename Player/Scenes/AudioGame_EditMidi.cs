@@ -41,6 +41,7 @@ public static partial class Scenes
         var ui = Obj("UI").transform;
         ui.position = new Vector3(1000, 0, 1010);
         MidiPanels(main, ui);
+        AutoPatternButtons(main, ui);
 
         var notes = Obj("CreationNotes_EditMidi").AddComponent<CreationNotes_EditMidi>();
         notes.Notes = Prefabs.EditNote(NoteDate.NoteType.Normal);
@@ -150,6 +151,30 @@ public static partial class Scenes
         ButtonTo("GetMidiTrack", main.UI_LoadMidi.transform, main.GetMidiTrack);
         org.gameObject.SetActive(false);
         main.UI_LoadMidi.SetActive(false);
+    }
+
+    /// <summary>
+    /// The auto-charter's panel: a button per inspector-wired method (named after it), each parameter's text on its
+    /// button; the AI walks the charter picks from (every walk and every slide walk).
+    /// </summary>
+    static void AutoPatternButtons(Main_MusicGame01_EditMidi main, Transform ui)
+    {
+        var panel = Obj("AutoPattern", ui).transform;
+        ButtonTo("AutoPatternInitial", panel, main.AutoPatternInitial);
+        ButtonTo("AutoPatternl_Left", panel, main.AutoPatternl_Left);
+        ButtonTo("AutoPatternl_Right", panel, main.AutoPatternl_Right);
+        Under(ButtonTo("HoldBeatSet", panel, main.HoldBeatSet).gameObject, main.BeatText);
+        Under(ButtonTo("MinBeatSet", panel, main.MinBeatSet).gameObject, main.MinBeatText);
+        Under(ButtonTo("MaxDoubleNoteSet", panel, main.MaxDoubleNoteSet).gameObject, main.MaxDoubleNoteText);
+        Under(ButtonTo("useArrowSet", panel, main.useArrowSet).gameObject, main.useArrowNoteText);
+        Under(ButtonTo("ArrowBeatLimitSet", panel, main.ArrowBeatLimitSet).gameObject, main.ArrowBeatLimitText);
+        Under(ButtonTo("ArrowBeatSet", panel, main.ArrowBeatSet).gameObject, main.ArrowBeatText);
+        Under(ButtonTo("ArrowRateSet", panel, main.ArrowRateSet).gameObject, main.ArrowRateText);
+        Under(ButtonTo("MyAITypeSet", panel, main.MyAITypeSet).gameObject, main.NowAITypeText);
+        // the group frame that key O charts in (the box select colours its image)
+        if (main.UI_SelectionGroups.GetComponent<Image>() == null) main.UI_SelectionGroups.AddComponent<Image>();
+        main.AIModeSet = (Main_MusicGame01_EditMidi.AIType[])System.Enum.GetValues(typeof(Main_MusicGame01_EditMidi.AIType));
+        main.DragAIModeSet = (Main_MusicGame01_EditMidi.DragType[])System.Enum.GetValues(typeof(Main_MusicGame01_EditMidi.DragType));
     }
 
     /// <summary>The boxes the editor finds: question box, message, assist page, value and number inputs.</summary>
