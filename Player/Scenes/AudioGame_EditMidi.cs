@@ -190,8 +190,6 @@ public static partial class Scenes
         Under(ButtonTo("ArrowBeatSet", panel, main.ArrowBeatSet).gameObject, main.ArrowBeatText);
         Under(ButtonTo("ArrowRateSet", panel, main.ArrowRateSet).gameObject, main.ArrowRateText);
         Under(ButtonTo("MyAITypeSet", panel, main.MyAITypeSet).gameObject, main.NowAITypeText);
-        // the group frame that key O charts in (the box select colours its image)
-        if (main.UI_SelectionGroups.GetComponent<Image>() == null) main.UI_SelectionGroups.AddComponent<Image>();
         main.AIModeSet = (Main_MusicGame01_EditMidi.AIType[])System.Enum.GetValues(typeof(Main_MusicGame01_EditMidi.AIType));
         main.DragAIModeSet = (Main_MusicGame01_EditMidi.DragType[])System.Enum.GetValues(typeof(Main_MusicGame01_EditMidi.DragType));
     }
