@@ -71,8 +71,16 @@ public static partial class Scenes
         hand.AddComponent<Tool_iTweenSet>();
         hand.AddComponent<UIHandTip>();
 
+        EditCheckArea(main.MainCamera);
+
+        CircleStage(main);
+    }
+
+    /// <summary>The editor's hit area: the test play's judge and hit effects (it judges only while the game runs).</summary>
+    static CheckArea_Bnt_Edit EditCheckArea(GameObject mainCamera)
+    {
         var check = Obj("CheckArea_Bnt_Edit").AddComponent<CheckArea_Bnt_Edit>();
-        check.MainCamera = main.MainCamera;
+        check.MainCamera = mainCamera;
         check.FXPerfect = Prefabs.G1HitFX("FXPerfect");
         check.FXGood = Prefabs.G1HitFX("FXGood");
         check.FXBad = Prefabs.G1HitFX("FXBad");
@@ -90,8 +98,7 @@ public static partial class Scenes
             check.DragCheckArea[i] = box;
         }
         Fields(check);
-
-        CircleStage(main);
+        return check;
     }
 
     static GameObject[] FXSet(string name)
@@ -300,12 +307,18 @@ public static partial class Scenes
         stage.orthographicSize = 150;
         stage.transform.SetPositionAndRotation(new Vector3(0, 300, 0), Quaternion.Euler(90, 0, 0));
 
+        CircleStageFX(game);
+        game.MainScene.SetActive(false);
+    }
+
+    /// <summary>The chapter-2 stage's hit area (taking no taps), which plays the hit effects of the notes that play themselves.</summary>
+    static void CircleStageFX(EditModeMainGame02 game)
+    {
         var fx = Obj("CheckArea_Bnt2", game.MainScene.transform).AddComponent<CheckArea_Bnt2>();
         fx.UseCheckBnt = false;
         fx.DragCheckArea = new Collider[0];
         foreach (var f in typeof(CheckArea_Bnt2).GetFields())
             if (f.FieldType == typeof(GameObject) && f.Name.Contains("FX") && !f.Name.StartsWith("Double")) f.SetValue(fx, Prefabs.G1HitFX(f.Name));
         Fields(fx);
-        game.MainScene.SetActive(false);
     }
 }
