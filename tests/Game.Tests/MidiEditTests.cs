@@ -50,4 +50,72 @@ public class MidiEditTests : IDisposable
             "00:15.75", "00:00.00", "00:15.75", "00:00.00", "00:01.02", "00:00.00", "00:15.75" }, Times(output));
         Assert.Equal(28f, Editor.UI_Point.transform.localPosition.y, 2);   // the point rides the line: -28 at 0, 28 at the end
     }
+
+    [Fact]
+    public void NotesMoveUnderTheThreeMoveLocks()
+    {
+        // the lock starts horizontal; UI_Move turns it vertical, then free; a note lands on the 20-wide tracks
+        Run(Loaded + "press " + At(-80, 0.5f) + ";move " + At(0, 0.55f) + ";move " + At(23, 0.6f) + ";release"
+            + ";click UI_Move;press " + At(-60, 1) + ";move " + At(-50, 0.95f) + ";move " + At(-17, 0.8f) + ";release"
+            + ";click UI_Move;press " + At(-80, 1) + ";move " + At(-40, 1.05f) + ";move " + At(17, 1.1f) + ";release;key RightArrow");
+        Assert.Equal(new[] { "Normal:53" }, NotesAt(20, 0.5f));
+        Assert.Equal(new[] { "Normal:34" }, NotesAt(-60, 0.8f));
+        Assert.Equal(new[] { "Normal:55" }, NotesAt(40, 1.1f));
+        Assert.Empty(NotesAt(-80, 1));
+        Assert.Equal(Main_MusicGame01_EditMidi.MoveLock.Move, Editor.MyMoveLock);
+        Assert.Equal(Notes.EditNotePool.OrderBy(n => n.MusicTime).Select(n => n.MusicTime), Notes.EditNotePool.Select(n => n.MusicTime));
+    }
+
+    [Fact]
+    public void DeleteByKeyOrToolAndUndoBringsTheNotesBack()
+    {
+        // Delete takes the picked note, the delete tool the tapped one; each undo brings back the last deleted; redo does nothing
+        Run(Loaded + "tap " + At(-80, 0.5f) + ";key Delete;click UI_SubNote;tap " + At(-60, 1) + ";tap " + At(-80, 1) + ";tap " + At(-60, 0)
+            + ";click UI_Undo;click UI_Undo;click UI_Redo");
+        Assert.Empty(NotesAt(-80, 0.5f));
+        Assert.Empty(NotesAt(-60, 1));
+        Assert.Equal(new[] { "Normal:55" }, NotesAt(-80, 1));
+        Assert.Equal(new[] { "Normal:39" }, NotesAt(-60, 0));
+        Assert.Equal(79, Notes.EditNotePool.Count);   // 81 loaded
+    }
+
+    [Fact]
+    public void ThePickedNoteChangesTypeAngleAndHoldLengthAndChapterTwoHasNoHolds()
+    {
+        string plus = "click AddVauleBtn1;", minus = "click AddVauleBtn0;";
+        string output = Run(Loaded + "tap " + At(-80, 0.5f) + ";click NoteTypeBtn2;show;" + plus + minus + minus + minus + minus + "show;click NoteTypeBtn3;show;"
+            + plus + plus + "show;tap " + At(-60, 1) + ";click NoteTypeBtn1;tap " + At(-80, 1) + ";click NoteTypeBtn0;tap " + At(-60, 0) + ";click NoteTypeBtn2"
+            + ";click NoteTypeBtn0;show;click UI/ModeButtons/LoadMidiBtn;wait 1;click UI/UI_LoadMidi/chapterSet;click UI/UI_LoadMidi/C2NoteLimitConvert"
+            + ";click UI/ModeButtons/EditBtn;wait 1;tap " + At(-80, 0.5f) + ";show");
+        var values = output.Split('\n').Where(l => l.Contains("SpVaule")).Select(l => l.Split(": ")[1]);
+        Assert.Equal(new[] { "90°", "315°", "0.300s", "0.500s" }, values);
+        var shows = output.Split("scene: AudioGame_EditMidi\n");
+        Assert.Contains("click: Edit_SelectionBox/NoteObj/NoteTypeBtn3", shows[2]);
+        Assert.DoesNotContain("NoteTypeBtn3", shows.Last());                  // chapter 2: no hold button
+        Assert.Equal(new[] { "Normal:53" }, NotesAt(-80, 0.5f));                // ... and its holds turned normal
+        Assert.Equal(new[] { "Normal:0" }, NotesAt(200, 0));
+        Assert.Equal(new[] { "DragNote:34" }, NotesAt(-60, 1));
+        Assert.Equal(new[] { "Double:55" }, NotesAt(-80, 1));
+        Assert.Equal(new[] { "Normal:39" }, NotesAt(-60, 0));                   // an arrow back to normal
+        Assert.True(Editor.UI_Ch2Border.activeSelf);
+    }
+
+    [Fact]
+    public void SpeedNoteCopyAndSplitOfAMergedNote()
+    {
+        // S: a speed-change note (a hold at x 200) under the mouse; C: a copy one track right; Q splits a merged note's sounds
+        string output = Run(Loaded + "move " + At(200, 0.5f) + ";key S;tap " + At(200, 0.5f) + ";click AddVauleBtn1;click AddVauleBtn1;click AddVauleBtn1"
+            + ";click AddVauleBtn1;click AddVauleBtn1;show;tap " + At(-80, 1) + ";key C;press " + At(-58, -0.1f) + ";move " + At(-50, 0.5f) + ";move " + At(-42, 1.05f)
+            + ";release;key M;tap " + At(-60, 0) + ";show;key Q;click UI/ModeButtons/AutoPlayBtn;wait 1.5;show");
+        Assert.Contains("Edit_SelectionBox/Value/SpVaule: 1.500s", output);
+        Assert.Contains("Edit_SelectionBox/PitchText: C 3_G 2_E 4_", output);     // the merged note: its three sounds
+        Assert.Equal(new[] { "HoldNote:" }, NotesAt(200, 0.5f));
+        Assert.Equal(new[] { "Normal:39" }, NotesAt(-60, 0));
+        Assert.Equal(new[] { "Normal:34", "Normal:55" }, NotesAt(-60, 1).OrderBy(n => n));
+        Assert.Equal(new[] { "Normal:55" }, NotesAt(-80, 1));
+        // the test play runs 0.5 s at rate 1, then at rate 1.5, and hits the 9 notes before 2.02 s
+        Assert.Contains("Main_MusicGame01_EditMidi/BPMRate: BPM Rate 1.5", output);
+        Assert.Equal("00:02.02", Times(output).Last());
+        Assert.Contains("UI/UI_Combo1/ComboNumber: #9", output);
+    }
 }
