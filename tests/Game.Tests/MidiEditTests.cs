@@ -118,4 +118,45 @@ public class MidiEditTests : IDisposable
         Assert.Equal("00:02.02", Times(output).Last());
         Assert.Contains("UI/UI_Combo1/ComboNumber: #9", output);
     }
+
+    [Fact]
+    public void FileMenuExportsClearsAndQuitsOnTheEditorPlatform()
+    {
+        // a built-in song below difficulty 5 (GameDate's start: song 0, difficulty 1) on the Unity editor: Save, and OK on
+        // Quit's question, open the file browser on the pattern file's name; Cancel leaves
+        string output = Run(Loaded + Menu + Item + "UI_Save;wait 1;show;gui OK;wait 1;" + Item + "UI_Del;wait 1;show;" + Box + "OK;wait 1"
+            + ";click UI/ModeButtons/LoadMidiBtn;wait 1;show;click UI/ModeButtons/EditBtn;wait 1;" + Item + "UI_Quit;wait 1;show;" + Box + "OK;wait 1;show"
+            + ";gui OK;wait 1;" + Item + "UI_Quit;wait 1;" + Box + "Cancel;wait 3", "--platform", "WindowsEditor");
+        var shows = output.Split("scene: AudioGame_EditMidi\n");
+        Assert.Contains("gui: field: SongPattern000_C1_S0_1.txt", shows[2]);
+        Assert.Contains("MessageBox/TitleText: Delete this pattern?", shows[3]);
+        Assert.Contains("UI/UI_LoadMidi/Track1/Count: 0", shows[4]);               // all notes cleared
+        Assert.Contains("MessageBox/MessageText: Save the pattern before leaving?", shows[5]);
+        Assert.Contains("gui: field: SongPattern000_C1_S0_1.txt", shows[6]);
+        Assert.EndsWith("scene: SelectSong", output.Trim());
+
+        // difficulty 5 (the player's own pattern): Save only asks, and OK goes back to editing
+        GameDate.Difficulty = 5;
+        output = Run("wait 3;" + Menu + Item + "UI_Save;wait 1;show;" + Box + "OK;wait 1;show", "--platform", "WindowsEditor");
+        Assert.Contains("MessageBox/MessageText: Save this pattern?", output);
+        Assert.DoesNotContain("SaveFileBrowser", output);
+        Assert.Equal(Main_MusicGame01_EditMidi.Process.Edit, Editor.MyProcess);
+    }
+
+    [Fact]
+    public void ChapterTwoAutoPlayRunsOnItsOwnStage()
+    {
+        // P: the chapter-2 stage takes over (the editor's time follows 1.5 s later); its notes play themselves; Return stops
+        GameDate.Perfect_P = 0;
+        string output = Run("wait 3;click UI/ModeButtons/LoadMidiBtn;wait 1;click UI/UI_LoadMidi/GetMidiTrack;click UI/UI_LoadMidi/chapterSet;wait 1"
+            + ";click UI/ModeButtons/EditBtn;wait 1;key P;wait 3;show;key Return;wait 1;show");
+        Assert.Contains("Main_MusicGame01_EditMidi/chapterText: chapter 2", output);
+        Assert.Equal(new[] { "00:01.52", "00:00.00" }, Times(output));
+        Assert.Contains("UI/UI_Combo2/ComboNumber: #6", output);              // the notes before 1.86 s (3 s less the notes' 1.14 s way in)
+        Assert.Equal(6, GameDate.Perfect_P);
+        Assert.Equal(Main_MusicGame01_EditMidi.Process.Edit, Editor.MyProcess);
+        Assert.True(Editor.MainCamera.activeSelf);
+        Assert.False(Editor.EditModeGame02.MainScene.activeSelf);
+        Assert.Empty(StageData.Instance.ActiveNoteList);
+    }
 }
