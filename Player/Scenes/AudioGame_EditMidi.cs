@@ -76,9 +76,10 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// No note picked at the start (the picked note is set by the code only); the group-selection frame, coloured through its Image whenever a note is picked; the track panel's chapter
-    /// buttons (inspector-wired): chapter 1 or 2, and with it the chapter-2 stage and note types, and chapter 2's hold-to-normal conversion; the hit areas whose
-    /// effects the test play's hits call, as the pattern editor's (chapter 1 on the field, chapter 2 on its stage).
+    /// No note picked at the start (only the code picks one); the group-selection frame, coloured through its Image
+    /// whenever a note is picked; the track panel's inspector-wired chapter buttons (chapter 1 or 2, and with it the
+    /// chapter-2 stage and note types; chapter 2's holds to normal notes); the hit areas whose effects the test play's
+    /// hits call, as the pattern editor's (chapter 1 on the field, chapter 2 on its stage).
     /// </summary>
     static void MidiEditNoteParts(Main_MusicGame01_EditMidi main)
     {

@@ -134,6 +134,7 @@ public class MidiEditTests : IDisposable
         Assert.Contains("MessageBox/MessageText: Save the pattern before leaving?", shows[5]);
         Assert.Contains("gui: field: SongPattern000_C1_S0_1.txt", shows[6]);
         Assert.EndsWith("scene: SelectSong", output.Trim());
+        Assert.True(StageData.HitNoteSE == null && StageData.HitMidiSE == null && StageData.HitNoteSE_Drag == null, "the editor's sound handlers go with it");
 
         // difficulty 5 (the player's own pattern): Save only asks, and OK goes back to editing
         GameDate.Difficulty = 5;
