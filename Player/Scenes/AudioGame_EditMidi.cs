@@ -78,17 +78,12 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// No note picked at the start (only the code picks one); the group-selection frame, coloured through its Image
-    /// whenever a note is picked; the track panel's inspector-wired chapter buttons (chapter 1 or 2, and with it the
-    /// chapter-2 stage and note types; chapter 2's holds to normal notes); the hit areas whose effects the test play's
-    /// hits call, as the pattern editor's (chapter 1 on the field, chapter 2 on its stage).
+    /// No note picked at the start (only the code picks one); the hit areas whose effects the test play's hits call,
+    /// as the pattern editor's (chapter 1 on the field, chapter 2 on its stage).
     /// </summary>
     static void MidiEditNoteParts(Main_MusicGame01_EditMidi main)
     {
         if (main.LockNote != null) { Object.DestroyImmediate(main.LockNote.gameObject); main.LockNote = null; }
-        if (main.UI_SelectionGroups.GetComponent<Image>() == null) main.UI_SelectionGroups.AddComponent<Image>();
-        if (main.UI_LoadMidi.transform.Find("chapterSet") == null) ButtonTo("chapterSet", main.UI_LoadMidi.transform, main.chapterSet);
-        if (main.UI_LoadMidi.transform.Find("C2NoteLimitConvert") == null) ButtonTo("C2NoteLimitConvert", main.UI_LoadMidi.transform, main.C2NoteLimitConvert);
         if (Object.FindObjectOfType<CheckArea_Bnt_Edit>() == null) EditCheckArea(main.MainCamera);
         if (main.EditModeGame02.GetComponentInChildren<CheckArea_Bnt2>(true) == null) CircleStageFX(main.EditModeGame02);
     }
