@@ -151,7 +151,7 @@ public class MidiEditTests : IDisposable
         GameDate.Perfect_P = 0;
         string output = Run("wait 3;click UI/ModeButtons/LoadMidiBtn;wait 1;click UI/UI_LoadMidi/GetMidiTrack;click UI/UI_LoadMidi/chapterSet;wait 1"
             + ";click UI/ModeButtons/EditBtn;wait 1;key P;wait 3;show;key Return;wait 1;show");
-        Assert.Contains("Main_MusicGame01_EditMidi/chapterText: chapter 2", output);
+        Assert.Equal(2, GameDate.chapter);
         Assert.Equal(new[] { "00:01.52", "00:00.00" }, Times(output));
         Assert.Contains("UI/UI_Combo2/ComboNumber: #6", output);              // the notes before 1.86 s (3 s less the notes' 1.14 s way in)
         Assert.Equal(6, GameDate.Perfect_P);
