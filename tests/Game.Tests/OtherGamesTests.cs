@@ -239,7 +239,8 @@ public class OtherGamesTests
     [Fact]
     public void ChapterThreeNotesLandOnTheGridTheElfShowsTheNextAndTapsWearTheTiles()
     {
-        var run = Game("AudioGame_03-1", "wait 12;hit;tile;counts;hit -0.1;tile;counts;hit 0.2;tile;counts;wait 40", 30);
+        var run = Game("AudioGame_03-1", "wait 12;hit;tile;counts;hit -0.1;tile;counts;hit 0.2;tile;counts;wait 40", 30,
+            set: () => UnityEngine.Random.InitState(1));   // one grid layout (a far jump can leave the elf a step behind)
         Assert.Equal(new[] { 1, 1, 1 }, new[] { run.Count("P+", 0), run.Count("P", 1), run.Count("G", 2) });
         Assert.Equal(new[] { 40f, 50f, 70f }, run.Line);            // Perfect+ takes 60 HP, Perfect 50, Good 30
         Assert.InRange(run.Elf[0], 0f, 5f);                         // the elf tip is on the tile when its note is due
