@@ -23,28 +23,12 @@ public static partial class Scenes
         var audio = main.AudioBG;
         audio.clip = (AudioClip)Resources.Load("Audio/Music_000"); // the scene's own song (the first built-in one) when none is handed over
 
-        var cam = main.MainCamera.AddComponent<Camera>();
-        Camera(cam, 150f);
-        cam.transform.position = new Vector3(0, 300, 100);
-        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
-        main.FXCamera.transform.SetParent(cam.transform, false);
-        main.FXCamera.orthographic = true;
-        main.FXCamera.depth = -1;
-        var area = Obj("EditArea", cam.transform);
-        area.transform.localPosition = new Vector3(0, 0, 300);
-        main.EditNoteArea.transform.SetParent(area.transform, false);
-        main.EditNoteArea.gameObject.AddComponent<BoxCollider>().size = new Vector3(600, 300, 2);
-        main.GridlineContainer.transform.SetPositionAndRotation(new Vector3(0, -0.5f, 0), Quaternion.Euler(90, 0, 0));
+        EditField(main.MainCamera, main.FXCamera, main.EditNoteArea, main.GridlineContainer);
         main.Gridline = new[] { Prefabs.EditGridline("Gridline_C1"), Prefabs.EditGridline("Gridline_C2") };
         main.ParseInitializeObj = (GameObject)Prefabs.Load("prefab/Com/ParseInitializeBehaviour");
 
         // the panels, before the 2D camera
-        var ui2d = main.Camera_2D;
-        ui2d.orthographic = true;
-        ui2d.depth = 1;
-        ui2d.transform.position = new Vector3(1000, 0, 1000);
-        var ui = Obj("UI").transform;
-        ui.position = new Vector3(1000, 0, 1010);
+        var ui = EditUI(main.Camera_2D);
         EditPanels(main, ui);
 
         var notes = Obj("CreationNotes_Edit").AddComponent<CreationNotes_Edit>();
@@ -73,7 +57,35 @@ public static partial class Scenes
 
         EditCheckArea(main.MainCamera);
 
-        CircleStage(main);
+        CircleStage(main.AudioBG);
+    }
+
+    /// <summary>The note field seen from above by the main camera: the effects camera on it, the note area that moves with it, the gridlines under the notes.</summary>
+    static void EditField(GameObject mainCamera, Camera fxCamera, UIBtn noteArea, GameObject gridlines)
+    {
+        var cam = mainCamera.AddComponent<Camera>();
+        Camera(cam, 150f);
+        cam.transform.position = new Vector3(0, 300, 100);
+        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+        fxCamera.transform.SetParent(cam.transform, false);
+        fxCamera.orthographic = true;
+        fxCamera.depth = -1;
+        var area = Obj("EditArea", cam.transform);
+        area.transform.localPosition = new Vector3(0, 0, 300);
+        noteArea.transform.SetParent(area.transform, false);
+        noteArea.gameObject.AddComponent<BoxCollider>().size = new Vector3(600, 300, 2);
+        gridlines.transform.SetPositionAndRotation(new Vector3(0, -0.5f, 0), Quaternion.Euler(90, 0, 0));
+    }
+
+    /// <summary>The 2D camera and the root of the panels it sees.</summary>
+    static Transform EditUI(Camera ui2d)
+    {
+        ui2d.orthographic = true;
+        ui2d.depth = 1;
+        ui2d.transform.position = new Vector3(1000, 0, 1000);
+        var ui = Obj("UI").transform;
+        ui.position = new Vector3(1000, 0, 1010);
+        return ui;
     }
 
     /// <summary>The editor's hit area: the test play's judge and hit effects (it judges only while the game runs).</summary>
@@ -136,14 +148,7 @@ public static partial class Scenes
         At(main.UI_AutoPlay, modes, 20, 0, true);
         AtText(main.EditModeTitle, modes, 0, -6);
 
-        var tool = main.EditTool;
-        tool.transform.SetParent(ui, false);
-        tool.Form_Move = new Vector3(-20, 42, 0);
-        tool.To_Move = new Vector3(-20, 75, 0);
-        tool.transform.localPosition = tool.Form_Move;
-        var t = tool.transform;
-        main.EditToolBg.transform.SetParent(t, false);
-        At(main.UI_Move, t, 0, 0, true);
+        var t = EditTools(main.EditTool, main.EditToolBg, main.UI_Move, ui);
         At(main.UI_AddNote, t, 10, 0);
         At(main.UI_SubNote, t, 20, 0);
         var types = Obj("NoteTypes", t).transform;
@@ -160,21 +165,46 @@ public static partial class Scenes
         AtText(main.PlayPitch_Value, main.UI_PlayPitch.transform, 0, -5);
         AtText(main.PlayPitch_Name, main.UI_PlayPitch.transform, 0, 5);
 
-        // the time bar: drag the line, hold + / -, jump to the end or the start
+        EditTimeBar(ui, main.UI_Line, main.UI_Point, main.UI_TimeAdd, main.UI_TimeSub, main.UI_ToEndTime, main.UI_ToStartTime, main.UI_time, main.UI_SongName);
+        Wire(EditMenu(ui).UI_Account, b => main.OnShowAccountBox());
+        EditCombos(ui, main.UI_Combo1, main.UI_Combo2);
+        main.UI_SceneModeLv.transform.parent.gameObject.SetActive(false);
+        main.UI_NoteTypeSwitch[0].transform.parent.gameObject.SetActive(false);
+    }
+
+    /// <summary>The edit tools' panel (it slides between its two places), its background and the move-lock button.</summary>
+    static Transform EditTools(Tool_iTweenSet tool, GameObject background, UIBtn move, Transform ui)
+    {
+        tool.transform.SetParent(ui, false);
+        tool.Form_Move = new Vector3(-20, 42, 0);
+        tool.To_Move = new Vector3(-20, 75, 0);
+        tool.transform.localPosition = tool.Form_Move;
+        var t = tool.transform;
+        background.transform.SetParent(t, false);
+        At(move, t, 0, 0, true);
+        return t;
+    }
+
+    /// <summary>The time bar: drag the line, hold + / -, jump to the end or the start; the time and the song's name below.</summary>
+    static void EditTimeBar(Transform ui, GameObject line, GameObject point, UIBtn add, UIBtn sub, UIBtn toEnd, UIBtn toStart, Text time, Text songName)
+    {
         var bar = Obj("TimeBar", ui).transform;
         bar.localPosition = new Vector3(82, 0, 0);
-        main.UI_Line.transform.SetParent(bar, false);
-        Btn(main.UI_Line).gameObject.AddComponent<BoxCollider>().size = new Vector3(6, 60, 1);
-        main.UI_Point.transform.SetParent(bar, false);
-        Btn(main.UI_Point);
-        At(main.UI_TimeAdd, bar, 0, 33).Index = 1;
-        At(main.UI_TimeSub, bar, 0, -33).Index = 0;
-        At(main.UI_ToEndTime, bar, -8, 33);
-        At(main.UI_ToStartTime, bar, -8, -33);
-        AtText(main.UI_time, ui, 60, -45);
-        AtText(main.UI_SongName, ui, -60, -45);
+        line.transform.SetParent(bar, false);
+        Btn(line).gameObject.AddComponent<BoxCollider>().size = new Vector3(6, 60, 1);
+        point.transform.SetParent(bar, false);
+        Btn(point);
+        At(add, bar, 0, 33).Index = 1;
+        At(sub, bar, 0, -33).Index = 0;
+        At(toEnd, bar, -8, 33);
+        At(toStart, bar, -8, -33);
+        AtText(time, ui, 60, -45);
+        AtText(songName, ui, -60, -45);
+    }
 
-        // the menu opens under its button
+    /// <summary>The menu: its items open under its button.</summary>
+    static UIMenu_Edit EditMenu(Transform ui)
+    {
         var menu = Add<UIMenu_Edit>("UIMenu_Edit", ui);
         menu.transform.localPosition = new Vector3(80, 42, 0);
         At(menu.UI_Menu, menu.transform, 0, 0);
@@ -186,16 +216,17 @@ public static partial class Scenes
             if (items[i].GetComponent<Collider>() == null) items[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(8, 8, 1);
             items[i].gameObject.SetActive(false);
         }
-        Wire(menu.UI_Account, b => main.OnShowAccountBox());
+        return menu;
+    }
 
-        foreach (var combo in new[] { main.UI_Combo1, main.UI_Combo2 })
+    static void EditCombos(Transform ui, params UICombo[] combos)
+    {
+        foreach (var combo in combos)
         {
             combo.transform.SetParent(ui, false);
             combo.ComboAnimator.gameObject.SetActive(false);
             combo.UI_Crystal.gameObject.AddComponent<Tool_iTweenSet>();
         }
-        main.UI_SceneModeLv.transform.parent.gameObject.SetActive(false);
-        main.UI_NoteTypeSwitch[0].transform.parent.gameObject.SetActive(false);
     }
 
     /// <summary>The selection box: the note-type buttons (sprites) above the note, the value and its - / + buttons below.</summary>
@@ -229,10 +260,38 @@ public static partial class Scenes
     /// </summary>
     static void EditBoxes(Main_MusicGame01_Edit main, Transform ui, CreationNotes_Edit notes)
     {
-        var store = Add<MessageBox_Store>("MessageBox_Store", ui);
-        StoreBox(store);
-        var reward = Add<Message_Reward>("Message_Reward", ui);
-        RewardBox(reward);
+        EditorBoxes(ui);
+
+        var list = Add<UIPatternList_Game>("UIPatternList_Game", ui);
+        Object.DestroyImmediate(list.creationNotes_Edit.gameObject);
+        list.creationNotes_Edit = notes;
+        Object.DestroyImmediate(list.Item);
+        list.Item = Prefabs.EditPatternRow();
+        Under(list.MessageBox, list.Title, list.StageTitle, list.DiffTitle, list.StarTitle);
+        list.Items.transform.SetParent(list.MessageBox.transform, false);
+        At(list.UIBnt_OK, list.MessageBox.transform, 10, -30);
+        At(list.UIBnt_Cancel, list.MessageBox.transform, -10, -30);
+        list.MessageBox.SetActive(false);
+
+        var load = Add<UILoadPattern>("UILoadPattern", ui);
+        var lbox = load.MessageBox.transform;
+        Under(load.MessageBox, load.UIBnt_Close);
+        load.UIBnt_Close.gameObject.AddComponent<BoxCollider>();
+        load.UI_BlackFrame.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 100, 1);
+        load.UI_BlackFrame.transform.localPosition = new Vector3(0, 0, 5);
+        foreach (var (b, open) in new (Button, UnityEngine.Events.UnityAction)[] {
+            (load.UIBnt_PatternList, main.OpenPatternListBox), (load.UIBnt_SearchPattern, main.OpenSearchPatternBox), (load.UIBnt_MyPattern, main.OpenMyPatternBox) })
+        {
+            b.transform.SetParent(lbox, false);
+            b.onClick.AddListener(open);
+        }
+    }
+
+    /// <summary>The boxes both editors find: question box, message, assist page, value and number inputs.</summary>
+    static void EditorBoxes(Transform ui)
+    {
+        StoreBox(Add<MessageBox_Store>("MessageBox_Store", ui));
+        RewardBox(Add<Message_Reward>("Message_Reward", ui));
 
         var aide = Add<UIAidePage>("UIAidePage", ui);
         var page = aide.MessageBox.transform;
@@ -264,37 +323,13 @@ public static partial class Scenes
         At(number.UIBnt_OK, keys, 10, -32);
         At(number.UIBnt_Cancel, keys, -10, -32);
         number.MessageBox.SetActive(false);
-
-        var list = Add<UIPatternList_Game>("UIPatternList_Game", ui);
-        Object.DestroyImmediate(list.creationNotes_Edit.gameObject);
-        list.creationNotes_Edit = notes;
-        Object.DestroyImmediate(list.Item);
-        list.Item = Prefabs.EditPatternRow();
-        Under(list.MessageBox, list.Title, list.StageTitle, list.DiffTitle, list.StarTitle);
-        list.Items.transform.SetParent(list.MessageBox.transform, false);
-        At(list.UIBnt_OK, list.MessageBox.transform, 10, -30);
-        At(list.UIBnt_Cancel, list.MessageBox.transform, -10, -30);
-        list.MessageBox.SetActive(false);
-
-        var load = Add<UILoadPattern>("UILoadPattern", ui);
-        var lbox = load.MessageBox.transform;
-        Under(load.MessageBox, load.UIBnt_Close);
-        load.UIBnt_Close.gameObject.AddComponent<BoxCollider>();
-        load.UI_BlackFrame.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 100, 1);
-        load.UI_BlackFrame.transform.localPosition = new Vector3(0, 0, 5);
-        foreach (var (b, open) in new (Button, UnityEngine.Events.UnityAction)[] {
-            (load.UIBnt_PatternList, main.OpenPatternListBox), (load.UIBnt_SearchPattern, main.OpenSearchPatternBox), (load.UIBnt_MyPattern, main.OpenMyPatternBox) })
-        {
-            b.transform.SetParent(lbox, false);
-            b.onClick.AddListener(open);
-        }
     }
 
     /// <summary>The chapter-2 test play's stage (inactive until the play): its camera, the turning line's centre and the notes' hit effects.</summary>
-    static void CircleStage(Main_MusicGame01_Edit main)
+    static EditModeMainGame02 CircleStage(AudioSource audio)
     {
         var game = Obj("EditModeMainGame02").AddComponent<EditModeMainGame02>();
-        game.AudioBG = main.AudioBG;
+        game.AudioBG = audio;
         game.NotePrefab = Prefabs.EditCircleNote(NoteDate.NoteType.Normal);
         game.DoubleNotePrefab = Prefabs.EditCircleNote(NoteDate.NoteType.Double);
         game.DragNotePrefab = Prefabs.EditCircleNote(NoteDate.NoteType.DragNote);
@@ -307,18 +342,14 @@ public static partial class Scenes
         stage.orthographicSize = 150;
         stage.transform.SetPositionAndRotation(new Vector3(0, 300, 0), Quaternion.Euler(90, 0, 0));
 
-        CircleStageFX(game);
-        game.MainScene.SetActive(false);
-    }
-
-    /// <summary>The chapter-2 stage's hit area (taking no taps), which plays the hit effects of the notes that play themselves.</summary>
-    static void CircleStageFX(EditModeMainGame02 game)
-    {
+        // its hit area (taking no taps) plays the hit effects of the notes that play themselves
         var fx = Obj("CheckArea_Bnt2", game.MainScene.transform).AddComponent<CheckArea_Bnt2>();
         fx.UseCheckBnt = false;
         fx.DragCheckArea = new Collider[0];
         foreach (var f in typeof(CheckArea_Bnt2).GetFields())
             if (f.FieldType == typeof(GameObject) && f.Name.Contains("FX") && !f.Name.StartsWith("Double")) f.SetValue(fx, Prefabs.G1HitFX(f.Name));
         Fields(fx);
+        game.MainScene.SetActive(false);
+        return game;
     }
 }
