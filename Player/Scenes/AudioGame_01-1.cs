@@ -41,14 +41,7 @@ public static partial class Scenes
         notes.ArrowNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_ArrowNote");
         notes.HoldNotePrefab = (GameObject)Prefabs.Load("prefab/Note/Game01/Notes/G1_0_HoldNote");
 
-        var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 25));
-        check.DragCheckArea = Colliders(GameDragAreas<CheckArea_Drag2>(check.transform, 2));
-        GameCombo();
-        var end = GameEndFX(main.CheckLine);
-        foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
-        GamePause();
-
-        Game1Role(main.RolePic);
+        Game1Field(main.CheckLine, main.RolePic);
 
         var middle = Add<DriftNote_MBorderControl>("DriftNote_MBorderControl");
         middle.M_Borders = new Tool_iTweenSet[5];
@@ -64,6 +57,21 @@ public static partial class Scenes
         }
         Game1Pictures();
         GameBackdrop(main.AudioBG, main.IOSAudioBG);
+    }
+
+    /// <summary>
+    /// The chapter-1 field's parts, as the MIDI game has them too: the hit area with its two drag areas, the combo, the
+    /// end effects (hidden), the pause and the role picture.
+    /// </summary>
+    static void Game1Field(GameObject checkLine, GameObject rolePic)
+    {
+        var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 25));
+        check.DragCheckArea = Colliders(GameDragAreas<CheckArea_Drag2>(check.transform, 2));
+        GameCombo();
+        var end = GameEndFX(checkLine);
+        foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
+        GamePause();
+        Game1Role(rolePic);
     }
 
     /// <summary>The role picture's events and the background switch, with nothing to animate.</summary>

@@ -23,13 +23,7 @@ public static partial class Scenes
         var notes = Add<CreationNotes_Midi>("CreationNotes_Midi");
         notes.LockStartFX = new GameObject[0];
 
-        var check = GameCheckArea<CheckArea_Bnt2>(new Vector3(0, -5, 25));
-        check.DragCheckArea = Colliders(GameDragAreas<CheckArea_Drag2>(check.transform, 2));
-        GameCombo();
-        var end = GameEndFX(main.CheckLine);
-        foreach (var go in new[] { end.GemFX1, end.GemFX2, end.Gem, end.FailFX, end.OriginPic.gameObject }) go.SetActive(false);
-        GamePause();
-        Game1Role(main.RolePic);
+        Game1Field(main.CheckLine, main.RolePic);
         Game1Pictures();
     }
 }

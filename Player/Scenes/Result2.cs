@@ -21,6 +21,16 @@ public static partial class Scenes
         main.UI_Line.SetActive(false);
         var diff = Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
         main.UI_DiffIcon.SetActive(false);
+        ResultRows(main);
+    }
+
+    /// <summary>
+    /// What Main_Result2 and Main_Result_Midi hold under the same names: the judgement rows (each shown in turn) with
+    /// their numbers, the score, the Retry / Next / rewarded-ad buttons (shown when the result is in), the reward
+    /// message, the ad's message box (the store's box, which wires its buttons) and the cloud-sync line.
+    /// </summary>
+    static void ResultRows(dynamic main)
+    {
         foreach (var row in new[] { main.UI_Perfect, main.UI_Good, main.UI_Bad, main.UI_Combo }) row.SetActive(false);
         main.Perfect_Number.transform.SetParent(main.UI_Perfect.transform, false);
         main.Good_Number.transform.SetParent(main.UI_Good.transform, false);

@@ -26,23 +26,6 @@ public static partial class Scenes
         main.UI_Line.SetActive(false);
         Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
         main.UI_DiffIcon.gameObject.SetActive(false);
-        foreach (var row in new[] { main.UI_Perfect, main.UI_Good, main.UI_Bad, main.UI_Combo }) row.SetActive(false);
-        main.Perfect_Number.transform.SetParent(main.UI_Perfect.transform, false);
-        main.Good_Number.transform.SetParent(main.UI_Good.transform, false);
-        main.Bad_Number.transform.SetParent(main.UI_Bad.transform, false);
-        main.Combo_Number.transform.SetParent(main.UI_Combo.transform, false);
-        main.Combo_NumberMax.transform.SetParent(main.UI_Combo.transform, false);
-        Group("ScoreRow", main.transform, main.Score).SetActive(false);
-        foreach (var b in new[] { main.RAdBnt, main.UI_Retry, main.UI_Next })
-        {
-            b.gameObject.AddComponent<BoxCollider>();
-            b.gameObject.SetActive(false);
-        }
-        Game1RewardBox(main.vRewardMessage);
-        Object.DestroyImmediate(main.MessageBox.gameObject);
-        main.MessageBox = Add<MessageBox_Store>("MessageBox", main.transform);
-        StoreBox(main.MessageBox);
-        main.SynchronizeInfo.gameObject.AddComponent<Tool_iTween>().MyRendererMode = Tool_iTween.RendererMode.Text;
-        main.SynchronizeInfo.gameObject.SetActive(false);
+        ResultRows(main);
     }
 }
