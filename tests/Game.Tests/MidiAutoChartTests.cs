@@ -50,19 +50,6 @@ public class MidiAutoChartTests
         return output.ToString();
     }
 
-    sealed class Looks : TextReader
-    {
-        readonly Queue<string> lines;
-        readonly Queue<Action> looks;
-        public Looks(string commands, Action[] looks) { lines = new Queue<string>(commands.Split(';')); this.looks = new Queue<Action>(looks); }
-
-        public override string ReadLine()
-        {
-            while (lines.Count > 0 && lines.Peek().Trim() == "look") { lines.Dequeue(); looks.Dequeue()(); }
-            return lines.Count > 0 ? lines.Dequeue() : null;
-        }
-    }
-
     static Main_MusicGame01_EditMidi Editor { get { return UnityEngine.Object.FindObjectOfType<Main_MusicGame01_EditMidi>(); } }
 
     /// <summary>The active notes of the tracks, as placed (the speed note, at x 200, left out).</summary>

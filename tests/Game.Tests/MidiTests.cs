@@ -68,20 +68,6 @@ public class MidiTests
         return output.ToString();
     }
 
-    /// <summary>The typed commands (';' between them); a `look` line runs the next look instead.</summary>
-    sealed class Looks : TextReader
-    {
-        readonly Queue<string> lines;
-        readonly Queue<Action> looks;
-        public Looks(string commands, Action[] looks) { lines = new Queue<string>(commands.Split(';')); this.looks = new Queue<Action>(looks); }
-
-        public override string ReadLine()
-        {
-            while (lines.Count > 0 && lines.Peek().Trim() == "look") { lines.Dequeue(); looks.Dequeue()(); }
-            return lines.Count > 0 ? lines.Dequeue() : null;
-        }
-    }
-
     static GameObject Find(string path) { return Runtime.LiveObjects().First(g => Runtime.Matches(g, path)); }
     static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     static string Text(string path) { return Find(path).GetComponent<Text>().text; }

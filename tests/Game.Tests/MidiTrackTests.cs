@@ -113,20 +113,6 @@ public class MidiTrackTests
         Assert.Equal(shipped, File.ReadAllText(Asset("MidiData/MidiData00.txt")));
     }
 
-    /// <summary>Typed commands (';' between them); a `look` line runs the test's action at that moment instead.</summary>
-    sealed class Commands : TextReader
-    {
-        readonly Queue<string> lines;
-        readonly Action look;
-        public Commands(string commands, Action look) { lines = new Queue<string>(commands.Split(';')); this.look = look; }
-
-        public override string ReadLine()
-        {
-            while (lines.Count > 0 && lines.Peek() == "look") { lines.Dequeue(); look(); }
-            return lines.Count > 0 ? lines.Dequeue() : null;
-        }
-    }
-
     /// <summary>Export, import, export again gives the same file; InputTrack2 rescales the times from AdjBPM_Form to AdjBPM_To.</summary>
     [Fact]
     public void MidiImportAndExportRoundTrip()
@@ -137,13 +123,13 @@ public class MidiTrackTests
         PlayerPrefs.Reload();
         int errors = Runtime.ExceptionCount;
         string B = "click UI/UI_LoadMidi/";
-        var commands = new Commands(Load + ToId4 + B + "ExportTrack;" + B + "InputTrack;" + B + "patternIdSet;" + B + "ExportTrack;look;"
-            + B + "InputTrack2;" + B + "patternIdSet;" + B + "ExportTrack;wait 0.5", () =>
+        var commands = new Looks(Load + ToId4 + B + "ExportTrack;" + B + "InputTrack;" + B + "patternIdSet;" + B + "ExportTrack;look;"
+            + B + "InputTrack2;" + B + "patternIdSet;" + B + "ExportTrack;wait 0.5", new Action[] { () =>
             {
                 var main = UnityEngine.Object.FindObjectOfType<Main_MusicGame01_EditMidi>();
                 main.AdjBPM_Form = 120;
                 main.AdjBPM_To = 240;
-            });
+            } });
         string[] text;
         try
         {

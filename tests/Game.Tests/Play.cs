@@ -75,3 +75,17 @@ public sealed class Play
         File.WriteAllText(Path.Combine(Data, "PlayerPrefs.json"), JsonSerializer.Serialize(all));
     }
 }
+
+/// <summary>Commands typed into an in-process Player (';' between them); a `look` line runs the next look instead.</summary>
+sealed class Looks : TextReader
+{
+    readonly System.Collections.Generic.Queue<string> lines;
+    readonly System.Collections.Generic.Queue<Action> looks;
+    public Looks(string commands, Action[] looks) { lines = new(commands.Split(';')); this.looks = new(looks); }
+
+    public override string ReadLine()
+    {
+        while (lines.Count > 0 && lines.Peek().Trim() == "look") { lines.Dequeue(); looks.Dequeue()(); }
+        return lines.Count > 0 ? lines.Dequeue() : null;
+    }
+}
