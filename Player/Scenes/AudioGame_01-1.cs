@@ -5,10 +5,8 @@ using static Fill;
 
 public static partial class Scenes
 {
-    // scenes the chapter-1 game and its results load, until their own issues build them;
-    // Result's script is not in the source: it stays empty.
+    // scenes the chapter-1 game and its results load, until their own issues build them
     [EmptyScene("SelectSong")]
-    [EmptyScene("Result")]
     [EmptyScene("Chapter1")]
     [EmptyScene("SelectChapter")]
     static void Game1Empty() { }

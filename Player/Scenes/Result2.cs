@@ -22,12 +22,13 @@ public static partial class Scenes
         var diff = Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
         main.UI_DiffIcon.SetActive(false);
         ResultRows(main);
+        ResultAd(main);
     }
 
     /// <summary>
-    /// What Main_Result2 and Main_Result_Midi hold under the same names: the judgement rows (each shown in turn) with
-    /// their numbers, the score, the Retry / Next / rewarded-ad buttons (shown when the result is in), the reward
-    /// message, the ad's message box (the store's box, which wires its buttons) and the cloud-sync line.
+    /// What Main_Result, Main_Result2 and Main_Result_Midi hold under the same names: the judgement rows (each shown in
+    /// turn) with their numbers, the score, the Retry / Next buttons (shown when the result is in), the reward message
+    /// and the cloud-sync line.
     /// </summary>
     static void ResultRows(dynamic main)
     {
@@ -38,17 +39,26 @@ public static partial class Scenes
         main.Combo_Number.transform.SetParent(main.UI_Combo.transform, false);
         main.Combo_NumberMax.transform.SetParent(main.UI_Combo.transform, false);
         Group("ScoreRow", main.transform, main.Score).SetActive(false);
-        foreach (var b in new[] { main.RAdBnt, main.UI_Retry, main.UI_Next })
-        {
-            b.gameObject.AddComponent<BoxCollider>();
-            b.gameObject.SetActive(false);
-        }
+        foreach (var b in new[] { main.UI_Retry, main.UI_Next }) Hidden(b);
         Game1RewardBox(main.vRewardMessage);
+        main.SynchronizeInfo.gameObject.AddComponent<Tool_iTween>().MyRendererMode = Tool_iTween.RendererMode.Text;
+        main.SynchronizeInfo.gameObject.SetActive(false);
+    }
+
+    /// <summary>The rewarded-ad button of Result2 and Result_Midi and the ad's message box (the store's box, which wires its buttons).</summary>
+    static void ResultAd(dynamic main)
+    {
+        Hidden(main.RAdBnt);
         Object.DestroyImmediate(main.MessageBox.gameObject);
         main.MessageBox = Add<MessageBox_Store>("MessageBox", main.transform);
         StoreBox(main.MessageBox);
-        main.SynchronizeInfo.gameObject.AddComponent<Tool_iTween>().MyRendererMode = Tool_iTween.RendererMode.Text;
-        main.SynchronizeInfo.gameObject.SetActive(false);
+    }
+
+    /// <summary>A button that a script shows when it is due: a collider to tap, hidden.</summary>
+    static void Hidden(Component b)
+    {
+        b.gameObject.AddComponent<BoxCollider>();
+        b.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -64,8 +74,9 @@ public static partial class Scenes
         m.Reward_Number.transform.SetParent(m.RewardMessage.transform, false);
         m.RewardTip.transform.SetParent(box, false);
         Group("BottleLvUp", box, m.BottleLvUPIcon);
-        Group("Elf", box, m.ElfIcon, m.ElfEXP_Number, m.ElfMessage);
-        m.ElfLvUp.transform.SetParent(m.ElfIcon.transform.parent, false);
+        var elf = Group("Elf", box, m.ElfIcon, m.ElfMessage).transform;
+        m.ElfLvUp.transform.SetParent(elf, false);
+        Group("ElfEXP", elf, m.ElfEXP_Number);
         Group("TotalScore", box, m.TotalScore_Number);
         Group("BottleExp", box, m.BottleExp);
         m.BG.AddComponent<Tool_iTweenSet>();

@@ -19,13 +19,20 @@ public static partial class Scenes
         main.gameObject.AddComponent<AudioSource>();
         Camera(main.Camera_2D, 40f);
         Array(main, "DiffTextures", 5);
+        ResultTitle(main);
+        main.UI_DiffIcon.gameObject.SetActive(false);
+        ResultRows(main);
+        ResultAd(main);
+    }
+
+    /// <summary>What Main_Result and Main_Result_Midi hold alike: the rank picture, the song name, the line and the difficulty group, hidden until shown.</summary>
+    static void ResultTitle(dynamic main)
+    {
         Array(main, "RankTexture", 7);
         main.UI_Rank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
         main.UI_Rank.SetActive(false);
         main.UI_SongName.gameObject.SetActive(false);
         main.UI_Line.SetActive(false);
         Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
-        main.UI_DiffIcon.gameObject.SetActive(false);
-        ResultRows(main);
     }
 }
