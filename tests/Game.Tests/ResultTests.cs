@@ -1,0 +1,33 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The end of a normal game (the scene Result), each from the Player's start (see Game1).</summary>
+public class ResultTests
+{
+    /// <summary>The game played to its end, every note tapped (or none), then the result's Look and what it shows.</summary>
+    const string Tapped = ";@tap 40;#look;show", Untapped = ";wait 40;#look;show";
+
+    [Fact]
+    public void OwnSongsResultShowsItsCountsAndKeepsTheBetterRecord()
+    {
+        var game = new Game1().Song(0, "Beat", 12);
+        const string Retry = ";click UI_Retry;@game";
+        game.Run(Game1.ToSongs + Game1.PlayOwn + Untapped + Retry + Tapped + Retry + Untapped + ";click UI_Next;wait 3");
+        var (first, best, worse) = (game.Looks[0], game.Looks[1], game.Looks[2]);
+        Assert.Contains("Main_Result/UI_Perfect/Perfect_Number: #" + best.Total, game.Output);
+        Assert.Contains("Main_Result/UI_Combo/Combo_Number: #" + best.Total, game.Output);
+        Assert.Contains("Main_Result/CompleteRow/Complete_Number: #100.00%", game.Output);
+        Assert.Equal(2, best.Rank);  // all hit, but 100 notes or fewer
+        Assert.Equal(6, first.Rank);  // nothing tapped
+        Assert.Equal(6, worse.Rank);
+        Assert.Equal(3, game.Output.Split("scene: AudioGame_01-1").Length - 1);
+        Assert.EndsWith("scene: SelectSong", game.Output.Trim());
+        Assert.Equal(2, PlayerPrefs.GetInt("SongDate_0_ST0_Rank_0"));
+        Assert.Equal(100f, PlayerPrefs.GetFloat("SongDate_0_ST0_CP_0"));
+        Assert.True(PlayerPrefs.GetFloat("SongDate_0ReadyEndTime") > 0 && PlayerPrefs.GetFloat("SongDate_0QuietTime") > 0);
+
+        game.Run(Game1.ToSongs + ";click UI_SongFramePic#2;wait 3;show");
+        Assert.Contains("Main_SelectSong/Complete/Complete_Num_int: #100", game.Output);
+    }
+}
