@@ -55,4 +55,24 @@ public class ResultTests
         Assert.Equal(105, PlayerPrefs.GetInt("Gem"));
         Assert.Equal((float)end.MaxCombo, PlayerPrefs.GetFloat("chapter1_ItemVaule"));
     }
+
+    [Fact]
+    public void FailedEventStageShowsItsTargetMissedRaisesNothingAndGoesBackToTheMap()
+    {
+        var game = new Game1();
+        for (int i = 0; i < 10; i++) game.Song(i, "Song " + i, 12);
+        game.Saved(() => { PlayerPrefs.SetInt("N_SongCount", 5); PlayerPrefs.SetFloat("chapter1_Progress", 160f); PlayerPrefs.SetInt("Chapter1_StartStory", 0); });
+        game.Run(Game1.ToChapters + ";click Card_Story;wait 3;click EventElfs1;wait 2;click UI_OK;wait 1;click UI_Start;@game" + Untapped
+            + ";click SkipBnt;wait 1.5;show;click UI_Next;wait 3");
+        Assert.Matches(@"UI_EventResultObj/Target: Target: (Rank [BAS]|Perfect \d+%|Combo \d+%|FullCombo|Clear)", game.Output);
+        Assert.Matches(@"UI_EventResultObj/Result: Result: (Rank E|Perfect 0%|Combo 0%|Combo 0 / \d+|Fail)", game.Output);
+        var after = game.Output.Substring(game.Output.LastIndexOf("scene: Result"));
+        Assert.DoesNotContain("RewardMessageBox", after);
+        Assert.DoesNotContain("UI_Retry", after);
+        Assert.EndsWith("scene: Chapter1", game.Output.Trim());
+        Assert.Equal(6, GameDate.PreviousRank);
+        Assert.Equal(0, Enumerable.Range(0, 10).Sum(i => PlayerPrefs.GetInt("C1_ElfExp_" + i)));
+        Assert.Equal(100, PlayerPrefs.GetInt("Gem"));
+        Assert.Equal(0f, PlayerPrefs.GetFloat("chapter1_MoveValue") + PlayerPrefs.GetFloat("chapter1_ItemVaule"));
+    }
 }
