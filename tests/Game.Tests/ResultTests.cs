@@ -39,21 +39,24 @@ public class ResultTests
             PlayerPrefs.SetFloat("chapter1_Progress", 160f);
             PlayerPrefs.SetInt("Chapter1_StartStory", 0);
             PlayerPrefs.SetInt("c1_st1ChallengeLv7", 1);
+            PlayerPrefs.SetFloat("chapter1_ItemVaule", 3000f);
+            UnityEngine.Random.InitState(1);  // the random items' draw
         });
         game.Run(Game1.ToChapters + ";click Card_Story;wait 3;click Bottle1/BottleBnt;wait 2;click RoleFrame_OK;wait 1;click UI_Start;wait 3"
-            + Game1.PlayOwn + Tapped + ";click UI_BlackFrame;wait 1.5;show;click SkipBnt;wait 1.5;click UI_Next;wait 3;click UI_Back;wait 5");
+            + Game1.PlayOwn + Tapped + ";click UI_BlackFrame;wait 1.5;show;click SkipBnt;wait 1.5;click UI_Next;wait 3;click UI_Back;wait 5;show");
         var end = game.Looks[0];
         int exp = end.MaxCombo / 10;  // a tenth of a combo under 100, for a cleared game
         Assert.Contains("vRewardMessage/RewardMessageBox/BottleExp/BottleExp: +" + exp + "  " + exp + " / 500", game.Output);
         Assert.Contains("UI_AchievementResult/ResultBox/TargetText: Complete over 85 %.", game.Output);
         Assert.Contains("UI_AchievementResult/ResultBox/BonusText: + 5", game.Output);
-        Assert.EndsWith("scene: Chapter1", game.Output.Trim());
+        var map = game.Output.Substring(game.Output.LastIndexOf("scene: Chapter1"));
+        Assert.Contains("click: Main_Chapter/Map/Items/RandomItemObjs", map);  // the result's rank and the item value let them out
         Assert.Equal(160f + exp, PlayerPrefs.GetFloat("chapter1_Progress"));  // moved on the new visit
         Assert.Equal(0f, PlayerPrefs.GetFloat("chapter1_MoveValue"));
         Assert.Equal(exp, PlayerPrefs.GetInt("chapter1_BottleExp_1"));
         Assert.Equal(2, PlayerPrefs.GetInt("c1_st1ChallengeLv7"));
         Assert.Equal(105, PlayerPrefs.GetInt("Gem"));
-        Assert.Equal((float)end.MaxCombo, PlayerPrefs.GetFloat("chapter1_ItemVaule"));
+        Assert.Equal(3000f + end.MaxCombo, PlayerPrefs.GetFloat("chapter1_ItemVaule"));
     }
 
     [Fact]
