@@ -229,7 +229,7 @@ public class Game1Tests
         Assert.InRange(end.Total, 12, 60);
         Assert.Equal(end.Total, end.PerfectP);
         Assert.Equal(end.Total, end.MaxCombo);
-        Assert.True(GameDate.SongDates[0].ReadyEndTime > 0);  // kept in the song's record (no script in the source writes it to the saved values)
+        Assert.True(GameDate.SongDates[0].ReadyEndTime > 0);  // kept in the song's record (Result saves it, see ResultTests)
         Assert.True(GameDate.SongDates[0].QuietTime > 0);
 
         var fast = new Game1().Wav("fast", 12, 0.25f).Run(Game1.ToSongs + Game1.Import("fast.wav") + Game1.PlayOwn + ";wait 32;#look");
