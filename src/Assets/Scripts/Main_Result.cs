@@ -23,7 +23,6 @@ public class Main_Result : MonoBehaviour
     public Process MyProcess;
 
     public Camera Camera_2D;
-    public GameObject UI_ResultTitle;
     public Text UI_SongName;
     public GameObject UI_Line;
     public DiffStarSet UI_DiffStar;
