@@ -11,9 +11,10 @@ public class SettingsTests
     [Fact]
     public void VolumesStepByTenPercentWithinTheirBoundsAndClosingSavesThem()
     {
-        var play = new Play().Run(OpenSettings + ";click BGVolumeR;click BGVolumeL;show;" + Times(11, "click BGVolumeL") + ";"
+        var play = new Play().Run(OpenSettings + ";click BGVolumeR;click BGVolumeL;click SEVolumeR;click SEVolumeR;show;" + Times(11, "click BGVolumeL") + ";"
             + Times(3, "click SEVolumeL") + ";show;" + Times(8, "click SEVolumeL") + ";show;click SEVolumeR;click Close_Bnt;wait 1");
         Assert.Contains("BGVolume: 90%", play.Output);
+        Assert.Contains("SEVolume: 100%", play.Output);
         Assert.Contains("SEVolume: 70%", play.Output);
         Assert.EndsWith("SEVolume: 0%", play.Last("/SEVolume: "));
         Assert.Equal(0f, play.Prefs("BGVolume").GetSingle());

@@ -345,6 +345,8 @@ public class GameSetting : MonoBehaviour {
             }
             if (GameDate.HitSEVolume <= 0.01f) {
                 GameDate.HitSEVolume = 0f;
+            } else if (GameDate.HitSEVolume >= 0.99f) {
+                GameDate.HitSEVolume = 1f;
             }
             SEVolume.text = (Mathf.RoundToInt(GameDate.HitSEVolume * 100)).ToString() + "%";
             SEPlayer.volume = GameDate.HitSEVolume;
