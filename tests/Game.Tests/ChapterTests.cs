@@ -83,9 +83,11 @@ public class ChapterTests
     [Fact]
     public void UnlockedBottleOpensItsInfoFrameLockedOneDoesNot()
     {
-        var play = Seeded(("chapter1_Progress", 160f), ("c1_st1ChallengeLv1", 11), ("c1_st1ChallengeLv6", 1))
+        var play = Seeded(("chapter1_Progress", 160f), ("c1_st1ChallengeLv1", 11), ("c1_st1ChallengeLv6", 1), ("N_SongCount", 5),
+                ("SongDate_0_SongPath", "own.wav"), ("SongDate_0_ST1_CP_0", 96.5f), ("SongDate_0_ST1_CP_1", 80f))
             .Run("wait 3;click Bottle2/BottleBnt;wait 2;show;click Bottle1/BottleBnt;wait 2;click InfoIcon_Bottle;wait 1;show;"
-                + "click InfoIcon_Challenge;wait 1;show;click BottleFrameDialogBnt;wait 1;show;click InfoIcon_Back;wait 1;click InfoIcon_Back;wait 1;show", Map);
+                + "click InfoIcon_Challenge;wait 1;show;click BottleFrameDialogBnt;wait 1;show;click InfoIcon_Back;wait 1;click InfoIcon_Back;wait 1;show;"
+                + "click Bottle1/BottleBnt;wait 2;click InfoIcon_TotalScore;wait 1;show", Map);
         var shows = play.Output.Split("scene: Chapter1").Skip(2).ToArray();
         Assert.DoesNotContain("click: Main_Chapter/bottleFrameObj/Role/RoleFrame_OK", shows[0]);
         Assert.Contains("StatsInfo1/Description: A bottle holding a music spirit of the waves.", shows[1]);
@@ -95,6 +97,9 @@ public class ChapterTests
         Assert.Matches(@"ChallengeItem\(Clone\)/BonusText(#\d+)?: \+ 10", shows[2]);
         Assert.Matches("Info1_BottleElf1/BottleFrameDialog/DialogBox/UI_Text: .+", shows[3]);
         Assert.DoesNotContain("RoleFrame_OK", shows[4]);
+        // (96.5 + 80) / 4 difficulties of 2 songs: the built-in one and the one own song in 5 slots
+        Assert.Contains("StatsInfo2/AveComplete_int: #22", shows[5]);
+        Assert.Contains("StatsInfo2/AveComplete_dec: #06", shows[5]);
     }
 
     [Fact]

@@ -307,7 +307,7 @@ public class PlayerResultDate : MonoBehaviour {
     public static void LoadchapterStats(int c, int st) {
         //取得該面的總過關數
         //以歌曲總數為基準
-        int SongTotal = BasicSongLibrary.UnlockTotal + GameDate.SongDates.Count;
+        int SongTotal = BasicSongLibrary.UnlockTotal + GameDate.SongCount;
 
         //每一首歌曲的編號
         int SongID = st + (c - 1) * 100;
@@ -488,7 +488,7 @@ public class PlayerResultDate : MonoBehaviour {
 
         //取得該面的總過關數
         //以歌曲總數為基準
-        int SongTotal = BasicSongLibrary.UnlockTotal + GameDate.SongDates.Count;
+        int SongTotal = BasicSongLibrary.UnlockTotal + GameDate.SongCount;
 
         //每一首歌曲的編號
         int SongID = st + (c - 1) * 100;
