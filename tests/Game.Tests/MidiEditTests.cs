@@ -30,11 +30,11 @@ public class MidiEditTests : IDisposable
     /// <summary>The screen point of the field at x, `t` seconds after time 0.</summary>
     static string At(float x, float t) { return string.Format(CultureInfo.InvariantCulture, "{0} {1}", 960 + 3.6f * x, 180 + 630 * t); }
 
-    /// <summary>The notes at that x and time (rounded to 0.01 s), as type:sound ids.</summary>
+    /// <summary>The notes at that x and time (rounded to 0.01 s), as type:sound ids (and @angle for an arrow).</summary>
     static string[] NotesAt(float x, float t)
     {
         return Notes.EditNotePool.Where(n => Math.Abs(n.transform.position.x - x) < 0.5f && Math.Abs(n.MusicTime - t) < 0.005f)
-            .Select(n => n.MyNoteType + ":" + string.Join("+", n.SEID)).ToArray();
+            .Select(n => n.MyNoteType + ":" + string.Join("+", n.SEID) + (n.MyNoteType == NoteDate.NoteType.ArrowNote ? "@" + n.ArrowNoteAngle : "")).ToArray();
     }
 
     static string[] Times(string output) { return output.Split('\n').Where(l => l.StartsWith("UI/UI_time: ")).Select(l => l.Substring(12, 8)).ToArray(); }
@@ -69,12 +69,13 @@ public class MidiEditTests : IDisposable
     [Fact]
     public void DeleteByKeyOrToolAndUndoBringsTheNotesBack()
     {
-        // Delete takes the picked note, the delete tool the tapped one; each undo brings back the last deleted; redo does nothing
-        Run(Loaded + "tap " + At(-80, 0.5f) + ";key Delete;click UI_SubNote;tap " + At(-60, 1) + ";tap " + At(-80, 1) + ";tap " + At(-60, 0)
-            + ";click UI_Undo;click UI_Undo;click UI_Redo");
+        // Delete takes the picked note, the delete tool the tapped one; each undo brings back the last deleted (an arrow at its
+        // angle); redo does nothing
+        Run(Loaded + "tap " + At(-80, 1) + ";click NoteTypeBtn2;click AddVauleBtn1;click AddVauleBtn1;tap " + At(-80, 0.5f) + ";key Delete;click UI_SubNote"
+            + ";tap " + At(-60, 1) + ";tap " + At(-80, 1) + ";tap " + At(-60, 0) + ";click UI_Undo;click UI_Undo;click UI_Redo");
         Assert.Empty(NotesAt(-80, 0.5f));
         Assert.Empty(NotesAt(-60, 1));
-        Assert.Equal(new[] { "Normal:55" }, NotesAt(-80, 1));
+        Assert.Equal(new[] { "ArrowNote:55@180" }, NotesAt(-80, 1));
         Assert.Equal(new[] { "Normal:39" }, NotesAt(-60, 0));
         Assert.Equal(79, Notes.EditNotePool.Count);   // 81 loaded
     }
@@ -117,6 +118,13 @@ public class MidiEditTests : IDisposable
         Assert.Contains("Main_MusicGame01_EditMidi/BPMRate: BPM Rate 1.5", output);
         Assert.Equal("00:02.02", Times(output).Last());
         Assert.Contains("UI/UI_Combo1/ComboNumber: #9", output);
+
+        // a merged note made an arrow at 180°: its copy (C) and the notes split from it (Q) keep the angle
+        Run(Loaded + "press " + At(-58, -0.1f) + ";move " + At(-50, 0.5f) + ";move " + At(-42, 1.05f) + ";release;key M;tap " + At(-60, 0)
+            + ";click NoteTypeBtn2;click AddVauleBtn1;click AddVauleBtn1;key C;key Q");
+        Assert.Equal(new[] { "ArrowNote:39+34@180" }, NotesAt(-40, 0));
+        Assert.Equal(new[] { "ArrowNote:39@180" }, NotesAt(-60, 0));
+        Assert.Equal(new[] { "ArrowNote:34@180" }, NotesAt(-60, 1));
     }
 
     [Fact]

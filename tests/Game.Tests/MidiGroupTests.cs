@@ -98,9 +98,12 @@ public class MidiGroupTests : IDisposable
     [Fact]
     public void XCCopiesTheGroupAndXVPastesIt()
     {
-        string output = Edit(Box(-90, 0.4f, -70, 1.2f) + "key X+C;wait 0.3;key X+V;wait 0.3;key X+V;wait 0.3;click UI/ModeButtons/LoadMidiBtn;wait 1;show");
+        string output = Edit("tap " + At(-80, 1) + ";click NoteTypeBtn2;click AddVauleBtn1;click AddVauleBtn1;" + Box(-90, 0.4f, -70, 1.2f)
+            + "key X+C;wait 0.3;key X+V;wait 0.3;key X+V;wait 0.3;click UI/ModeButtons/LoadMidiBtn;wait 1;show");
         Assert.Contains("UI/UI_LoadMidi/Track1/Count: 34", output);     // one paste: it empties the copy
         Assert.StartsWith("0:51 0.5:53 0.5:53 1:55 1:55 1.5:56", Column(-80));
+        // the arrow set at 180° and its paste
+        Assert.Equal(new[] { 180f, 180f }, Notes.EditNotePool.Where(n => n.MyNoteType == NoteDate.NoteType.ArrowNote).Select(n => n.ArrowNoteAngle));
     }
 
     [Fact]

@@ -238,7 +238,7 @@ public class CreationNotes_EditMidi : MonoBehaviour
                 }
                 else
                 {
-                    NewNote = CreationArrowNote(N.Pos.x, 90.0f, N.MusicTime);
+                    NewNote = CreationArrowNote(N.Pos.x, N.NoteValue, N.MusicTime);
                 }
                 break;
 
