@@ -160,8 +160,8 @@ public class OnlineTests
             {
                 string text = File.ReadAllText(Path.Combine(dir, "NotePattern" + n + ".json"));
                 Assert.StartsWith("[\n{", text);
-                Assert.EndsWith("\n]", text);
-                Assert.Equal(ids, System.Text.RegularExpressions.Regex.Matches(text, "Pattern00\\d").Select(m => m.Value));
+                // each file a JSON list (strict: no comma before its `]`)
+                Assert.Equal(ids, System.Text.Json.JsonDocument.Parse(text).RootElement.EnumerateArray().Select(p => p.GetProperty("objectId").GetString()));
             }
         }
         finally

@@ -137,7 +137,7 @@ public class Parse_JsonData : MonoBehaviour
 										if(_checkT >= DataCount)
 										{
 												data = data + (JsonDatas [i] + "\n");
-												data += "]";
+												data = data.TrimEnd().TrimEnd(',') + "\n]";
 												_checkT = 0;
 												OutDataToStreamingAsset(_outCount,data);
 
@@ -156,7 +156,7 @@ public class Parse_JsonData : MonoBehaviour
 						
 								if(_checkT!=0)
 								{
-										data += "]";
+										data = data.TrimEnd().TrimEnd(',') + "\n]";
 
 										OutDataToStreamingAsset(_outCount,data);
 								}else
