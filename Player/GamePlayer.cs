@@ -165,6 +165,8 @@ public static class GamePlayer
         {
             foreach (var t in go.GetComponents<Text>())
                 if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine(Numbered(go, names) + ": " + t.text);
+            foreach (var t in go.GetComponents<GUIText>())
+                if (t.enabled && !string.IsNullOrEmpty(t.text)) output.WriteLine(Numbered(go, names) + ": " + t.text);
             foreach (var t in go.GetComponents<TextMesh>())
                 if (!string.IsNullOrEmpty(t.text)) output.WriteLine(Numbered(go, names) + ": " + t.text);
             foreach (var f in go.GetComponents<InputField>())

@@ -60,7 +60,8 @@ public static partial class Scenes
 
     /// <summary>
     /// A message box as the scenes hold it: the panel `MessageBox` holds the texts and buttons and opens with the box;
-    /// the preview-sound buttons and each price stand in a group of their own, which the box shows or hides.
+    /// the preview-sound buttons and each price stand in a group of their own, which the box shows or hides; a store
+    /// box's parts (description, value, prices) stand under PurchaseMessage, which a plain box hides.
     /// </summary>
     public static void StoreBox(MessageBox_Base box)
     {
@@ -70,10 +71,12 @@ public static partial class Scenes
         if (box is MessageBox_Store store)
         {
             Group("SoundButtons", panel, store.UIBtn_Sound1, store.UIBtn_Sound2);
-            Group("PriceCrystal", panel, store.Price_Crystal);
-            Group("PriceGem", panel, store.Price_Gem);
-            foreach (var go in new[] { store.GetCrystal, store.GetGem, store.GetSlot_N, store.GetSlot_G, store.GetLife })
-                go.transform.SetParent(store.PurchaseMessage.transform, false);
+            var purchase = store.PurchaseMessage.transform;
+            Group("PriceCrystal", purchase, store.Price_Crystal);
+            Group("PriceGem", purchase, store.Price_Gem);
+            foreach (var go in new[] { store.GetCrystal, store.GetGem, store.GetSlot_N, store.GetSlot_G, store.GetLife,
+                store.PurchaseDescription.gameObject, store.GetValue_Number.gameObject, store.PriceText.gameObject })
+                go.transform.SetParent(purchase, false);
         }
         box.MessageBox.SetActive(false);
         box.UI_BlackFrame.gameObject.SetActive(false);

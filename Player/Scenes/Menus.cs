@@ -87,8 +87,8 @@ public static partial class Scenes
             go.transform.SetParent(m.RewardMessage.transform, false);
         Under(m.RewardMessage, m.Reward_Number, m.RewardTip);
         Group("BottleLvUP", m.RewardMessage.transform, m.BottleLvUPIcon);
-        Group("Elf", m.RewardMessage.transform, m.ElfIcon, m.ElfLvUp.transform, m.ElfMessage);
-        Group("ElfEXP", m.RewardMessage.transform, m.ElfEXP_Number);
+        var elf = Group("Elf", m.RewardMessage.transform, m.ElfIcon, m.ElfLvUp.transform, m.ElfMessage);
+        Group("ElfEXP", elf.transform, m.ElfEXP_Number);
         Group("TotalScore", m.RewardMessage.transform, m.TotalScore_Number);
         Group("BottleExp", m.RewardMessage.transform, m.BottleExp);
         m.RewardMessageBox.SetActive(false);
@@ -149,6 +149,7 @@ public static partial class Scenes
         s.UserTip.transform.SetParent(account.transform, false);
         s.RegisteredText.transform.SetParent(s.RegisteredBtn.transform, false);
         s.LoginText.transform.SetParent(s.LoginBtn, false);
+        s.pwInputField.textComponent = Obj("Text", s.pwInputField.transform).AddComponent<Text>();
         s.pwInputField.contentType = InputField.ContentType.Password;
         foreach (var b in new[] { s.AccountSetBtn, s.PWSetBtn, s.RegisteredBtn }) b.gameObject.AddComponent<Image>();
         Wire(s.AccountSetBtn, b => s.OnAccountSet());

@@ -151,9 +151,11 @@ public class ChapterTests
     {
         var open = Enumerable.Range(0, 6).Select(i => ("chapter1_Item_" + i, (object)1)).ToArray();
         var use = string.Concat(new[] { "ItemObjs0", "ItemObjs1", "ItemObjs2", "ItemObjs4", "ItemObjs5", "OpenItemObjs1" }
-            .Select(n => "click " + n + ";wait 1.2;click RewardMessageBox/UI_BlackFrame;wait 1;"));
+            .Select(n => "click " + n + ";wait 1.2;show;click RewardMessageBox/UI_BlackFrame;wait 1;"));
         var play = Seeded(open).Run("wait 3;" + use + "click OpenItemObjs0;wait 1.5;click OpenItemObjs0;wait 1.5;click RewardMessageBox/UI_BlackFrame;wait 1;click ItemObjs3;wait 3;show", Map);
         Assert.Contains("Wallet/Gem/UI_Gem: X 8", LastShow(play));
+        Assert.Contains("RewardMessage/Reward_Number: #+5", play.Output);
+        Assert.DoesNotContain("ElfEXP", play.Output);   // no elf experience beside a Gem, Crystal or slot
         Assert.Contains("Wallet/Crystal/UI_Crystal: X 15", LastShow(play));
         Assert.Equal(1, play.Prefs("N_SongCount").GetInt32());
         Assert.Equal(1, play.Prefs("G_SongCount").GetInt32());
@@ -201,6 +203,7 @@ public class ChapterTests
         Assert.Contains("scene: SelectStage", play.Output);
         Assert.Contains("gui: [FrameRate-59]", play.Output);
         Assert.Contains("gui: [HitFXShow:False]", play.Output);
+        Assert.Contains("Main_SelectStage/TipMessage: AddGem Success", play.Output);
         Assert.Equal(180f, play.Prefs("chapter1_Progress").GetSingle());
         Assert.Equal(5f, play.Prefs("chapter1_MoveValue").GetSingle());
         Assert.Equal(1, play.Prefs("RoleDialog_Progress1").GetInt32());
@@ -209,8 +212,9 @@ public class ChapterTests
         Assert.Equal(3, play.Prefs("chapter3_BottleLv_9").GetInt32());
         Assert.Equal("", play.Prefs("ParseUser_name").GetString());
 
-        play.Run("wait 1;gui 重置劇情對話;gui 瓶子等級 重置;gui 事件精靈_LV重置t;gui 玩家資料全部重置;wait 0.5;gui GO Chapter;wait 2;show", "--scene", "SelectStage");
+        play.Run("wait 1;gui 重置劇情對話;gui 瓶子等級 重置;gui 事件精靈_LV重置t;gui 玩家資料全部重置;wait 0.5;show;gui GO Chapter;wait 2;show", "--scene", "SelectStage");
         Assert.Equal(0f, play.Prefs("chapter1_Progress").GetSingle());
+        Assert.Contains("TipMessage: ResetPlayerDate Success", play.Output);
         Assert.Contains("scene: Chapter1", play.Output);
         Assert.Contains("RoleMessage: Where are we? Everything is so quiet.", play.Output);
         Assert.Equal(0, play.Prefs("C1_ElfLv_9").GetInt32());

@@ -189,6 +189,7 @@ public class EditorTests : IDisposable
         Assert.Contains("RewardMessageBox/Message: Too few notes to save.", output);
         Assert.Contains("Items/PatternObj(Clone)/BtnFrame", output);
         Assert.Contains("MessageText: Save this pattern?", output);
+        Assert.DoesNotContain("GetValue_Number", output);
         Assert.Contains("RewardMessageBox/Message: Pattern saved.", output);
         Assert.Equal(90, Notes.EditNotePool.Count);
         Assert.StartsWith("0.500,1.000,", PlayerPrefs.GetString("NoteList_C1_Song0_ST0_Lv0_Diff5"));
@@ -200,6 +201,7 @@ public class EditorTests : IDisposable
         Assert.Contains("BtnFrame#2", output);                        // both stages' patterns
         Assert.Contains("UIAidePage/MessageBox/TitleText: Editor Tools", output);
         Assert.Contains("MessageText: Too few notes to save. Leave without saving?", output);   // all 90 deleted
+        Assert.DoesNotContain("Price_", output);
         Assert.EndsWith("scene: SelectSong", output.Trim());
 
         output = SelectSongTests.Here(data, Start + Classic + Five.Replace("click Bnt_CreateNewPattern", "click Bnt_PlayBnt"));

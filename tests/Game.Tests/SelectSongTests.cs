@@ -67,13 +67,16 @@ public class SelectSongTests : IDisposable
     public void BuiltInSongsAndSlotsScrollWithTheSlider()
     {
         string data = Started().Data;
-        string output = Here(data, "wait 3;show;press 900 300;move 900 500;move 900 700;release;wait 3", "--scene", "SelectSong");
+        // from the start, after SelectChapter's quality button: its black page closes with SelectSong's load page
+        string output = Here(data, SelectChapterTests.ToChapters + ";click UI_Menu/UI_Menu;click UI_Set;wait 1;click PagesBtn1;click ResolutionSet;wait 2;"
+            + "click Close_Bnt;wait 1;click Card_Beat;wait 1;click classicModeBtn;wait 5;show;press 900 300;move 900 500;move 900 700;release;wait 3");
         Assert.Contains("Songs/SongObj(Clone)/UI_SongName: First Step", output);
         Assert.DoesNotContain("Night Drive", output);
         Assert.Equal(5, Count(output, ": Empty Slot"));
         var main = UnityEngine.Object.FindObjectOfType<Main_SelectSong>();
         Assert.True(main.SongSlider.value > 0.9f);
         Assert.True(main.MainCamera.transform.position.y < -75f);
+        Assert.False(UILoadPage.Instance.gameObject.activeSelf);
     }
 
     [Fact]
@@ -170,8 +173,9 @@ public class SelectSongTests : IDisposable
     {
         var play = Imported(2);
         play.SetPref("Crystal", 9);
-        string buy = Preview + ToMaster + ";click Bnt_PlayBnt;wait 1;click UIBnt_OK;wait 2;show";
+        string buy = Preview + ToMaster + ";click Bnt_PlayBnt;wait 1;show;click UIBnt_OK;wait 2;show";
         In(play, buy);
+        Assert.Contains("MessageBox/PurchaseMessage/PriceCrystal/Price_Crystal: #-10", play.Output);
         Assert.Contains("UI_Crystal: X 9", play.Output);
         Assert.Equal(3, play.Prefs("SongDate_0_ST0_UnlockDiff").GetInt32());
 
@@ -220,6 +224,7 @@ public class SelectSongTests : IDisposable
     {
         var play = In(Imported(2), "wait 3;click UI_DelSlot;click UI_SongFramePic#2;wait 1;show;click UIBnt_OK;wait 2;show");
         Assert.Contains("MessageText: This song has records. Delete it anyway?", play.Output);
+        Assert.DoesNotContain("GetValue_Number", play.Output);
         Assert.EndsWith("UI_SongName#2: Empty Slot", play.Last("UI_SongName#2"));
         Assert.Equal("", play.Prefs("SongDate_0_SongPath").GetString());
     }

@@ -74,10 +74,12 @@ public class SettingsTests
         var play = new Play().Run(OpenSettings + ";click PagesBtn3;click PrivacyPolicy;click PagesBtn4;input nameInputField player1;input pwInputField pass1;"
             + "click RegisteredBtn;wait 1.5;show;click LoginBtn;wait 1.5;show;input nameInputField player1;input pwInputField pass1;click LoginBtn;wait 0.1;show;wait 1.5;"
             + "click AccountSetBtn;input nameInputField player2;click LoginBtn;wait 1.5;click PWSetBtn;input pwInputField pass2;click LoginBtn;wait 1.5;"
-            + "click LoginBtn;wait 1.5;input nameInputField player2;input pwInputField pass2;click ShowPassword;click LoginBtn;wait 0.1;show");
+            + "click LoginBtn;wait 1.5;input nameInputField player2;input pwInputField pass2;click ShowPassword;show;click ShowPassword;show;click LoginBtn;wait 0.1;show");
         Assert.Contains("url: https://privacy.example/privacy-policy.html", play.Output);
+        var password = play.Output.Split('\n').Where(l => l.Contains("pwInputField/Text: ")).Select(l => l.Split(": ")[1]).ToList();
+        Assert.Equal(new[] { "pass2", "*****" }, password.Skip(password.IndexOf("pass2")).Take(2));   // shown, then hidden again
         var login = play.Output.Split('\n').Where(l => l.Contains("LoginText:")).ToArray();
-        Assert.Equal(new[] { "Log Out", "Log In", "Log Out", "Log Out" }, login.Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()));
+        Assert.Equal(new[] { "Log Out", "Log In", "Log Out", "Log In", "Log In", "Log Out" }, login.Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()));
         Assert.Equal(2, play.Output.Split('\n').Count(l => l.Contains("MessageText: Logged in.")));
         Assert.Contains("\"username\": \"player2\"", File.ReadAllText(Path.Combine(play.Data, "parse-server", "classes", "_User.json")));
     }

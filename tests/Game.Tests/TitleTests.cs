@@ -38,6 +38,7 @@ public class TitleTests
         var play = new Play().Run(Title + ";click UI_InGoogle;wait 1;show;click UIBnt_OK;wait 1;show;click UI_InGoogle;wait 1;show;click UIBnt_Cancel;wait 1;show", "--platform", "Android");
         Assert.Contains("MessageText: Sign out of Google Play Games?", play.Output);
         Assert.Contains("MessageText: Sign in to Google Play Games?", play.Output);
+        Assert.DoesNotContain("Price_", play.Output);
         Assert.EndsWith("SignInText: Sign in", play.Last("SignInText"));
         Assert.Equal(-1, play.Prefs("UseAutoSignIn").GetInt32());
     }
@@ -63,6 +64,7 @@ public class TitleTests
     {
         var play = new Play().Run(Title + ";key Escape;wait 1;show;click UIBnt_Cancel;wait 1;key Escape;wait 1;click UIBnt_OK;wait 2");
         Assert.Contains("MessageText: Quit the game?", play.Output);
+        Assert.DoesNotContain("GetValue_Number", play.Output);   // a plain box: no store lines
         Assert.EndsWith("quit", play.Output.Trim());
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(play.Output, "^quit$", System.Text.RegularExpressions.RegexOptions.Multiline));
     }

@@ -68,14 +68,17 @@ public class UILoadPage : MonoBehaviour
         ShowPage(LoadPage, showTip, time);
     }
 
+    //關閉讀取畫面 (ShowBlackPage 開的黑幕一併關閉)
     public void CloseLoadPage(float time)
     {
         ClosePage(LoadPage, time);
+        if (BlackPage.gameObject.activeSelf)
+            ClosePage(BlackPage, time);
     }
 
     public void CloseLoadPage2(float time)
     {
-        ClosePage(LoadPage, time);
+        CloseLoadPage(time);
     }
 
     public void ShowBlackPage()
