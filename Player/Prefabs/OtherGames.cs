@@ -19,6 +19,19 @@ public static partial class Prefabs
         });
     }
 
+    /// <summary>The chapter-2 notes the MIDI game loads (style 0).</summary>
+    [Prefab("prefab/Note/Game02/Notes/G2_0_Note")]
+    [Prefab("prefab/Note/Game02/Notes/G2_0_DoubleNote")]
+    [Prefab("prefab/Note/Game02/Notes/G2_0_DragNote")]
+    [Prefab("prefab/Note/Game02/Notes/G2_0_ArrowNote")]
+    static GameObject G2NotePrefab(string path)
+    {
+        string name = path.Substring(path.LastIndexOf('/') + 1);
+        var type = name.EndsWith("DoubleNote") ? NoteDate.NoteType.Double : name.EndsWith("DragNote") ? NoteDate.NoteType.DragNote
+            : name.EndsWith("ArrowNote") ? NoteDate.NoteType.ArrowNote : NoteDate.NoteType.Normal;
+        return G2Note(name, type, type == NoteDate.NoteType.Double);
+    }
+
     /// <summary>
     /// A note of the puzzle grid (chapter 3): the chapter-1 note standing on its tile; its picture plays the note-in
     /// animation, its frame (shown) the note-out one, both tweened.

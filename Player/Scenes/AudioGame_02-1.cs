@@ -22,23 +22,12 @@ public static partial class Scenes
         main.PicBg.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
         main.PicBg.transform.SetParent(Obj("BG", main.transform).transform, false); // the background shakes with its parent
 
-        var origin = Obj("Origin", main.transform);
-        origin.transform.localEulerAngles = new Vector3(0, 90, 0);
-        var turn = origin.AddComponent<Tool_transform>();
-        turn.RotationFlag = true;
-        turn.RealTime = true;
-        turn.enabled = false;
-        main.CheckLine.transform.SetParent(origin.transform, false);
-        main.CheckLine.transform.localPosition = new Vector3(0, 0, 55);
-        main.CheckLine.transform.localEulerAngles = new Vector3(0, -90, 0);
-        main.CheckLine.transform.localScale = new Vector3(110, 10, 10);
-        main.CheckLine.AddComponent<Tool_iTweenSet>();
-        main.CheckLine.SetActive(false);
+        var origin = Game2Line(Obj("Origin", main.transform).AddComponent<Tool_transform>(), main.CheckLine);
         main.OriginPic.SetActive(false);
 
         var notes = GameNotes(main.AudioBG, main.NoteAudioBG, main.IOSAudioBG, main.IOSNoteAudioBG);
         notes.NoteMoveType = Note.MoveType.Circle;
-        notes.OriginPlayer = origin.transform;
+        notes.OriginPlayer = origin;
         notes.NotePrefab = Prefabs.G2Note("G2_Note", NoteDate.NoteType.Normal, false);
         notes.DoubleNotePrefab = Prefabs.G2Note("G2_DoubleNote", NoteDate.NoteType.Double, true);
         notes.DragNotePrefab = Prefabs.G2Note("G2_DragNote", NoteDate.NoteType.DragNote, false);
@@ -56,5 +45,24 @@ public static partial class Scenes
         GamePause();
         Game1Pictures();
         GameBackdrop(main.AudioBG, main.IOSAudioBG);
+    }
+
+    /// <summary>
+    /// The chapter-2 check line on its origin, which turns (off until the game starts it) from 90 degrees; the line, hidden
+    /// until the game shows it, lies along the origin's +z, 110 long.
+    /// </summary>
+    static Transform Game2Line(Tool_transform turn, GameObject checkLine)
+    {
+        turn.transform.localEulerAngles = new Vector3(0, 90, 0);
+        turn.RotationFlag = true;
+        turn.RealTime = true;
+        turn.enabled = false;
+        checkLine.transform.SetParent(turn.transform, false);
+        checkLine.transform.localPosition = new Vector3(0, 0, 55);
+        checkLine.transform.localEulerAngles = new Vector3(0, -90, 0);
+        checkLine.transform.localScale = new Vector3(110, 10, 10);
+        checkLine.AddComponent<Tool_iTweenSet>();
+        checkLine.SetActive(false);
+        return turn.transform;
     }
 }

@@ -15,9 +15,10 @@ public static partial class Scenes
     static void OthersEmpty() { }
 
     /// <summary>
-    /// The chapter and mode hub. Cards (their UIBtn Index is the card's kind): 0 Beat, 1 story, 6 Rhythm, 10 Suite; the
-    /// mode panel (classic 1, spin 2, back) sits on the current card and starts hidden; the Suite card holds two sets of
-    /// settings (difficulty icon, song count, speed: set 1 raises the speed, set 2 lowers it) and the lock notes.
+    /// The chapter and mode hub. Cards (their UIBtn Index is the card's kind): 0 Beat, 1 story, 6 Rhythm, 11 Rhythm through
+    /// the mode panel (with five own songs; spin opens chapter 2's), 10 Suite; the mode panel (classic 1, spin 2, back)
+    /// sits on the current card and starts hidden; the Suite card holds two sets of settings (difficulty icon, song count,
+    /// speed: set 1 raises the speed, set 2 lowers it) and the lock notes.
     /// </summary>
     [Scene("SelectChapter")]
     static void SelectChapter()
@@ -37,8 +38,8 @@ public static partial class Scenes
         Achievements(main.UI_GoogleAchievement);
 
         var cards = Obj("Chapters", main.transform);
-        int[] kinds = { 0, 1, 6, 10 };
-        string[] names = { "Card_Beat", "Card_Story", "Card_Rhythm", "Card_Suite" };
+        int[] kinds = { 0, 1, 6, 11, 10 };
+        string[] names = { "Card_Beat", "Card_Story", "Card_Rhythm", "Card_Rhythm2", "Card_Suite" };
         main.Chapter = new GameObject[kinds.Length];
         for (int i = 0; i < kinds.Length; i++)
         {
@@ -59,7 +60,7 @@ public static partial class Scenes
         main.SwitchBG.gameObject.SetActive(false);
 
         Array(main, "DiffSprite", 4);
-        var suite = main.Chapter[3].transform;
+        var suite = main.Chapter[4].transform;
         SuiteSet(suite, "1", main.SuiteModeLockText1, main.SuiteCountIconText1, main.SuiteDiffIcon1, main.SuiteCountText1, main.SpeedNumber1, 1);
         SuiteSet(suite, "2", main.SuiteModeLockText2, main.SuiteCountIconText2, main.SuiteDiffIcon2, main.SuiteCountText2, main.SpeedNumber2, 0);
     }

@@ -185,15 +185,23 @@ public class MidiTests
         Assert.EndsWith("scene: AudioGame_Midi", output.Trim());
     }
 
+    /// <summary>SelectChapter's Rhythm card of kind 11 (it opens with five own songs), then spin: the chapter-2 songs.</summary>
+    const string ToChapter2 = "wait 8;click UI_GameLogo;wait 4;click Card_Rhythm2;wait 1;click SpinModeBtn;wait 4";
+
+    /// <summary>A player with five own songs in the slots, and these saved values.</summary>
+    MidiTests FiveOwnSongs(Dictionary<string, object> prefs)
+    {
+        prefs["G_SongCount"] = 5;
+        for (int i = 0; i < 5; i++) prefs["SongDate_" + i + "_SongPath"] = "/music/" + i + ".mp3";
+        return Seed(prefs);
+    }
+
     [Fact]
     public void InChapterTwoACrystalSongIsBoughtForThatChapterAndThePaidSongStaysLocked()
     {
-        // the Rhythm card of the chapter-2 (spin) mode: the scene holds no such card, so the test sets the chapter it would
-        const string ToChapter2 = "wait 8;click UI_GameLogo;wait 4;click Card_Rhythm;look;wait 4";
-        Action chapter2 = () => GameDate.chapter = 2;
-        Seed(new Dictionary<string, object> { ["Crystal"] = 15 });
+        FiveOwnSongs(new Dictionary<string, object> { ["Crystal"] = 15 });
         string output = Run(ToChapter2 + ";click Song0;wait 1;click StartBtn;wait 1;show;click UIBnt_OK;wait 1;click Song1;wait 1;click StartBtn;wait 1;show;click UIBnt_OK;wait 1;look",
-            chapter2, () =>
+            () =>
             {
                 Assert.Equal("SE_Error", LastSound());
                 Assert.False(Locked(0));
@@ -205,11 +213,30 @@ public class MidiTests
         Assert.Equal(1, Pref("MidiSong_C2_ID0_Unlock"));
         Assert.False(PlayerPrefs.HasKey("MidiSong_C1_ID0_Unlock"));
 
-        Run(ToChapter2 + ";look", chapter2, () =>
+        Run(ToChapter2 + ";look", () =>
         {
             Assert.False(Locked(0));
             Assert.True(Locked(1));
         });
+    }
+
+    [Fact]
+    public void TheChapterTwoCardPlaysAMidiSongOnTheTurningLineToTheResult()
+    {
+        Note note = null;
+        Vector3 at = Vector3.zero;
+        FiveOwnSongs(new Dictionary<string, object> { ["Crystal"] = 10 });
+        string output = Run(ToChapter2 + ";click Song0;wait 1;click StartBtn;wait 1;click UIBnt_OK;wait 1;click StartBtn;wait 9.5;look;wait 0.2;look;wait 60", () =>
+        {
+            // the newest note stands on the circle, at its distance from the centre, and the check line turns on the origin
+            note = StageData.Instance.ActiveNoteList.OrderBy(n => n.HitTime).First();
+            at = note.transform.position;
+            Assert.Equal(Note.MoveType.Circle, note.MyMoveType);
+            Assert.Equal(Mathf.Abs(note.CircleMode_Pos), new Vector2(at.x, at.z).magnitude, 1);
+            Assert.Same(Find<Main_MusicGame01_Midi>().Origin_Game2.transform, Find<Main_MusicGame01_Midi>().CheckLine.transform.parent);
+        }, () => Assert.Equal(at, note.transform.position));
+        Assert.Contains("analytics: InMode Mode=Rhythm2", log);
+        Assert.EndsWith("scene: AudioGame_Midi\nscene: Result_Midi", output.Trim());
     }
 
     static Dictionary<string, object> TwoOwnSongs()
