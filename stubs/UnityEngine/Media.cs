@@ -152,7 +152,8 @@ namespace UnityEngine
             }
         }
 
-        public void Play() { Advance(); if (clipValue != null) isPlaying = true; }
+        /// <summary>Plays the clip: a playing one starts again from the start, a paused one goes on.</summary>
+        public void Play() { Advance(); if (playing) timeValue = 0; if (clipValue != null) isPlaying = true; }
         public void Play(ulong delay) { Play(); }
         public void PlayDelayed(float delay) { Play(); }
         public void PlayScheduled(double time) { Play(); }

@@ -163,12 +163,12 @@ public class EditorTests : IDisposable
         Assert.Empty(StageData.Instance.ActiveNoteList);
     }
 
-    /// <summary>A saved pattern of the song in the first slot (chapter 1, difficulty 5) at that stage: `count` normal notes 0.5 s apart.</summary>
-    public static void Pattern(int stage, int count)
+    /// <summary>A saved pattern of the song in the first slot (or `song`, e.g. BasicSong0) (chapter 1, difficulty 5) at that stage: `count` normal notes 0.5 s apart.</summary>
+    public static void Pattern(int stage, int count, string song = "Song0")
     {
         string times = string.Concat(Enumerable.Range(1, count).Select(i => (i * 0.5f).ToString("0.000", CultureInfo.InvariantCulture) + ","));
         string zeros = string.Concat(Enumerable.Repeat("0,", count));
-        string key = "_C1_Song0_ST" + stage + "_Lv0_Diff5";
+        string key = "_C1_" + song + "_ST" + stage + "_Lv0_Diff5";
         PlayerPrefs.SetString("NoteList" + key, times);
         PlayerPrefs.SetString("NotePosList" + key, zeros);
         PlayerPrefs.SetString("NoteTypeList" + key, string.Concat(Enumerable.Repeat("1,", count)));
@@ -204,6 +204,14 @@ public class EditorTests : IDisposable
 
         output = SelectSongTests.Here(data, Start + Classic + Five.Replace("click Bnt_CreateNewPattern", "click Bnt_PlayBnt"));
         Assert.EndsWith("scene: AudioGame_01-1", output.Trim());
+
+        // the first built-in song's pattern (its 50 s of music hold the last note at 45 s) loaded and saved as well
+        Pattern(1, 90, "BasicSong0");
+        output = SelectSongTests.Here(data, Start + Classic + Five.Replace("UI_SongFramePic#2", "UI_SongFramePic") + Menu + "UI_Load;wait 1;click UIBnt_PatternList;wait 1"
+            + ";click BtnFrame;click UIPatternList_Game/MessageBox/UIBnt_OK;wait 2;" + Menu + "UI_Save;wait 1;click MessageBox_Store/MessageBox/UIBnt_OK;wait 0.5;show;wait 2");
+        Assert.Contains("RewardMessageBox/Message: Pattern saved.", output);
+        Assert.EndsWith("45.000,", PlayerPrefs.GetString("NoteList_C1_BasicSong0_ST0_Lv0_Diff5"));
+        Assert.Equal(50f, GameDate.SongLength, 1);   // the song's music: SongLib's length
     }
 
     [Fact]

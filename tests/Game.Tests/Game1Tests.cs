@@ -7,9 +7,9 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-/// <summary>What the game holds at a point of a run: judgements, combo, notes, stage state, life, the ending played and the result.</summary>
+/// <summary>What the game holds at a point of a run: judgements, combo, notes, stage state, life, the ending played, the result and the song's time.</summary>
 public sealed record Look(int PerfectP, int Perfect, int Good, int Bad, int Miss, int Combo, int MaxCombo, int Total,
-    GameDate.StageStatus Status, int ReadyEnd, bool Pause, int Life, string End, int Rank, float Complete)
+    GameDate.StageStatus Status, int ReadyEnd, bool Pause, int Life, string End, int Rank, float Complete, float Music)
 {
     public static Look Now()
     {
@@ -19,7 +19,7 @@ public sealed record Look(int PerfectP, int Perfect, int Good, int Bad, int Miss
             : fx.GemFX1.activeSelf ? fx.Gem.GetComponent<Renderer>().material.mainTexture.name : "none";
         return new Look(GameDate.Perfect_P, GameDate.Perfect, GameDate.Good, GameDate.Bad, GameDate.Miss, GameDate.Combo,
             GameDate.MaxCombo, GameDate.NoteTotal, GameDate.StageStatu, GameDate.ReadyEnd, GameDate.Pause, (int)StageData.Life, end,
-            GameDate.Rank, GameDate.Complete);
+            GameDate.Rank, GameDate.Complete, UnityEngine.Object.FindObjectOfType<Main_MusicGame01>()?.AudioBG.time ?? 0);
     }
 }
 
@@ -292,13 +292,25 @@ public class Game1Tests
     [Fact]
     public void TimeModeCutsTheSongAtItsLength()
     {
-        // a 100 s song cut at the panel's 90 s ends by 80 s after the game starts (uncut it still plays there)
+        // a 100 s song cut at the panel's 90 s ends by 100 s after the game starts (uncut it still plays there)
         var play = new Game1().Song(0, "Long", 100, 2f).Run(Game1.ToSongs +
-            ";click UI_SongFramePic#2;wait 3;click TimeToggleButton;click TimeSetButton;wait 1;click OK;wait 1;click Bnt_PlayBnt;@game;wait 80;#look");
+            ";click UI_SongFramePic#2;wait 3;click TimeToggleButton;click TimeSetButton;wait 1;click OK;wait 1;click Bnt_PlayBnt;@game;wait 100;#look");
         Assert.True(GameDate.TimeMode);
         Assert.Equal(90f, GameDate.SongLength);
         Assert.True(GameDate.NoteList.Last() <= 90f);
         Assert.Equal(GameDate.StageStatus.End, play.Looks[0].Status);
+    }
+
+    [Fact]
+    public void SparseSongPlaysToTheEndOfItsMusic()
+    {
+        // a 60 s song with a click every 2 s: its notes come from its sound until the end, so the game goes on past the point
+        // where it gets ready to end (ReadyEnd 2), and ends on the note of the last click
+        var play = new Game1().Song(0, "Sparse", 60, 2f).Run(Game1.ToSongs + Game1.PlayOwn + ";wait 50;#look;wait 20;#look");
+        Assert.Equal(GameDate.StageStatus.Playing, play.Looks[0].Status);
+        Assert.True(play.Looks[0].ReadyEnd >= 2);
+        Assert.Equal(GameDate.StageStatus.End, play.Looks[1].Status);
+        Assert.True(GameDate.NoteList.Last() > 57f, "last note " + GameDate.NoteList.Last());
     }
 
     [Theory]
@@ -331,12 +343,16 @@ public class Game1Tests
     public void SuitePlaysSongsInARowThenResult2AddsTheRewards()
     {
         // the notes are tapped as they come, Start each time it is offered; the rewarded-ad button comes 450 s after the start
-        var play = Suite(8).Run(Game1.ToChapters + ";wait 440" + ToSuite + ";@tap 4;show" + Repeat(";click StartBG;@tap 1", 56) +
+        var play = Suite(8).Run(Game1.ToChapters + ";wait 440" + ToSuite + ";@tap 4;show" + Repeat(";click StartBG;#look;@tap 1", 56) +
             ";click UI_BlackFrame;wait 1;click UI_BlackFrame;wait 1.5;#look;show;click RAdBnt;wait 1;show;click UIBnt_OK;wait 1;click UI_Retry;wait 3");
         Assert.Contains("UI_GameTop(Clone)/SuiteBG/SuiteStage: Song No. 1", play.Output);
         Assert.Contains("UI_GameTop(Clone)/StartBG/SuiteSongCount: 1/3", play.Output);
         Assert.Contains("scene: Result2", play.Output);
-        var result = play.Looks[0];
+        var result = play.Looks.Last();
+        // each song from its start when StartBG starts it (the import had started it playing)
+        var starts = play.Looks.Where((l, i) => l.Status == GameDate.StageStatus.Playing && (i == 0 || play.Looks[i - 1].Status != GameDate.StageStatus.Playing)).ToList();
+        Assert.Equal(3, starts.Count);
+        Assert.All(starts, l => Assert.InRange(l.Music, 0f, 1f));
         Assert.Equal(result.Total, result.PerfectP);
         Assert.Contains("Main_Result2/UI_Perfect/Perfect_Number: #" + result.Total, play.Output);
         Assert.Contains("Main_Result2/ScoreRow/Score: #" + result.Total * 100, play.Output);
@@ -351,7 +367,7 @@ public class Game1Tests
     [Fact]
     public void SuiteLosesLifeByMissesAndBadsUntilItFailsAndNextGoesToTheChapters()
     {
-        var play = Suite(20).Run(Game1.ToChapters + ToSuite + Repeat(";wait 1;click StartBG;#look", 8) + Repeat(";@tap 0.5 0.26;#look", 6)
+        var play = Suite(20).Run(Game1.ToChapters + ToSuite + Repeat(";wait 1;click StartBG;#look", 8) + ";wait 5" + Repeat(";@tap 0.5 0.26;#look", 6)
             + Repeat(";wait 0.5;#look", 4) + ";wait 6;#look;click UI_Next;wait 3");
         var playing = play.Looks.Where(l => l.Status == GameDate.StageStatus.Playing).ToList();
         var first = playing[0];
