@@ -33,6 +33,7 @@ public static class GamePlayer
         Runtime.PrefabProvider = Prefabs.Load;
         SceneManager.BuildScenes.Clear();
         SceneManager.BuildScenes.AddRange(Scenes.Names);
+        if (scene.StartsWith("AudioGame_")) Prepare(scene);
         if (!Runtime.LoadSceneNow(scene)) { output.WriteLine("no scene: " + scene); return 2; }
 
         string line;
@@ -46,6 +47,33 @@ public static class GamePlayer
         if (!Runtime.QuitRequested) Runtime.Quit();
         output.Flush();
         return 0;
+    }
+
+    /// <summary>
+    /// A --scene start of a game or editor scene: what a user's path holds when the scene loads. The game's data as Logo and
+    /// TitleScreen load it; for a game scene with no song chosen, the song SelectSong's Play would hand on (the first own
+    /// song, else built-in song 0, as the chapter map's boss elf chooses).
+    /// </summary>
+    static void Prepare(string scene)
+    {
+        GameDate.DateInitialLoad();
+        if (!scene.StartsWith("AudioGame_0") || GameDate.AudioBGClip != null) return;
+        GameDate.CalActiveSongID();
+        GameDate.UseBasicSong = GameDate.ActiveSongID.Count == 0;
+        GameDate.SongID = GameDate.UseBasicSong ? 0 : GameDate.ActiveSongID[0];
+        if (GameDate.UseBasicSong)
+        {
+            var song = GameDate.BasicSongDates[0];
+            (GameDate.AudioName, GameDate.AudioPath, GameDate.BPM) = (song.SongName, song.SongPath, song.BPM);
+            GameDate.AudioBGClip = Resources.Load<AudioClip>(song.SongPath);
+        }
+        else
+        {
+            var song = GameDate.SongDates[GameDate.SongID];
+            (GameDate.AudioName, GameDate.AudioPath, GameDate.BPM) = (song.SongName, song.SongPath, song.BPM);
+            GameDate.AudioBGClip = AudioClip.FromFile(song.SongPath);
+        }
+        GameDate.SongLength = GameDate.AudioBGClip.length;
     }
 
     static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

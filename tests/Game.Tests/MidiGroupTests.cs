@@ -106,10 +106,12 @@ public class MidiGroupTests : IDisposable
     [Fact]
     public void TheAssistPageSetsBpmGridlinesAlignmentGridOffsetAndShiftsThePattern()
     {
-        // the game's data loaded from the start, then the editor opened on the player's first own song (as SelectSong leaves it)
+        // a cold start of a player with the first start's five slots (the Player loads the game's data before the scene), the
+        // editor on the first slot (as SelectSong leaves it)
         string data = Path.Combine(Path.GetTempPath(), "game-midigroup-" + Guid.NewGuid().ToString("N"));
-        SelectSongTests.Here(data, "wait 8");
-        GameDate.UseBasicSong = false; GameDate.SongID = 0;
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"G_SongCount\": 5}");
+        GameDate.InitialLoad = true; GameDate.UseBasicSong = false; GameDate.SongID = 0;
         string menu = "click UI/UIMenu_Edit/UI_Menu/UI_Aid;wait 1;";       // the menu, once open, stays open
         string keys = "click UINumberInput/MessageBox/UIBnt_Number", ok = "click UINumberInput/MessageBox/UIBnt_OK;wait 1;", value = "click UIValueInput/MessageBox/UIBnt_";
         string output = Edit("click UI/UIMenu_Edit/UI_Menu;wait 1;" + menu + "show;click UIBnt_BPMSet;wait 1;" + keys + "2;" + keys + "0;" + ok + "show;wait 2;"

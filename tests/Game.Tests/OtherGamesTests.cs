@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// The other game scenes: chapter 2 (rotating line), reached from the start through SelectChapter's spin mode; chapter 3
-/// (puzzle grid) and chapter 0 (radial turret), which no script loads, started with --scene. The runs after the first
+/// (puzzle grid) and chapter 0 (radial turret), which no script loads, started with --scene (on built-in song 0 from a cold start). The runs after the first
 /// test go in this process on the player's song in slot 0 (a beat WAV), so that the tests can read the notes, the line,
 /// the tiles and the turret; besides the Player's commands they type `hit`, `drag` and `flick`, which aim at the next
 /// due note where it stands (`hit E`: E seconds before it is due), `angle` (the line's), `turret` (its angle), `tile`
@@ -187,6 +187,23 @@ public class OtherGamesTests
         Assert.Contains("scene: AudioGame_02-1", play.Output);
         Assert.Contains("UI_GameTop(Clone)/UI_GameTopObj/UI_SongName: beat", play.Output);
         Assert.EndsWith("scene: Result", play.Output.Trim());
+
+        // the first built-in song: its notes come from its music (a click track) to its end
+        var builtIn = new Play().Run(SelectChapterTests.ToChapters + ";click Card_Beat;wait 1;click SpinModeBtn;wait 3;click UI_SongFramePic;wait 3;click Bnt_PlayBnt;wait 10;show;wait 60");
+        Assert.Contains("UI_GameTop(Clone)/UI_GameTopObj/UI_SongName: First Step", builtIn.Output);
+        Assert.EndsWith("scene: Result", builtIn.Output.Trim());
+    }
+
+    [Fact]
+    public void ChaptersThreeAndZeroPlayASongFromTheirSceneStart()
+    {
+        // a cold start: the game's data loaded and built-in song 0 chosen before the scene loads, as on a user's path
+        foreach (var scene in new[] { "AudioGame_03-1", "AudioGame_00-1" })
+        {
+            var play = new Play().Run("wait 10;show;wait 60", "--scene", scene);
+            Assert.Contains("UI_GameTop(Clone)/UI_GameTopObj/UI_SongName: First Step", play.Output);
+            Assert.EndsWith("scene: Result", play.Output.Trim());
+        }
     }
 
     [Fact]
@@ -277,7 +294,8 @@ public class OtherGamesTests
         Assert.Equal(0, away.Count("P+") + away.Count("G"));
         Assert.Equal(away.Count("total"), away.Count("M"));
 
-        var facing = Game("AudioGame_00-1", "move 760 200;wait 12;counts;move 1160 200;wait 30;counts", 20);  // down-left, then down-right
+        var facing = Game("AudioGame_00-1", "move 760 200;wait 12;counts;move 1160 200;wait 30;counts", 20,
+            set: () => UnityEngine.Random.InitState(1));  // down-left, then down-right, on one layout of the notes
         Assert.True(facing.Count("P+") > 0 && facing.Count("G") > 0);
         Assert.Contains("scene: Result", facing.Output);
 
