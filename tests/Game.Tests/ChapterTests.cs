@@ -101,9 +101,13 @@ public class ChapterTests
     public void StartWithTheSpeedSetGoesToSelectSong()
     {
         var play = Seeded(("chapter1_Progress", 160f)).Run(
-            "wait 3;click Bottle1/BottleBnt;wait 2;click RoleFrame_OK;wait 1;click R_Bnt;click R_Bnt;click L_Bnt;click UI_Start;wait 3", Map);
-        Assert.EndsWith("scene: SelectSong", play.Output.Trim());
+            "wait 3;click Bottle1/BottleBnt;wait 2;click RoleFrame_OK;wait 1;click R_Bnt;click R_Bnt;click L_Bnt;click UI_Start;wait 3"
+            + ";click UI_SongFramePic;wait 3;click Bnt_PlayBnt;wait 25", Map);
+        Assert.Contains("scene: SelectSong", play.Output);
         Assert.Equal(4, play.Prefs("AudioGame_SpeedLv").GetInt32());
+        // the first built-in song at the bottle's stage (1) plays its shipped pattern to the end
+        Assert.Contains("scene: AudioGame_01-1", play.Output);
+        Assert.EndsWith("scene: Result", play.Output.Trim());
     }
 
     [Fact]
@@ -129,13 +133,15 @@ public class ChapterTests
     public void ReachingTheBossTellsTheBossStoryThenBriefsTheBossEvent()
     {
         var frames = string.Concat(Enumerable.Repeat("click UI_BlackFrame;wait 2.5;show;", 5));
-        var play = WithSongs(("chapter1_Progress", 1000f), ("chapter1_MoveValue", 60f), ("RoleDialog_Progress1", 5))
-            .Run("wait 15;show;" + frames + "click UI_Back;wait 1;click Bottle5/BottleBnt;wait 2;show;click UI_OK;wait 1;click UI_Start;wait 4", Map);
+        var play = Seeded(("chapter1_Progress", 1000f), ("chapter1_MoveValue", 60f), ("RoleDialog_Progress1", 5))
+            .Run("wait 15;show;" + frames + "click UI_Back;wait 1;click Bottle5/BottleBnt;wait 2;show;click UI_OK;wait 1;click UI_Start;wait 24", Map);
         Assert.Contains("RoleMessage: Wait... something is coming.", play.Output);
         Assert.Contains("RoleMessage: Play your best and win the songs back!", play.Output);
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(play.Output, "UI_Traget: Target: ").Count);
         Assert.Equal(5, play.Prefs("C1_UnlockCount").GetInt32());
-        Assert.EndsWith("scene: AudioGame_01-1", play.Output.Trim());
+        // no own song: the boss plays the first built-in song's pattern for stage 5 to the end
+        Assert.Contains("UI_EventMessage/EventMessageObj/UI_SongName: First Step", play.Output);
+        Assert.EndsWith("scene: Result", play.Output.Trim());
     }
 
     [Fact]
