@@ -17,7 +17,6 @@ public static partial class Scenes
         main.gameObject.AddComponent<AudioSource>();
         Camera(main.Camera_2D, 40f);
         ResultTitle(main);
-        main.UI_DiffIcon.SetActive(false);
         Group("CompleteRow", main.transform, main.Complete_Number).SetActive(false);
         ResultRows(main);
         Array(main.vRewardMessage, "C1_BottleSprite", 10);
@@ -36,8 +35,8 @@ public static partial class Scenes
     /// <summary>A message box that its Show call opens: its parts and skip button inside, hidden.</summary>
     static void SkipBox(GameObject box, UIBtn skip, params Component[] parts)
     {
-        foreach (var p in parts) p.transform.SetParent(box.transform, false);
-        skip.transform.SetParent(box.transform, false);
+        Under(box, parts);
+        Under(box, skip);
         skip.gameObject.AddComponent<BoxCollider>();
         box.SetActive(false);
     }

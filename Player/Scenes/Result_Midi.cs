@@ -20,7 +20,6 @@ public static partial class Scenes
         Camera(main.Camera_2D, 40f);
         Array(main, "DiffTextures", 5);
         ResultTitle(main);
-        main.UI_DiffIcon.gameObject.SetActive(false);
         ResultRows(main);
         ResultAd(main);
     }
@@ -34,5 +33,6 @@ public static partial class Scenes
         main.UI_SongName.gameObject.SetActive(false);
         main.UI_Line.SetActive(false);
         Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
+        main.UI_DiffIcon.gameObject.SetActive(false);
     }
 }
