@@ -285,7 +285,8 @@ public static partial class Scenes
     /// <summary>A mesh renderer with its own material, for objects whose texture or visibility the scripts set.</summary>
     static MeshRenderer MeshOn(GameObject go)
     {
-        var r = go.GetComponent<MeshRenderer>() ?? go.AddComponent<MeshRenderer>();
+        var r = go.GetComponent<MeshRenderer>();
+        if (r == null) r = go.AddComponent<MeshRenderer>();
         if (r.sharedMaterial == null) r.sharedMaterial = new Material(Shader.Find("Unlit"));
         return r;
     }
