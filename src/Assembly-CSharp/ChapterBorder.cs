@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class ChapterBorder : MonoBehaviour {
-	float ScreenRatio = (float)Screen.width / (float)Screen.height;
+	float ScreenRatio;
 
 	float StartBorder;
 
@@ -10,6 +10,7 @@ public class ChapterBorder : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		ScreenRatio = (float)Screen.width / (float)Screen.height;
 		if (ScreenRatio > 1.7f)
 		{
 			//iPad = 1.33
