@@ -30,7 +30,7 @@ public class UnitySingletonG<T> : MonoBehaviour where T : Component
 		{
 			UnitySingletonG<T>.instance = (this as T);
 		}
-		else
+		else if (UnitySingletonG<T>.instance != this)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
