@@ -579,7 +579,7 @@ public class PlayerResultDate : MonoBehaviour {
 
         if (combo >= 1000) {
             if (EndCombo) {
-                if (combo >= 1110) {
+                if (combo >= 1010) {
                     BottleExp = (int)(0.45f * (float)(combo - 1000));//以最大值110做為基準
                 }
             }
