@@ -736,7 +736,11 @@ public class Main_MusicGame00: MonoBehaviour {
 		yield return Androidwww;
 		
 		if(!string.IsNullOrEmpty(Androidwww.error) || Androidwww.bytesDownloaded <= 0)
+		{
 			Debug.Log(Androidwww.error);
+			OnBntMouseDown_Quit(0, null);
+			yield break;
+		}
 
 		else if(Androidwww.GetAudioClip(false,true) !=  null)
 		{
@@ -780,7 +784,12 @@ public class Main_MusicGame00: MonoBehaviour {
 					break;
 			}
 		}
-		else Debug.Log ("Loading error");
+		else
+		{
+			Debug.Log ("Loading error");
+			OnBntMouseDown_Quit(0, null);
+			yield break;
+		}
 
 		UseIOSMode = false;
 		StageCreationNotes.UseIOSMode = this.UseIOSMode;
