@@ -1229,6 +1229,8 @@ public class Main_MusicGame01 : MonoBehaviour
         if (!string.IsNullOrEmpty(Androidwww.error) || Androidwww.bytesDownloaded <= 0)
         {
             Debug.Log(Androidwww.error);
+            GetNextSong();
+            yield break;
         }
         else if (Androidwww.GetAudioClip(false, true) != null)
         {
