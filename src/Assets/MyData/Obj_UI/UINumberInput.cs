@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using System.Globalization;
 
 public class UINumberInput : MonoBehaviour {
 
@@ -91,14 +92,14 @@ public class UINumberInput : MonoBehaviour {
 	virtual public void ShowMessageBox(int eventID,string titletext,float StartValue){
 		TitleText.text = titletext;
 		NumValue = StartValue;
-		ValueText.text = StartValue.ToString();
+		ValueText.text = StartValue.ToString(CultureInfo.InvariantCulture);
 		EventID = eventID;
 		showMessageBox = true;
 	}
 	
 	virtual public void ShowMessageBox(int eventID,float StartValue){
 		NumValue = StartValue;
-		ValueText.text = StartValue.ToString();
+		ValueText.text = StartValue.ToString(CultureInfo.InvariantCulture);
 		EventID = eventID;
 		showMessageBox = true;
 	}
@@ -177,10 +178,10 @@ public class UINumberInput : MonoBehaviour {
 	}
 	
 	private void NumberSet() {
-		NumValue = float.Parse(ValueText.text);
+		NumValue = float.Parse(ValueText.text, CultureInfo.InvariantCulture);
 		if(NumValue > MaxValue){
 			NumValue = MaxValue;
-			ValueText.text = NumValue.ToString();
+			ValueText.text = NumValue.ToString(CultureInfo.InvariantCulture);
 		}
 		Debug.Log(NumValue );
 	}
