@@ -113,6 +113,7 @@ public class SpectrumPreview : MonoBehaviour {
         TotalEnergy = 0;
         AverageEnergy = 0;
         timer = 1;
+        RealCount = 0;
         SpectrumEnergy.Clear();
     }
 }
