@@ -439,11 +439,12 @@ public class GameCenterBasic : UnitySingletonG<GameCenterBasic>
         LoadLeaderboardInfoEnd = callback;
         GameCenterManager.OnScoresListLoaded += OnScoresListLoaded;
 
-            GameCenterManager.LoadScore(leaderBoardId, 1, DataCount ,GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
+            GameCenterManager.LoadScore(leaderBoardId, 1, DataCount ,GK_TimeSpan.ALL_TIME, GK_CollectionType.FRIENDS);
     }
 
     void OnScoresListLoaded(GK_LeaderboardResult res)
     {
+        GameCenterManager.OnScoresListLoaded -= OnScoresListLoaded;
         if (res.IsSucceeded)
         {
             if (LoadLeaderboardInfoEnd != null)
