@@ -32,6 +32,7 @@ public class Message_Reward : MonoBehaviour {
     public float SkipTime = 0.3f;
     private float SkipTimer;
     private System.Action CloseCallback;
+    private int showSerial;
 
     #region MessageClass
 
@@ -80,6 +81,7 @@ public class Message_Reward : MonoBehaviour {
     bool show = false;
     private bool NoSkip = false;
     public void ShowMessage(int eventID, string message) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -97,6 +99,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowMessage(string message, System.Action Callback) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -115,6 +118,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowMessage_NoSkip(int eventID, string message) {
+        BeginShow();
         NoSkip = true;
         show = true;
         SkipTimer = 0;
@@ -132,6 +136,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowMessage() {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -147,6 +152,8 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public IEnumerator ShowMessage(string message, float ShowTime) {
+        BeginShow();
+        int serial = showSerial;
         NoSkip = false;
 
         show = true;
@@ -162,9 +169,11 @@ public class Message_Reward : MonoBehaviour {
         iTween.Stop(BG);
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
         yield return new WaitForSeconds(ShowTime);
-        StartCoroutine("OffMessage");
+        if (serial == showSerial)
+            StartCoroutine("OffMessage");
     }
     public void ShowGetGem(int eventID, string GemVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -197,6 +206,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowGetCrystal(int eventID, string CrystalVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -229,6 +239,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowGetSlot(int eventID, string SlotVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -261,6 +272,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowGetSlot_N(int eventID, string SlotVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -293,6 +305,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowGetLife(int eventID, string GetVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -325,6 +338,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowTotalScore(int eventID, string ScoreVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -349,6 +363,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowBottleLvUp(int eventID) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -377,6 +392,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowBottleExp(int eventID, string ExpVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -401,6 +417,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowElfEXP(int eventID, string EXPVaule) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -434,6 +451,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowElfLvUp(int eventID) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -466,6 +484,7 @@ public class Message_Reward : MonoBehaviour {
         BG.GetComponent<Tool_iTweenSet>().ColorSet();
     }
     public void ShowElfMessage(int eventID, int ElfID, string vElfMessage) {
+        BeginShow();
         NoSkip = false;
         show = true;
         SkipTimer = 0;
@@ -501,6 +520,11 @@ public class Message_Reward : MonoBehaviour {
 
     #endregion
     #region Function
+
+    private void BeginShow() {
+        showSerial++;
+        CloseCallback = null;
+    }
 
     private void GeneralRewardOff() {
 
