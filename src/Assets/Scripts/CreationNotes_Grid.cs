@@ -232,7 +232,7 @@ public class CreationNotes_Grid : MonoBehaviour
     private Vector2 CameraMoveAdj = new Vector2(0f, 0f);
 
     private float orthographicSize = 50f;
-    private float ScreenRatio = (float)Screen.width / (float)Screen.height;
+    private float ScreenRatio;
 
     #endregion
 
@@ -957,6 +957,8 @@ public class CreationNotes_Grid : MonoBehaviour
         CreationGrid_Hexagonal();
 
         MainCamera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
+
+        ScreenRatio = (float)Screen.width / (float)Screen.height;
 
         if (ScreenRatio > 1.7f)
         {
@@ -2920,7 +2922,7 @@ public class CreationNotes_Grid : MonoBehaviour
         PuzzleNoteX = (int)ConNotePos.x;
         PuzzleNoteY = (int)ConNotePos.y;
 
-        if (NotePoolId == 0)
+        if (NotePoolId == 0 || DoubleNotePool2 == null)
         {
             newNote = CreationDoubleNote(false);
         }
