@@ -316,7 +316,7 @@ public class CheckArea_Bnt_Edit : MonoBehaviour {
                             int DragStep = 0;
                             foreach (Touch touch in Input.touches)
                             {
-                                if (touch.position.y < Screen.height / 2)
+                                if (touch.position.y < Screen.height / 2 || touch.phase == TouchPhase.Ended)
                                 {
                                     switch (touch.phase)
                                     {
