@@ -594,6 +594,10 @@ public class Main_MusicGame03 : MonoBehaviour {
 	}
 
 	IEnumerator UI_In () {
+		if (AudioBG.clip == null) {
+			OnBntMouseDown_Quit(0, null);
+			yield break;
+		}
 		IOSAudioOff();
 		UIInitial();
 		if (GameDate.ReadyEnd == 0) {
