@@ -258,7 +258,7 @@ public class Main_SelectSong : MonoBehaviour {
         SongSliderSet();
 
         //設置封面
-        StartCoroutine("SetAlbumTexture");
+        if (ClassType == 0) StartCoroutine("SetAlbumTexture");
     }
 
     IEnumerator SetAlbumObjs_Switch()
