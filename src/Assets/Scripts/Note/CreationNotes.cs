@@ -4453,7 +4453,7 @@ public class CreationNotes : MonoBehaviour
 		string OutputString = string.Empty;
 		for(int i=0; i<InputList.Count; i++)
 		{
-			OutputString += InputList[i].ToString("0.000") + ",";
+			OutputString += InputList[i].ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) + ",";
 		}
 		return OutputString;
 	}
@@ -4471,7 +4471,7 @@ public class CreationNotes : MonoBehaviour
 					{	
 						try
 						{
-							OutputList.Add(float.Parse(StringArray[i]));
+							OutputList.Add(float.Parse(StringArray[i], System.Globalization.CultureInfo.InvariantCulture));
 						}
 						catch(System.FormatException)
 						{
