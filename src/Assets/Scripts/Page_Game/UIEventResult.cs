@@ -31,6 +31,13 @@ public class UIEventResult : MonoBehaviour
 
     private bool show = false;
 
+    private Vector3 resultObjScale;
+
+    private void Awake()
+    {
+        resultObjScale = UI_EventResultObj.transform.localScale;
+    }
+
     private void Start()
     {
         SkipBnt.OnBntMouseDown += messageSkip;
@@ -49,6 +56,8 @@ public class UIEventResult : MonoBehaviour
         show = true;
         SkipTimer = 0;
         StopCoroutine("OffMessage");
+        iTween.Stop(UI_EventResultObj);
+        UI_EventResultObj.transform.localScale = resultObjScale;
         EventID = eventID;
 
         BGFrame.localPosition = new Vector3(0, -4, 1);
@@ -187,6 +196,8 @@ public class UIEventResult : MonoBehaviour
         show = true;
         SkipTimer = 0;
         StopCoroutine("OffMessage");
+        iTween.Stop(UI_EventResultObj);
+        UI_EventResultObj.transform.localScale = resultObjScale;
         EventID = eventID;
 
         BGFrame.localPosition = new Vector3(0, -4, 1);
