@@ -55,7 +55,9 @@ public class Parse_JsonData : MonoBehaviour
 					
 						} else {
 				if (datas [i].Trim ().IndexOf ('{') != -1) {
-										c += 1;
+										if (datas [i].Trim ().IndexOf ('}') == -1) {
+												c += 1;
+										}
 										data2 += "\n" + datas [i];
 					
 								} else if (datas [i].Trim ().IndexOf ('}') != -1) {
@@ -118,7 +120,7 @@ public class Parse_JsonData : MonoBehaviour
 										data += JsonDatas [i] + "\n";
 										
 								}
-								data += "]";
+								data = data.TrimEnd().TrimEnd(',') + "\n]";
 								
 								OutDataToStreamingAsset (_outCount, data);
 
