@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.IO;
+using System.Globalization;
 
 public class CreationNotes_Edit : MonoBehaviour 
 {
@@ -1775,7 +1776,7 @@ public class CreationNotes_Edit : MonoBehaviour
         string s = string.Empty;
         for (int j = 0; j < InputList.Count; j++)
         {
-            s += InputList[j].ToString("0.000") + ",";
+            s += InputList[j].ToString("0.000", CultureInfo.InvariantCulture) + ",";
         }
         return s;
     }
@@ -1799,7 +1800,7 @@ public class CreationNotes_Edit : MonoBehaviour
                     {
                         try
                         {
-                            List.Add(float.Parse(InfoTurn[InfoCounter]));
+                            List.Add(float.Parse(InfoTurn[InfoCounter], CultureInfo.InvariantCulture));
                         }
                         catch (Exception)
                         {
