@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Prime31;
 
 using System.IO;
+using System.Globalization;
 
 public class SongDate
 {
@@ -425,6 +426,7 @@ public class SongDate
 					PlayerPrefs.SetFloat("SongDate_" + SongID + "_ST" + temp + "_Star_" + k, Star[k]);
 					PlayerPrefs.SetInt("SongDate_" + SongID + "_ST" + temp + "_UseTimeMode_" + k, UseTimeMode [k]);
 					PlayerPrefs.SetFloat("SongDate_" + SongID + "_ST" + temp + "_BasicStar_" + (k+1)	, 0);
+					PlayerPrefs.DeleteKey("SongDate_" + SongID + "_ST" + temp + "_TimeSetValue" + k);
 				}
 
 				PlayerPrefs.SetInt("SongDate_" + SongID + "_ST" + temp + "_UnlockDiff", UnlockDiff);
@@ -433,6 +435,8 @@ public class SongDate
 		
 
 		
+		PlayerPrefs.DeleteKey("SongDate_" + SongID + "_BPM");
+		PlayerPrefs.DeleteKey("SongDate_" + SongID + "_MusicStartPos");
 		PlayerPrefs.Save ();
 		RemoveAllNoteList (SongID);
 
@@ -924,7 +928,7 @@ public class SongDate
 		string tempOutputString = string.Empty;
 		for(int i = 0;i < InputList.Count;i++)
 		{
-			tempOutputString += InputList [i].ToString ("0.000") + ",";
+			tempOutputString += InputList [i].ToString ("0.000", CultureInfo.InvariantCulture) + ",";
 		}
 		return tempOutputString;
 	}
@@ -942,7 +946,7 @@ public class SongDate
 					{
 						try
 						{
-							ReturnList.Add(float.Parse(tempSplitString[i]));
+							ReturnList.Add(float.Parse(tempSplitString[i], CultureInfo.InvariantCulture));
 						}
 						catch(System.Exception)
 						{
