@@ -84,6 +84,7 @@ public class UIBtn : MonoBehaviour {
 		}
 
 	void OnMouseDown(){
+		bool downReady=vDownReloadTime>=ClickReloadTime;
 		if(OnBntMouseDown!=null && MyStatus!=	Status.Close){
 			if(vDownReloadTime>=ClickReloadTime){
 				vDownReloadTime=0;
@@ -94,19 +95,20 @@ public class UIBtn : MonoBehaviour {
 				UIClick(0.2f);
 
 		if(OnBntMouseChick!=null && MyStatus!=	Status.Close)
-			if(vDownReloadTime>=ClickReloadTime){
+			if(downReady){
 				vDownReloadTime=0;
 				Chick_Pos=Input.mousePosition;
 			}
 	}
 	void OnMouseUpAsButton(){
+		bool clickReady=vClickReloadTime>=ClickReloadTime;
 		if(OnBntMouseUpAsButton!=null && MyStatus!=	Status.Close)
 			if(vClickReloadTime>=ClickReloadTime){
 				vClickReloadTime=0;
 				OnBntMouseUpAsButton(Index,this.gameObject);
 			}
 		if(OnBntMouseChick!=null && MyStatus!=	Status.Close)
-			if(vClickReloadTime>=ClickReloadTime){
+			if(clickReady){
 				vClickReloadTime=0;
 				if(Vector3.Distance(Chick_Pos,Input.mousePosition)<20)
 					if(OnBntMouseChick!=null)
