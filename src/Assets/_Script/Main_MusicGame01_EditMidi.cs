@@ -2832,6 +2832,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
                 }
                 else
                 {
+                    StartCoroutine(ToSelectSong(0));
                 }
                 break;
             case (4):
@@ -3728,6 +3729,7 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
             AITime = OneBeat * AIBeat;
         }
 
+        RowId.Clear();
         if (isGroups)
             AutoPattern_AISet();
 
@@ -5051,6 +5053,10 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
                 break;
             case (AIType.Row):
             case (AIType.Row2):
+                if (RowId.Count == 0)
+                {
+                    AutoPattern_AISet();
+                }
                 if (vAICount >= RowId.Count)
                 {
                     vAICount = 0;
@@ -5063,6 +5069,10 @@ public class Main_MusicGame01_EditMidi : MonoBehaviour
                 }
                 break;
             case (AIType.RandomRow):
+                if (RowId.Count == 0)
+                {
+                    AutoPattern_AISet();
+                }
                 LastTrack = RowId[Random.Range(0, RowId.Count)];
                 break;
         }
