@@ -964,7 +964,7 @@ public class CheckArea_Bnt2 : MonoBehaviour
 
     void HitFX_Normal(int FXID, Note HitObj)
     {
-        if (!HitObj.isDoubleNote || !UseDoubleFX)
+        if (!HitObj.isDoubleNote || !UseDoubleFX || DoubleFXPerfectPool == null)
         {
             if (FXID < 0)
             {
