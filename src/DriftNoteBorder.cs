@@ -19,9 +19,14 @@ public class DriftNoteBorder : MonoBehaviour
 
 	public bool isMiniBorder;
 
-	private float ScreenRatio = (float)Screen.width / (float)Screen.height;
+	private float ScreenRatio;
 
 	public bool Scene2D = true;
+
+	private void Awake()
+	{
+		ScreenRatio = (float)Screen.width / (float)Screen.height;
+	}
 
 	private void Start()
 	{
