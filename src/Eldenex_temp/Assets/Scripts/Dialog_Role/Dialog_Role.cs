@@ -39,6 +39,7 @@ public class Dialog_Role : MonoBehaviour {
 	float SkipTimer = 0f;
 	bool show = false;
 	bool ComboMessage = false;
+	int MessageSerial = 0;
 
 	public GameObject SkipTipIcon;
 
@@ -95,6 +96,7 @@ public class Dialog_Role : MonoBehaviour {
 	#region Show message function
 	public void ShowMessage_ClickClose(int eventID, int vRoleID, string message)
 	{
+		MessageSerial++;
 		show = true;
 
 		SkipTimer = 0f;
@@ -124,6 +126,7 @@ public class Dialog_Role : MonoBehaviour {
 
 	public IEnumerator ShowMessage_AutoClose(int vRoleID, string message, float ShowTime)
 	{
+		int serial = ++MessageSerial;
 		ComboMessage = false;
 
 		StopCoroutine("OffMessage");
@@ -146,11 +149,13 @@ public class Dialog_Role : MonoBehaviour {
 		
 		yield return new WaitForSeconds(ShowTime);
 		
-		StartCoroutine("OffMessage");
+		if(serial == MessageSerial)
+			StartCoroutine("OffMessage");
 	}
 
 	public void ShowStoryMessage(int vRoleID, string message)
 	{
+		MessageSerial++;
 		ComboMessage = false;
 
 		StopCoroutine("OffMessage");
@@ -174,6 +179,7 @@ public class Dialog_Role : MonoBehaviour {
 
 	public IEnumerator SwitchStoryMessage(int vRoleID, string message)
 	{
+		MessageSerial++;
 		ComboMessage = false;
 
 		StopCoroutine("OffMessage");
@@ -198,6 +204,7 @@ public class Dialog_Role : MonoBehaviour {
 
 	public IEnumerator ShowStoryMessage_ClickClose(int eventID, int vRoleID, string message, float ShowTime)
 	{
+		MessageSerial++;
 		ComboMessage = true;
 
 		EventID = eventID;
@@ -237,6 +244,7 @@ public class Dialog_Role : MonoBehaviour {
 
 	public IEnumerator SwitchStoryMessage_ClickClose(int eventID, int vRoleID, string message, float ShowTime)
 	{
+		MessageSerial++;
 		ComboMessage = true;
 
 		this.EventID = eventID;
