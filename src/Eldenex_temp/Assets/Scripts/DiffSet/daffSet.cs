@@ -20,7 +20,8 @@ public class DiffSet : MonoBehaviour {
 	
 	public void TextureSet(int DiffVaule)
 	{
-		DiffVaule = Mathf.Clamp(DiffVaule-1, 0, DiffTextures.Length-1);
+		int maxIndex = (MyRendererType == RendererType.Image || MyRendererType == RendererType.SpriteRenderer) ? DiffSprite.Length-1 : DiffTextures.Length-1;
+		DiffVaule = Mathf.Clamp(DiffVaule-1, 0, maxIndex);
 		
 		switch(MyRendererType)
 		{
