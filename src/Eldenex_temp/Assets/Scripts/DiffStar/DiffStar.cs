@@ -81,7 +81,7 @@ public class DiffStarSet : MonoBehaviour {
 		if(StarVaule - MaxStar >= 0.5f)
 			MaxStar += 1;
 		
-		MaxStar = Mathf.Clamp(MaxStar - StarAdj, 1, _MaxStar);
+		MaxStar = Mathf.Clamp(MaxStar - StarAdj, 1, Mathf.Min(_MaxStar, DiffStar.Length));
 		int index = 0;
 		
 		switch(AlignmentMode)
