@@ -14,7 +14,7 @@ public class Player_MusicGame : MonoBehaviour{
 	public GameObject[] AddArea;
 	public int AddRange=3;
 	public int Duration=1;
-	private bool IsAddArea=true;
+	private bool IsAddArea=false;
 	
 	void Update(){
 		if(!GameDate.Pause){
