@@ -1917,7 +1917,7 @@ public class Main_Chapter : MonoBehaviour {
 				MoveValue = GameDate.chapter2_MoveValue;
 				Start_ChapterProgress = GameDate.chapter2_Progress;
 				ChapterProgress = GameDate.chapter2_Progress + MoveValue;
-				if (GameDate.chapter2_MoveValue > 0.0f) {
+				if (GameDate.chapter2_MoveValue > 0.0f || GameDate.chapter2_MoveValue < 0.0f) {
 					GameDate.chapter2_Progress += GameDate.chapter2_MoveValue;
 					GameDate.chapter2_MoveValue = 0.0f;
 
@@ -1932,7 +1932,7 @@ public class Main_Chapter : MonoBehaviour {
 				MoveValue = GameDate.chapter3_MoveValue;
 				Start_ChapterProgress = GameDate.chapter3_Progress;
 				ChapterProgress = GameDate.chapter3_Progress + MoveValue;
-				if (GameDate.chapter3_MoveValue > 0.0f) {
+				if (GameDate.chapter3_MoveValue > 0.0f || GameDate.chapter3_MoveValue < 0.0f) {
 					GameDate.chapter3_Progress += GameDate.chapter3_MoveValue;
 					GameDate.chapter3_MoveValue = 0.0f;
 
@@ -2001,7 +2001,7 @@ public class Main_Chapter : MonoBehaviour {
 		case 2:
 			if (GameDate.chapter2_UnlockValue.Count == 0) {
 				for (int i = 0; i < RoleDialogPos.Length; i++) {
-					if(i <= RoleDialogPos.Length-1){
+					if(i >= RoleDialogPos.Length-1){
 						float LockDate = RoleDialogPos [i].localPosition.x + EndBottle_OffsetPos - Bottle [0].transform.localPosition.x;
 						GameDate.chapter2_UnlockValue.Add (LockDate);
 					}else{
@@ -2014,7 +2014,7 @@ public class Main_Chapter : MonoBehaviour {
 		case 3:
 			if (GameDate.chapter3_UnlockValue.Count == 0) {
 				for (int i = 0; i < RoleDialogPos.Length; i++) {
-					if(i <= RoleDialogPos.Length-1){
+					if(i >= RoleDialogPos.Length-1){
 						float LockDate = RoleDialogPos [i].localPosition.x + EndBottle_OffsetPos - Bottle [0].transform.localPosition.x;
 						GameDate.chapter3_UnlockValue.Add (LockDate);
 					}else{
