@@ -641,7 +641,14 @@ public class MidiTrack
 			}
 		}
 		
-		MT[0].Length = MT[0].MidiDatas[MT[0].MidiDatas.Count-1].time;
+		float Length = 0;
+		for(int i = 0;i < MT.Count;i++)
+		{
+			if(MT[i].MidiDatas.Count > 0 && Length < MT[i].MidiDatas[MT[i].MidiDatas.Count-1].time)
+				Length = MT[i].MidiDatas[MT[i].MidiDatas.Count-1].time;
+		}
+		for(int i = 0;i < MT.Count;i++)
+			MT[i].Length = Length;
 		
 		return MT;
 	}
