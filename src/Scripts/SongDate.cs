@@ -629,7 +629,7 @@ public class BasicSongDate
         string OutputString = string.Empty;
         for (int a = 0; a < InputList.Count; a++)
         {
-            OutputString += InputList[a].ToString("0.000") + ",";
+            OutputString += InputList[a].ToString("0.000", System.Globalization.CultureInfo.InvariantCulture) + ",";
         }
         return OutputString;
     }
@@ -647,7 +647,7 @@ public class BasicSongDate
                     {
                         try
                         {
-                            OutputList.Add(float.Parse(TempString[i]));
+                            OutputList.Add(float.Parse(TempString[i], System.Globalization.CultureInfo.InvariantCulture));
                         }
                         catch (Exception)
                         {
