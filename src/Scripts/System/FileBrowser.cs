@@ -455,7 +455,7 @@ public class FileBrowser : MonoBehaviour
 		        {
 		            if (MyFileBrowser == FileBrowserType.SaveFile)
 		            {       
-							 DialogResultOK(FilePath, FileName);  //SaveFileの場合ファイル名も返します
+							 DialogResultOK(Path.Combine(DirPath, FileName), FileName);  //SaveFileの場合ファイル名も返します
 		            }
 		            else
 		            {
