@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class BasicSongLibrary : MonoBehaviour {
 
@@ -118,7 +119,7 @@ public class BasicSongLibrary : MonoBehaviour {
             SongArtist.Add(InputStrs[2]);
 
             float f;
-            bool hasVal = float.TryParse(InputStrs[3], out f);
+            bool hasVal = float.TryParse(InputStrs[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f);
             if (hasVal) {
                 SongLength.Add(f);
             } else {
@@ -126,7 +127,7 @@ public class BasicSongLibrary : MonoBehaviour {
             }
 
             // bpm
-            hasVal = float.TryParse(InputStrs[4], out f);
+            hasVal = float.TryParse(InputStrs[4], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f);
             if (hasVal) {
                 SongBPM.Add(f);
             }
@@ -135,7 +136,7 @@ public class BasicSongLibrary : MonoBehaviour {
             }
 
             // StartPos
-            hasVal = float.TryParse(InputStrs[5], out f);
+            hasVal = float.TryParse(InputStrs[5], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f);
             if (hasVal) {
                 MusicStartPos.Add(f);
             }
