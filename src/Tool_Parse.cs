@@ -170,9 +170,9 @@ public class Tool_Parse :UnitySingletonG<Tool_Parse> {
                         infolist.Add(new Parse_PatternInfo());
                         infolist[count].ObjectId = strItem[0];
                         infolist[count].NoteCount = strItem[1];
-                        infolist[count].Length = (int)float.Parse(strItem[2]);
-                        infolist[count].DiffStar = float.Parse(strItem[3]).ToString("0.0");
-                        infolist[count].Ratings = float.Parse(strItem[4]).ToString("0.0");
+                        infolist[count].Length = (int)float.Parse(strItem[2], System.Globalization.CultureInfo.InvariantCulture);
+                        infolist[count].DiffStar = float.Parse(strItem[3], System.Globalization.CultureInfo.InvariantCulture).ToString("0.0");
+                        infolist[count].Ratings = float.Parse(strItem[4], System.Globalization.CultureInfo.InvariantCulture).ToString("0.0");
                         infolist[count].Download = strItem[5];
                     }
                     break;
@@ -566,6 +566,8 @@ public class Tool_Parse :UnitySingletonG<Tool_Parse> {
             QueryUserName(PlayerPrefs.GetString("ParseUser_name", string.Empty), delegate (int t) {
                 if (t == 1) {
                     callback(true);
+                } else if (t == -1) {
+                    callback(false);
                 } else {
                     PlayerPrefs.SetString("ParseUser_ObjectId", string.Empty);
                     PlayerPrefs.SetString("ParseUser_name", string.Empty);
@@ -600,7 +602,7 @@ public class Tool_Parse :UnitySingletonG<Tool_Parse> {
 
     //快速註冊
     public void SigningUp_Auto(System.Action<int> callback) {
-        string _password = "pw" + SecureRange(1000, 9999);
+        string _password = "pw" + SecureRange(100000000, 999999999) + SecureRange(100000000, 999999999);
         string _name = string.Empty;
         if (Application.platform == RuntimePlatform.Android && GooglePlayGameBasic.Instance.Authenticated && GooglePlayGameBasic.Instance.GetPlayerName() != null && GooglePlayGameBasic.Instance.GetPlayerName() != string.Empty) {
             _name = GooglePlayGameBasic.Instance.GetPlayerName() + UnityEngine.Random.Range(0, 9999);
