@@ -34,6 +34,7 @@ public class Tool_iTween : MonoBehaviour
 	public iTweenSetDef MoveSetMode = new iTweenSetDef();	// MoveSetMode = 移動的相關設定
 	private Vector3 ShakeOriginaPos;
 	private Vector3 OriginalPos;	// 起始位置
+	private iTweenSetDef MoveNowSet;
 
 
 	public bool RotationFlag; 		// RotationFlag = 物件是否會旋轉	
@@ -77,6 +78,7 @@ public class Tool_iTween : MonoBehaviour
 //			設定
 //========================================================================================
 	private void MoveSet(iTweenSetDef MoveSetMode){
+		MoveNowSet = MoveSetMode;
 		if(MoveSetMode.islocal)
 			MySpace = Space.Self;
 		else
@@ -601,6 +603,8 @@ public class Tool_iTween : MonoBehaviour
 
 	public void _Reset(){
 		StopCoroutine("iTweenSet");
+		StopAllCoroutines();
+		CancelInvoke();
 		iTween.Stop(gameObject);
 
 		StartValueSet();//初始化
@@ -634,6 +638,7 @@ public class Tool_iTween : MonoBehaviour
 //	--------public Move區--------
 	public void MoveSet(){
 		Move2End = false;
+		MoveNowSet = MoveSetMode;
 		
 		if(MoveSetMode.islocal)
 			MySpace = Space.Self;
@@ -706,26 +711,26 @@ public class Tool_iTween : MonoBehaviour
 	
 	private void MoveAdd(){//Move的延展設定(只能在loop)
 		
-		if(MoveSetMode.islocal)
+		if(MoveNowSet.islocal)
 			MySpace = Space.Self;
 		else
 			MySpace = Space.World;	
 		
-		iTween.MoveAdd (gameObject, iTween.Hash("name","Move","amount", MoveSetMode.Value, "easetype", MoveSetMode.EaseType, "time", MoveSetMode.Time,"space",MySpace));
+		iTween.MoveAdd (gameObject, iTween.Hash("name","Move","amount", MoveNowSet.Value, "easetype", MoveNowSet.EaseType, "time", MoveNowSet.Time,"space",MySpace));
 	}
 	
 	private void MoveBy(){//Move的延展設定(只能在loop)
-		iTween.MoveBy (gameObject, iTween.Hash("name","Move","amount", MoveSetMode.Value, "easetype", MoveSetMode.EaseType, "time", MoveSetMode.Time));
+		iTween.MoveBy (gameObject, iTween.Hash("name","Move","amount", MoveNowSet.Value, "easetype", MoveNowSet.EaseType, "time", MoveNowSet.Time));
 	}
 	
 	private void SlowShakeMove(){		
 		Vector3 v3 = Random.insideUnitSphere;
-		Vector3 MoveshakeV3 = ShakeOriginaPos+new Vector3(MoveSetMode.Value.x*v3.x,MoveSetMode.Value.y*v3.y,MoveSetMode.Value.z*v3.z);		
+		Vector3 MoveshakeV3 = ShakeOriginaPos+new Vector3(MoveNowSet.Value.x*v3.x,MoveNowSet.Value.y*v3.y,MoveNowSet.Value.z*v3.z);		
 		
-		if(MoveSetMode.Looptype==iTween.LoopType.none)
-			iTween.MoveTo(gameObject, iTween.Hash("name","Move","position",MoveshakeV3,"easetype", MoveSetMode.EaseType, "time", MoveSetMode.Time,"islocal",MoveSetMode.islocal,"oncomplete", "Moveoncomplete"));			
+		if(MoveNowSet.Looptype==iTween.LoopType.none)
+			iTween.MoveTo(gameObject, iTween.Hash("name","Move","position",MoveshakeV3,"easetype", MoveNowSet.EaseType, "time", MoveNowSet.Time,"islocal",MoveNowSet.islocal,"oncomplete", "Moveoncomplete"));			
 		else
-			iTween.MoveTo(gameObject, iTween.Hash("name","Move","position",MoveshakeV3,"easetype", MoveSetMode.EaseType, "time", MoveSetMode.Time,"islocal",MoveSetMode.islocal,"oncomplete", "SlowShakeMove"));	
+			iTween.MoveTo(gameObject, iTween.Hash("name","Move","position",MoveshakeV3,"easetype", MoveNowSet.EaseType, "time", MoveNowSet.Time,"islocal",MoveNowSet.islocal,"oncomplete", "SlowShakeMove"));	
 	}
 
 //	--------public To區--------
@@ -838,7 +843,7 @@ public class Tool_iTween : MonoBehaviour
 		Vector3 RotateshakeV3 = ShakeOriginaRotate+new Vector3(RotationSetMode.Value.x*v3.x,RotationSetMode.Value.y*v3.y,RotationSetMode.Value.z*v3.z);
 
 		if(RotationSetMode.Looptype==iTween.LoopType.none)
-			iTween.RotateTo(gameObject, iTween.Hash("name","Rotate","rotation",RotateshakeV3, "easetype", RotationSetMode.EaseType, "time", RotationSetMode.Time,"islocal",RotationSetMode.islocal));
+			iTween.RotateTo(gameObject, iTween.Hash("name","Rotate","rotation",RotateshakeV3, "easetype", RotationSetMode.EaseType, "time", RotationSetMode.Time,"islocal",RotationSetMode.islocal,"oncomplete", "Rotationoncomplete"));
 		else
 			iTween.RotateTo(gameObject, iTween.Hash("name","Rotate","rotation",RotateshakeV3, "easetype", RotationSetMode.EaseType, "time", RotationSetMode.Time*Random.Range(0.5f,1.0f),"islocal",RotationSetMode.islocal,"oncomplete", "SlowShakeRotate"));
 	}
@@ -1080,7 +1085,7 @@ public class Tool_iTween : MonoBehaviour
 	private IEnumerator _ScalePingPong(Vector3 vForm_Scale,Vector3 vTo_Scale,float ScaleTime,iTween.EaseType ScaleEaseType){		
 		iTween.StopByName(gameObject,"Scale");
 		
-		for(int a=0;a<ScaleSetMode.PingPongCount;a++){
+		for(int a=0;a<(Scale2End?ScaleSetMode2.PingPongCount:ScaleSetMode.PingPongCount);a++){
 			if(a%2==0)				
 				iTween.ScaleTo(this.gameObject,iTween.Hash("name","Scale","scale",vTo_Scale,"time",ScaleTime,"easetype",ScaleEaseType));
 			else
@@ -1088,7 +1093,7 @@ public class Tool_iTween : MonoBehaviour
 			yield return new WaitForSeconds(ScaleTime);
 		}
 		
-		iTweenComplete();		
+		Scaleoncomplete();		
 	}
 
 	private void Scaleoncomplete(){
@@ -1214,7 +1219,7 @@ public class Tool_iTween : MonoBehaviour
 	private IEnumerator _ColorPingPong(Color From_Color,Color To_Color,float ColorTime){		
 		iTween.StopByName(gameObject,"Color");
 		
-		for(int a=0;a<ColorSetMode.PingPongCount;a++){
+		for(int a=0;a<(Color2End?ColorSetMode2.PingPongCount:ColorSetMode.PingPongCount);a++){
 			if(a%2==0)				
 				iTween.ValueTo(this.gameObject,iTween.Hash("name","Color","from",GetColorValue(),"to",To_Color,"time",ColorTime,"onupdate","ColorValueSet"));
 			else
@@ -1223,7 +1228,7 @@ public class Tool_iTween : MonoBehaviour
 			yield return new WaitForSeconds(ColorTime);
 		}
 		
-		iTweenComplete();		
+		Coloroncomplete();		
 	}
 
 	private void iTweenComplete(){
