@@ -196,6 +196,7 @@ public class UGuiButton : MonoBehaviour
 	public void UIFadeIn(){
 		iTween.Stop(gameObject);
 		MyStatus = Status.Normal;
+		transform.localScale = OriginalScale;
 		iTweenColorSet(new Color(0.5f,0.5f,0.5f,0),OriginalColor,0.3f,iTween.LoopType.none,iTween.EaseType.easeOutQuad);
 	}
 	#endregion
