@@ -430,7 +430,7 @@ public class UI_Parse_UserTool : MonoBehaviour
 #region Update and FuncStart
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.D))
+        if (Application.isEditor && Input.GetKeyDown(KeyCode.D) && !nameInputField.isFocused && !pwInputField.isFocused)
         {
             Tool_Parse.Instance.ParseUserClear();
         }
