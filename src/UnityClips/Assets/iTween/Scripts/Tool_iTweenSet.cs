@@ -181,6 +181,7 @@ public class Tool_iTweenSet : MonoBehaviour
 	public void Reset()
 	{
 		this.StopCoroutine("iTweenSet");
+		this.CancelInvoke();
 		iTween.Stop(this.gameObject);
 		switch (RestStartValue)
 		{
@@ -189,6 +190,8 @@ public class Tool_iTweenSet : MonoBehaviour
 				{
 					switch (MyRendererMode)
 					{
+						case RendererMode.None:
+							break;
 						case RendererMode.Mesh:
 						default:
 							GetComponent<Renderer>().material.SetColor(MaterialType, OriginalColor);
@@ -225,6 +228,8 @@ public class Tool_iTweenSet : MonoBehaviour
 				{
 					switch (MyRendererMode)
 					{
+						case RendererMode.None:
+							break;
 						case RendererMode.Mesh:
 						default:
 							GetComponent<Renderer>().material.SetColor(MaterialType, Form_Color);
@@ -668,6 +673,8 @@ public class Tool_iTweenSet : MonoBehaviour
 	{
 		switch (MyRendererMode)
 		{
+			case RendererMode.None:
+				break;
 			case RendererMode.Mesh:
 			default:
 				switch (ColorMode)
