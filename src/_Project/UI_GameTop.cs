@@ -62,7 +62,7 @@ public class UI_GameTop : MonoBehaviour {
         if (instance == null) {
             instance = this;
         }
-        else {
+        else if (instance != this) {
             Destroy(base.gameObject);
         }
 
