@@ -209,6 +209,23 @@ public class CloudData  {
 		if( DialogDate.Chapter3_EndStory ) cL.Chapter3_EndStory = +1;
 		else cL.Chapter3_EndStory = -1;
 		
+		cL.chapter1_Item_Open.Clear();
+		cL.chapter1_Item_Hide.Clear();
+		cL.chapter1_ChallengeLv.Clear();
+		cL.chapter1_SongUnlock.Clear();
+		cL.chapter1_Rank1.Clear();
+		cL.chapter1_Score1.Clear();
+		cL.chapter1_Fullcombo1.Clear();
+		cL.chapter1_Rank2.Clear();
+		cL.chapter1_Score2.Clear();
+		cL.chapter1_Fullcombo2.Clear();
+		cL.chapter1_Rank3.Clear();
+		cL.chapter1_Score3.Clear();
+		cL.chapter1_Fullcombo3.Clear();
+		cL.chapter1_Rank4.Clear();
+		cL.chapter1_Score4.Clear();
+		cL.chapter1_Fullcombo4.Clear();
+		
 		for(int i = 0 ; i < 9 ; i++)//一般段落
 			cL.chapter1_Item_Open.Add( PlayerPrefs.GetInt( "chapter1_Item_" + i, 0 ) );
 		
