@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.IO;
+using System.Globalization;
 
 public class MidiNoteData
 {
@@ -145,7 +146,7 @@ public class MidiTrack
 		
 		//全局資訊-1.bpm,division,beat,SongName,Compose;2.bpm+pos 3.bpm+pos...
 		string[] GDs = Datas[0].Split('|');
-		float bpm = float.Parse(GDs[0].Trim());
+		float bpm = float.Parse(GDs[0].Trim(), CultureInfo.InvariantCulture);
 		int division = int.Parse(GDs[1].Trim());
 		
 		string[] BeatTime = GDs[2].Trim().Split(',');//第一段為預設
@@ -156,7 +157,7 @@ public class MidiTrack
 		{
 			for(int b = 1;b+1 < BeatTime.Length;b+=2)
 			{
-				beat2.Add(new Vector2(float.Parse(BeatTime[b]),int.Parse(BeatTime[b+1])));
+				beat2.Add(new Vector2(float.Parse(BeatTime[b], CultureInfo.InvariantCulture),int.Parse(BeatTime[b+1])));
 			}
 		}
 		
@@ -209,14 +210,14 @@ public class MidiTrack
 								if(isBPM && MD.Length >= 5)
 								{
 									MidiNoteData MDTemp = new MidiNoteData();
-									MDTemp.time = float.Parse(MD[0]);
+									MDTemp.time = float.Parse(MD[0], CultureInfo.InvariantCulture);
 									MDTemp.SEID.Add(0);
 									
 									MDTemp.bar = int.Parse(MD[2]);
 									MDTemp.beat = int.Parse(MD[3]);
 									MDTemp.division = int.Parse(MD[4]);
 									
-									MDTemp.NoteValue = float.Parse(MD[1])/MT[TrackIdx].BPM;
+									MDTemp.NoteValue = float.Parse(MD[1], CultureInfo.InvariantCulture)/MT[TrackIdx].BPM;
 									MDTemp.Type = 4;
 									MDTemp.Pos = 200;
 
@@ -225,7 +226,7 @@ public class MidiTrack
 								else if(MD.Length >= 5)
 								{
 									MidiNoteData MDTemp = new MidiNoteData();
-									MDTemp.time = float.Parse(MD[0]);
+									MDTemp.time = float.Parse(MD[0], CultureInfo.InvariantCulture);
 									MDTemp.SEID.Add(PitchToId(MD[1]));
 									
 									MDTemp.bar = int.Parse(MD[2]);
@@ -578,7 +579,7 @@ public class MidiTrack
 		
 		string[] Datas = data.Split('\n');
 		string[] GDs = Datas[0].Split('|');
-		float bpm = float.Parse(GDs[0].Trim());
+		float bpm = float.Parse(GDs[0].Trim(), CultureInfo.InvariantCulture);
 		int division = int.Parse(GDs[1].Trim());
 		int beatMax = int.Parse(GDs[2].Trim());
 		
@@ -611,10 +612,10 @@ public class MidiTrack
 							if(MD.Length >= 5)
 							{
 								MidiNoteData MDTemp = new MidiNoteData();
-								MDTemp.time = float.Parse(MD[0]);
-								MDTemp.Pos = float.Parse(MD[1]);
+								MDTemp.time = float.Parse(MD[0], CultureInfo.InvariantCulture);
+								MDTemp.Pos = float.Parse(MD[1], CultureInfo.InvariantCulture);
 								MDTemp.Type = int.Parse(MD[2]);
-								MDTemp.NoteValue = float.Parse(MD[3]);
+								MDTemp.NoteValue = float.Parse(MD[3], CultureInfo.InvariantCulture);
 								
 								for(int id = 4;id < MD.Length;id++)
 								{
@@ -623,7 +624,7 @@ public class MidiTrack
 										string[] sid = MD[id].Split('_');
 										MDTemp.SEID.Add(int.Parse(sid[0]));
 										for(int s = 1;s < sid.Length;s++)
-											MDTemp.SETime.Add(float.Parse(sid[s]));
+											MDTemp.SETime.Add(float.Parse(sid[s], CultureInfo.InvariantCulture));
 									}
 									else
 										MDTemp.SEID.Add(int.Parse(MD[id]));
