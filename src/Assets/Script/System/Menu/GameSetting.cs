@@ -984,9 +984,9 @@ public class GameSetting : MonoBehaviour {
             if (DataSplit.Length >= 5) {
                 R_gem = int.Parse(DataSplit[0]);
                 R_crystal = int.Parse(DataSplit[1]);
-                R_progress1 = float.Parse(DataSplit[2]);
-                R_progress2 = float.Parse(DataSplit[3]);
-                R_progress3 = float.Parse(DataSplit[4]);
+                R_progress1 = float.Parse(DataSplit[2], System.Globalization.CultureInfo.InvariantCulture);
+                R_progress2 = float.Parse(DataSplit[3], System.Globalization.CultureInfo.InvariantCulture);
+                R_progress3 = float.Parse(DataSplit[4], System.Globalization.CultureInfo.InvariantCulture);
 
                 Debug.Log("R_progress1:" + R_progress1);
                 Debug.Log("R_progress2:" + R_progress2);
