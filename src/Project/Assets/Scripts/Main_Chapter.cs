@@ -107,7 +107,7 @@ public class Main_Chapter : MonoBehaviour {
 	private float Speed = 1.5f;
 	private float BezierTime;
 
-	private float ScreenRatio = (float)Screen.width / (float)Screen.height;
+	private float ScreenRatio;
 
 	private float SPTimer;
 	private int SPCount;
