@@ -14,8 +14,8 @@ public class Main_ParseSet : MonoBehaviour
 
     public Font TFont;
 
-    float SW = Screen.width / 8;
-    float SH = Screen.height / 4;
+    float SW;
+    float SH;
     int _chapter = 1;
     int _gem;
     int _crystal;
@@ -25,6 +25,8 @@ public class Main_ParseSet : MonoBehaviour
     float _Count = 1;
     void Start()
     {
+        SW = Screen.width / 8;
+        SH = Screen.height / 4;
         if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.OSXEditor)
         {
             GameDate.DateInitialLoad();
