@@ -869,6 +869,11 @@ public class Main_MusicGame00: MonoBehaviour {
 
 	IEnumerator UI_In(){
 	
+		if(AudioBG.clip == null)
+		{
+			OnBntMouseDown_Quit(0, null);
+			yield break;
+		}
 		IOSAudioOff();
 
 		UIInitial();
