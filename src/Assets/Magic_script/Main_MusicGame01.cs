@@ -1826,6 +1826,11 @@ public class Main_MusicGame01 : MonoBehaviour
 
     private IEnumerator UI_In()//一般模式的UI_In
     {
+        if (AudioBG.clip == null)
+        {
+            OnBntMouseDown_Quit(0, null);
+            yield break;
+        }
         IOSAudioOff();
 
         UIInitial();
