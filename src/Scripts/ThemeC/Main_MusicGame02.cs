@@ -1736,6 +1736,11 @@ public class Main_MusicGame02 : MonoBehaviour
 
     IEnumerator UI_In()
     {
+        if (AudioBG.clip == null)
+        {
+            OnBntMouseDown_Quit(0, null);
+            yield break;
+        }
         IOSAudioOff();
         UIInitial();
 
