@@ -1817,6 +1817,12 @@ public class Main_MusicGame01_Edit : MonoBehaviour {
             Debug.Log("Loading error");
         }
 
+        if (AudioBG.clip == null)
+        {
+            StartCoroutine(ToSelectSong(0));
+            yield break;
+        }
+
         StartCoroutine(UI_In());
     }
 
