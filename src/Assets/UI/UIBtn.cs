@@ -163,6 +163,7 @@ public class UIBtn : MonoBehaviour {
 	public void UIFadeIn(){
 		iTween.Stop(this.gameObject);
 		MyStatus=Status.Normal;
+		transform.localScale=OriginalScale;
 		iTweenColorSet(new Color(0.5f,0.5f,0.5f,0f),OriginalColor,0.3f,iTween.LoopType.none,iTween.EaseType.easeOutQuad);
 	}
 
