@@ -208,6 +208,7 @@ public class UIButton : MonoBehaviour
     {
         iTween.Stop(gameObject);
         MyStatus = Status.Normal;
+        transform.localScale = OriginalScale;
         iTweenColorSet(new Color(0.5f, 0.5f, 0.5f, 0), OriginalColor, 0.3f, iTween.LoopType.none, iTween.EaseType.easeOutQuad);
     }
     public void UIOn()
