@@ -317,6 +317,7 @@ public class ChapterRuleTests
         Assert.Equal(0, PlayerResultDate.CalBottleExp(205, true));
         Assert.Equal(30, PlayerResultDate.CalBottleExp(205, false));
         Assert.Equal(49, PlayerResultDate.CalBottleExp(1110, true));
+        Assert.Equal(22, PlayerResultDate.CalBottleExp(1050, true));
         Assert.Equal(150, PlayerResultDate.CalBottleExp(1050, false));
 
         UnityEngine.PlayerPrefs.SetInt("chapter1_BottleLv_1", 1);

@@ -183,6 +183,14 @@ public class EditorTests : IDisposable
     {
         string data = Imported();
         Pattern(1, 90);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a device whose numbers have decimal commas: the lists keep their dots
+        try { SavesLoadsDeletesAndQuits(data); }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    static void SavesLoadsDeletesAndQuits(string data)
+    {
         string output = Edit(data, "click UI_AddNote;" + Tap(0, 0.3f) + ";" + Menu + "UI_Save;wait 0.5;show;wait 2"
             + ";" + Menu + "UI_Load;wait 1;click UIBnt_PatternList;wait 1;show;click BtnFrame;click UIPatternList_Game/MessageBox/UIBnt_OK;wait 2"
             + ";" + Menu + "UI_Save;wait 1;show;click MessageBox_Store/MessageBox/UIBnt_OK;wait 0.5;show;wait 2");

@@ -132,7 +132,6 @@ public class MidiAutoChartTests
     /// <summary>
     /// The auto-charter's track bounds: whatever walk it opens with, every note it places sits on a track of the field
     /// (0-10, x = -100 + 20 track), and a half's run keeps its notes in its half (0-4, 5-10) and leaves the other's.
-    /// The row walks are left out: only a group's run sets their rows up (a whole-song run opening on one stops).
     /// </summary>
     [Fact]
     public void TheAutoChartersNotesStayWithinTheTracksAllowed()
@@ -141,7 +140,7 @@ public class MidiAutoChartTests
         RunHere(Load + ";look", () =>
         {
             var e = Editor;
-            var walks = Enum.GetValues<Main_MusicGame01_EditMidi.AIType>().Where(w => !w.ToString().Contains("Row"));
+            var walks = Enum.GetValues<Main_MusicGame01_EditMidi.AIType>();
             for (int round = 0; round < 4; round++)
                 foreach (var walk in walks)
                     foreach (var (run, min, max) in new (Action, int, int)[] { (e.AutoPatternInitial, 0, 10), (e.AutoPatternl_Left, 0, 4), (e.AutoPatternl_Right, 5, 10) })
@@ -158,7 +157,7 @@ public class MidiAutoChartTests
                         runs++;
                     }
         });
-        Assert.Equal(4 * 8 * 3, runs);
+        Assert.Equal(4 * 11 * 3, runs);
     }
 
     /// <summary>

@@ -150,6 +150,10 @@ public class MidiEditTests : IDisposable
         Assert.Contains("MessageBox/MessageText: Save this pattern?", output);
         Assert.DoesNotContain("SaveFileBrowser", output);
         Assert.Equal(Main_MusicGame01_EditMidi.Process.Edit, Editor.MyProcess);
+
+        // off the Unity editor, OK on Quit's question leaves for the songs
+        output = Run("wait 3;" + Menu + Item + "UI_Quit;wait 1;" + Box + "OK;wait 3");
+        Assert.EndsWith("scene: SelectSong", output.Trim());
     }
 
     [Fact]
