@@ -1229,6 +1229,8 @@ public class Main_MusicGame01 : MonoBehaviour
         if (!string.IsNullOrEmpty(Androidwww.error) || Androidwww.bytesDownloaded <= 0)
         {
             Debug.Log(Androidwww.error);
+            GetNextSong();
+            yield break;
         }
         else if (Androidwww.GetAudioClip(false, true) != null)
         {
@@ -1824,6 +1826,11 @@ public class Main_MusicGame01 : MonoBehaviour
 
     private IEnumerator UI_In()//一般模式的UI_In
     {
+        if (AudioBG.clip == null)
+        {
+            OnBntMouseDown_Quit(0, null);
+            yield break;
+        }
         IOSAudioOff();
 
         UIInitial();
