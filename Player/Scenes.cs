@@ -44,9 +44,7 @@ public static partial class Scenes
         return true;
     }
 
-    // registered empty until their scripts are in the build
-    [EmptyScene("SelectChapter")]
-    [EmptyScene("Chapter1")]
+    // a scene the scripts load whose script is not in the build
     [EmptyScene("AudioGame_Calibrate")]
     static void Empty() { }
 

@@ -5,12 +5,6 @@ using static Fill;
 
 public static partial class Scenes
 {
-    // scenes the chapter-1 game and its results load, until their own issues build them
-    [EmptyScene("SelectSong")]
-    [EmptyScene("Chapter1")]
-    [EmptyScene("SelectChapter")]
-    static void Game1Empty() { }
-
     /// <summary>
     /// The chapter-1 game. Seen from above: notes fall along z from 150 to the check line at z = -100 (x within ±100);
     /// the screen shows z from -150 to 150 (3.6 pixels a unit at 1920x1080, the line at y = 180);

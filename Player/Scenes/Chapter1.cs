@@ -5,16 +5,6 @@ using static Fill;
 
 public static partial class Scenes
 {
-    // scenes the chapter map loads whose scripts other issues bring in
-    [EmptyScene("SelectChapter")]
-    [EmptyScene("SelectSong")]
-    [EmptyScene("AudioGame_01-1")]
-    [EmptyScene("AppStore")]
-    [EmptyScene("Staff")]
-    [EmptyScene("AudioGame_Calibrate")]
-    [EmptyScene("StartVideo")]
-    static void ChapterExits() { }
-
     [Scene("Chapter1")]
     static void Chapter1()
     {

@@ -4,16 +4,6 @@ using static Fill;
 
 public static partial class Scenes
 {
-    // scenes other issues bring in: registered empty here so that loading them works
-    [EmptyScene("Chapter1")]
-    [EmptyScene("SelectSong")]
-    [EmptyScene("SelectSong_Midi")]
-    [EmptyScene("AudioGame_01-1")]
-    [EmptyScene("AudioGame_02-1")]
-    [EmptyScene("AppStore")]
-    [EmptyScene("AudioGame_Calibrate")]
-    static void OthersEmpty() { }
-
     /// <summary>
     /// The chapter and mode hub. Cards (their UIBtn Index is the card's kind): 0 Beat, 1 story, 6 Rhythm, 11 Rhythm through
     /// the mode panel (with five own songs; spin opens chapter 2's), 10 Suite; the mode panel (classic 1, spin 2, back)

@@ -4,15 +4,6 @@ using static Fill;
 
 public static partial class Scenes
 {
-    // scenes SelectSong loads whose scripts other issues bring in
-    [EmptyScene("AudioGame_01-1")]
-    [EmptyScene("AudioGame_02-1")]
-    [EmptyScene("AudioGame_Edit")]
-    [EmptyScene("AppStore")]
-    [EmptyScene("Chapter1")]
-    [EmptyScene("SelectChapter")]
-    static void SelectSongTargets() { }
-
     [Scene("SelectSong")]
     static void SelectSong()
     {
