@@ -2,7 +2,7 @@ using static Fill;
 
 public static partial class Scenes
 {
-    /// <summary>ShowFPS (src/Assets/Refer14.cs), which no scene of the source names. Start it with `--scene ShowFPS`.</summary>
+    /// <summary>ShowFPS (src/Assets/ShowFPS.cs), which no scene of the source names. Start it with `--scene ShowFPS`.</summary>
     [Scene("ShowFPS")]
     static void ShowFPS()
     {
