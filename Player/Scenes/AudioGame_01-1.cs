@@ -73,7 +73,8 @@ public static partial class Scenes
         Object.DestroyImmediate(role.RolePic);
         role.RolePic = rolePic;
         rolePic.transform.SetParent(role.transform, false);
-        foreach (var f in new[] { "BGAnimationObjs", "SimplifyObjs" }) typeof(RolePicEvent).GetField(f).SetValue(role, new GameObject[0]);
+        role.BGAnimationObjs = new GameObject[0];
+        role.SimplifyObjs = new GameObject[0];
         role.RoleAnimation = new Animation[0];
         role.RoleiTweenSet = new Tool_iTweenSet[0];
         role.ChangeAnimation = new Animation[0];

@@ -19,7 +19,7 @@ public static partial class Scenes
             bg.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
         main.UI_SongName.gameObject.SetActive(false);
         main.UI_Line.SetActive(false);
-        var diff = Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
+        Group("Difficulty", main.transform, main.UI_DiffIcon.transform, main.UI_DiffStar);
         main.UI_DiffIcon.SetActive(false);
         ResultRows(main);
         ResultAd(main);

@@ -364,10 +364,7 @@ namespace Parse
                     string type = (string)o["__type"];
                     if (type == "Date") return ParseIso((string)o["iso"]);
                     if (type == "Pointer" || type == "Object")
-                    {
-                        var p = ParseObject.CreateWithoutData((string)o["className"], (string)o["objectId"]);
-                        return p;
-                    }
+                        return ParseObject.CreateWithoutData((string)o["className"], (string)o["objectId"]);
                     var d = new Dictionary<string, object>();
                     foreach (var e in o) d[e.Key] = Decode(e.Value);
                     return d;
