@@ -12,7 +12,7 @@ public static partial class Prefabs
     /// </summary>
     public static GameObject EditNote(NoteDate.NoteType type)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var go = G1Note("EditNote_" + type, type, type == NoteDate.NoteType.Double);
             Object.DestroyImmediate(go.GetComponent<Rigidbody>());
@@ -24,7 +24,7 @@ public static partial class Prefabs
     /// <summary>A note of the chapter-2 test play: the chapter-1 note turned about the centre (its picture fades in by an animation).</summary>
     public static GameObject EditCircleNote(NoteDate.NoteType type)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var note = G1Note("CircleNote_" + type, type, type == NoteDate.NoteType.Double).GetComponent<Note>();
             note.MyMoveType = global::Note.MoveType.Circle;
@@ -36,7 +36,7 @@ public static partial class Prefabs
     /// <summary>A beat line of the grid: the line's picture and its "bar : beat" label.</summary>
     public static GameObject EditGridline(string name)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var line = Add<UI_Gridlines>(name);
             line.Gridlines.AddComponent<MeshRenderer>();
@@ -47,7 +47,7 @@ public static partial class Prefabs
     /// <summary>A row of the saved-pattern list: the frame button (tapped as a click), the stage and difficulty icons, stars, the chosen mark.</summary>
     public static GameObject EditPatternRow()
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var row = Add<PatternObj>("PatternObj");
             row.BtnFrame.gameObject.AddComponent<BoxCollider>();

@@ -8,7 +8,7 @@ using static Fill;
 public static partial class Prefabs
 {
     /// <summary>An object made as a prefab asset (not in the scene), as the scenes' inspector fields point at prefabs.</summary>
-    public static GameObject G1Asset(Func<GameObject> build)
+    public static GameObject Asset(Func<GameObject> build)
     {
         bool was = Runtime.CreatingAssets;
         Runtime.CreatingAssets = true;
@@ -64,7 +64,7 @@ public static partial class Prefabs
     /// <summary>A hit effect that the hit areas clone into their pools: a particle system (with its "Particle" child).</summary>
     public static GameObject G1HitFX(string name)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var fx = Obj(name);
             fx.AddComponent<ParticleSystem>();

@@ -9,7 +9,7 @@ public static partial class Prefabs
     /// </summary>
     public static GameObject G2Note(string name, NoteDate.NoteType type, bool isDouble)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var go = G1Note(name, type, isDouble);
             var note = go.GetComponent<Note>();
@@ -38,7 +38,7 @@ public static partial class Prefabs
     /// </summary>
     public static GameObject G3Note(string name, NoteDate.NoteType type, bool isDouble)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var go = G1Note(name, type, isDouble);
             var note = go.GetComponent<Note>();
@@ -55,7 +55,7 @@ public static partial class Prefabs
     /// <summary>A tile of the puzzle grid: its picture (one material per HP step) and its debug label, hidden.</summary>
     public static GameObject G3Tile()
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var tile = Fill.Add<PuzzleGrid>("PuzzleGrid");
             tile.GridRenderer.sharedMaterial = tile.HPStatus[0];
@@ -67,7 +67,7 @@ public static partial class Prefabs
     /// <summary>A note of the radial mode (chapter 0): the chapter-1 note flying out from the centre at 100 a second.</summary>
     public static GameObject G0Note(string name, NoteDate.NoteType type, bool isDouble)
     {
-        return G1Asset(() =>
+        return Asset(() =>
         {
             var go = G1Note(name, type, isDouble);
             var note = go.GetComponent<Note>();

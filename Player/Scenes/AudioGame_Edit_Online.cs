@@ -77,7 +77,7 @@ public static partial class Scenes
     /// <summary>A row of an online list (a prefab asset): clicked on itself, its mark off at first.</summary>
     static GameObject ListRow<T>(string name) where T : Component
     {
-        return Prefabs.G1Asset(() =>
+        return Prefabs.Asset(() =>
         {
             var row = Add<T>(name);
             row.gameObject.AddComponent<BoxCollider>();

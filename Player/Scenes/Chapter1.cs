@@ -169,7 +169,7 @@ public static partial class Scenes
         Under(f.StatsInfo3, f.BonusTitle, f.TargetTitle, f.ChallengeItems.transform);
         Array(f, "BonusTypeSprite", 2);
         Object.Destroy(f.ChallengeItem);
-        f.ChallengeItem = Prefabs.G1Asset(() => Add<ChallengeItemObj>("ChallengeItem").gameObject);
+        f.ChallengeItem = Prefabs.Asset(() => Add<ChallengeItemObj>("ChallengeItem").gameObject);
     }
 
     /// <summary>A mini dialog: the box (hidden until a message) holds its background and text.</summary>

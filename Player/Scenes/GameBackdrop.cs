@@ -26,7 +26,7 @@ public static partial class Scenes
         Plane("TerrainSpectrum2", root.transform, new Vector3(0, -40, 800), 40).AddComponent<TerrainSpectrum2>();
 
         var boxes = Obj("SceneBox01", root.transform).AddComponent<SceneBox01>();
-        boxes.mBox = Prefabs.G1Asset(() =>
+        boxes.mBox = Prefabs.Asset(() =>
         {
             var box = Obj("Box");
             box.AddComponent<MeshFilter>();
