@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (headless): Time, Application, PlayerPrefs, Resources, Screen, Debug, Input, scenes.
+// Stand-in for the Unity engine (headless): Time, Application, PlayerPrefs, Resources, Screen, Debug, scenes.
 using System;
 using System.Collections.Generic;
 using System.IO;

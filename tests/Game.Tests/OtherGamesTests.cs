@@ -154,7 +154,7 @@ public class OtherGamesTests
             float delay = b2 != null ? b2.NoteDelayTime : UnityEngine.Object.FindObjectOfType<CheckArea_Bnt3>().NoteDelayTime;
             if (how == "drag") early = 0.3f;
             dues[note] = Time.time + delay - note.HitTime;
-            float wait = delay - note.HitTime - early - 1 / 60f;
+            float wait = delay - note.HitTime - early - Runtime.FrameTime;
             if (wait > 0) next.Enqueue("wait " + wait.ToString("0.#####", CultureInfo.InvariantCulture));
             var at = Camera.main.WorldToScreenPoint(note.transform.position);
             string xy = Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y);
