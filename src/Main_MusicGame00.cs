@@ -736,11 +736,7 @@ public class Main_MusicGame00: MonoBehaviour {
 		yield return Androidwww;
 		
 		if(!string.IsNullOrEmpty(Androidwww.error) || Androidwww.bytesDownloaded <= 0)
-		{
 			Debug.Log(Androidwww.error);
-			OnBntMouseDown_Quit(0, null);
-			yield break;
-		}
 
 		else if(Androidwww.GetAudioClip(false,true) !=  null)
 		{
@@ -784,12 +780,7 @@ public class Main_MusicGame00: MonoBehaviour {
 					break;
 			}
 		}
-		else
-		{
-			Debug.Log ("Loading error");
-			OnBntMouseDown_Quit(0, null);
-			yield break;
-		}
+		else Debug.Log ("Loading error");
 
 		UseIOSMode = false;
 		StageCreationNotes.UseIOSMode = this.UseIOSMode;

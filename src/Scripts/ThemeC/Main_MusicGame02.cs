@@ -1546,8 +1546,8 @@ public class Main_MusicGame02 : MonoBehaviour
                         UseIOSMode = false;
                         StageCreationNotes.UseIOSMode = false;
                         StageCreationNotes.DiffInit();
+                        StartCoroutine(UI_In());
                         print("擋案不存在");
-                        OnBntMouseDown_Quit(0, null);
                     }
                     else
                     {
@@ -1657,8 +1657,6 @@ public class Main_MusicGame02 : MonoBehaviour
         if (!string.IsNullOrEmpty(Androidwww.error) || Androidwww.bytesDownloaded <= 0)
         {
             print(Androidwww.error);
-            OnBntMouseDown_Quit(0, null);
-            yield break;
         }
         else
         {
