@@ -56,6 +56,8 @@ public class Tool_iTween : MonoBehaviour
 	// CompleteColse = 完成後關閉discription : PingPong及Loop設定下無效
 
 	private bool CompleteEventOn;
+	private int CompleteWait;
+	// CompleteWait = 尚未完成的動作數, 全部完成後才執行完成步驟
 	public UnityEvent CompleteEvent;
 
 	public bool MoveFlag2;			// Move移動Flag of 第二階段
@@ -527,6 +529,7 @@ public class Tool_iTween : MonoBehaviour
 	}
 
 	private void Start(){
+		CompleteWait = (MoveFlag?1:0) + (RotationFlag?1:0) + (ScaleFlag?1:0) + (ColorFlag?1:0);
 		if(DelayTime>0){
 			StartCoroutine("iTweenSet");
 		}else{
@@ -613,6 +616,7 @@ public class Tool_iTween : MonoBehaviour
 	}
 
 	private IEnumerator iTweenSet(){
+		CompleteWait = (MoveFlag?1:0) + (RotationFlag?1:0) + (ScaleFlag?1:0) + (ColorFlag?1:0);
 		if(DelayTime>0)
 			yield return new WaitForSeconds(DelayTime);
 		else
@@ -1232,6 +1236,9 @@ public class Tool_iTween : MonoBehaviour
 	}
 
 	private void iTweenComplete(){
+		if(--CompleteWait > 0)
+			return;
+
 		if(CompleteColse)
 			gameObject.SetActive(false);
 

@@ -25,7 +25,7 @@ public static partial class Fill
         Array(c, "FullComboTexture", 2);
     }
 
-    /// <summary>The difficulty stars (up to 10) and their lit and unlit looks.</summary>
+    /// <summary>The difficulty stars (up to 10), their lit and unlit looks and the fade-in clip.</summary>
     [Parts(typeof(DiffStarSet))]
     static void Game1DiffStarParts(Component c)
     {
@@ -33,5 +33,6 @@ public static partial class Fill
         foreach (var star in ((DiffStarSet)c).DiffStar) star.AddComponent<MeshRenderer>();
         Array(c, "StarMaterial", 2);
         Array(c, "StarSprite", 2);
+        ((DiffStarSet)c).UI_In = new AnimationClip { name = "UI_In" };
     }
 }

@@ -140,4 +140,23 @@ public class ComponentTests
         Assert.Equal(270f, ToolConvert.ConvertAngle_xz(Vector3.zero, new Vector3(-1, 5, 0)), 3);
         Assert.Equal(ToolConvert.ConvertAngle(Vector2.zero, new Vector2(-1, 1)), ToolConvert.ConvertAngle_xz(Vector3.zero, new Vector3(-1, 0, 1)), 3);
     }
+
+    [Fact]
+    public void ATweenOfTwoChannelsClosesItsObjectWhenTheLastEnds()
+    {
+        MainThread.Run(() =>
+        {
+            var tween = new GameObject("Tween").AddComponent<Tool_iTween>();
+            tween.MoveFlag = tween.ScaleFlag = tween.CompleteColse = true;
+            tween.MoveSetMode.Mode = tween.ScaleSetMode.Mode = Tool_iTween.Style.To;
+            tween.MoveSetMode.Time = 0.2f;
+            tween.ScaleSetMode.Time = 1f;
+            for (int i = 0; i < 0.6f / Runtime.FrameTime; i++) Runtime.Frame();
+            Assert.True(tween.gameObject.activeSelf);
+            for (int i = 0; i < 0.6f / Runtime.FrameTime; i++) Runtime.Frame();
+            Assert.False(tween.gameObject.activeSelf);
+            UnityEngine.Object.DestroyImmediate(tween.gameObject);
+            return 0;
+        });
+    }
 }

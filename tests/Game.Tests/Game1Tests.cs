@@ -432,4 +432,19 @@ public class Game1RuleTests
         SuiteModeData.CalScore(1);
         Assert.Equal(1f, SuiteModeData.ScoreRate);
     }
+
+    [Fact]
+    public void ASuiteSongWithAMissIsNoFullComboWhateverTheComboCarriedOver()
+    {
+        GameDate.Combo = 300;  // the earlier songs', which the next song keeps
+        GameDate.SongReset();
+        GameDate.NoteCreationMode = CreationNotes.CreationMode.List;
+        StageData.Life = 50;
+        GameDate.NoteTotal = 100;
+        GameDate.Perfect = 99;
+        GameDate.Miss = 1;
+        GameDate.StageStatu = GameDate.StageStatus.Playing;
+        GameDate.CheckEndGame();
+        Assert.Equal(GameDate.StageStatus.GoodClear, GameDate.StageStatu);
+    }
 }
