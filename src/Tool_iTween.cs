@@ -529,10 +529,10 @@ public class Tool_iTween : MonoBehaviour
 	}
 
 	private void Start(){
-		CompleteWait = (MoveFlag?1:0) + (RotationFlag?1:0) + (ScaleFlag?1:0) + (ColorFlag?1:0);
 		if(DelayTime>0){
 			StartCoroutine("iTweenSet");
 		}else{
+			CompleteWait = (MoveFlag?1:0) + (RotationFlag?1:0) + (ScaleFlag?1:0) + (ColorFlag?1:0);
 			if(MoveFlag)
 				MoveSet();
 
